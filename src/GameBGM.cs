@@ -5,6 +5,7 @@
  * PlayCurrentMusic can resume it.
  */
 using UnityEngine;
+using VelteVia;
 using System.Collections;
 using System;
 

@@ -602,7 +602,7 @@ public abstract class GameController : ConcurrentBehaviour, BoardEventDelegate
 
     public virtual void ShowPieceMoveEffect(Game.State state) {
 
-        UIs.board.SwitchBoardEffect(state.white);
+        UIs.board.SwitchBoardEffect(state.white, 0);
         Coordinate to = state.to;
 
         BoardEffect.Type? type = null;

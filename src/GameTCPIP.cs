@@ -59,7 +59,7 @@ public abstract class GameTCPIP : ConcurrentBehaviour
 		stop = true;
 		if(thread != null)
 		{
-			thread.Abort();
+			reader?.Dispose(); // .NET has no Thread.Abort: closing the stream ends the blocking read
 			thread = null;
 		}
 	}
@@ -74,7 +74,7 @@ public abstract class GameTCPIP : ConcurrentBehaviour
 		if(thread != null)
 		{
 			stop = true;
-			thread.Abort();
+			reader?.Dispose(); // .NET has no Thread.Abort: closing the stream ends the blocking read
 			thread = null;
 		}
 	}

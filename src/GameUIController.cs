@@ -431,7 +431,7 @@ public class GameUIController : MonoBehaviour {
 		GameContainer.gameObject.SetActive(false);
 	}
 	
-	public void Promote( Coordinate to, Piece.Type promotionType ) {
+	public void Promote( Coordinate to, Chess.Piece.Type promotionType ) {
 		board.Promote( to, promotionType );
 	}
 

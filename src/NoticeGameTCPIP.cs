@@ -205,7 +205,7 @@ public class NoticeGameTCPIP : GameTCPIP
 			d.RecvAlert(cmd_id, new JSONObject( WWW.UnEscapeURL(data[0])) ) ;
 		}
 		else if( cmd == "chat_friend" ) {
-			d.RecvChatFriend(cmd_id, data[0], data[1]) ;
+			d.RecvChatFriend(cmd_id, data[0], string.Join(" ", ChessJSONObject.SubArray(data, 1, data.Length - 1))) ;
 		}
 	}
 

@@ -394,7 +394,7 @@ public class NoticeManager : VelteVia.SingletonMonoBehaviour<NoticeManager>, Gam
     }
     public void TimerHiddenNotice(string notice_id, float auto_hide_time)
     {
-        DelayAction.Delay (this, () => {
+        ExtensionsDelayAction.DelayAction.Delay (this, () => {
             if (currentNoticeID == notice_id) {
                 var telop = VelteVia.SingletonMonoBehaviour<Telop>.Instance;
                 telop.ShowNotice (false, true);

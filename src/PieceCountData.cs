@@ -28,18 +28,18 @@ public class PieceCountData : MonoBehaviour {
 		}
 	}
 
-	public UILabel TypeLabel( Piece.Type type ) {
+	public UILabel TypeLabel( Chess.Piece.Type type ) {
 		
 		switch( type ) {
-		case Piece.Type.Pawn:
+		case Chess.Piece.Type.Pawn:
 			return PawnLabel;
-		case Piece.Type.Bishop:
+		case Chess.Piece.Type.Bishop:
 			return BishopLabel;
-		case Piece.Type.Knight:
+		case Chess.Piece.Type.Knight:
 			return KnightLabel;
-		case Piece.Type.Rook:
+		case Chess.Piece.Type.Rook:
 			return RookLabel;
-		case Piece.Type.Queen:
+		case Chess.Piece.Type.Queen:
 			return QueenLabel;
 		default:
 			return null;
@@ -52,14 +52,14 @@ public class PieceCountData : MonoBehaviour {
 		TotalPointLabel.text = count.ToString();
 	}
 	
-	public void SetTypeCount( Piece.Type type, int count ) {
+	public void SetTypeCount( Chess.Piece.Type type, int count ) {
 		
 		NGUIExtension.CountEffect( TypeLabel(type).gameObject );
 		TypeLabel(type).text = count.ToString();
 	}
 	
 	public void Reset( LostPieces lostPiece ) {
-		foreach( var type in new Piece.Type[] { Piece.Type.Pawn, Piece.Type.Bishop, Piece.Type.Rook, Piece.Type.Knight, Piece.Type.Queen } ) {
+		foreach( var type in new Chess.Piece.Type[] { Chess.Piece.Type.Pawn, Chess.Piece.Type.Bishop, Chess.Piece.Type.Rook, Chess.Piece.Type.Knight, Chess.Piece.Type.Queen } ) {
 			TypeLabel(type).text = string.Empty + lostPiece.Count(type);
 		}
 		

@@ -83,12 +83,12 @@ public class PlayerGameController : GameController
 		float speed = 0.5f;
 		if(hide)
 		{
-			DelayAction.Delay(this, ()=>{ TweenAlpha.Begin(UIs.CaissaRemainObject.gameObject,speed,1f); },1f);
+			ExtensionsDelayAction.DelayAction.Delay(this, ()=>{ TweenAlpha.Begin(UIs.CaissaRemainObject.gameObject,speed,1f); },1f);
 		}
 		else
 		{
 			TweenAlpha.Begin(UIs.CaissaRemainObject.gameObject,0.1f,0f);
-			DelayAction.Delay(this, () => { UIs.CaissaRemainObject.gameObject.SetActive(false); },0.2f);
+			ExtensionsDelayAction.DelayAction.Delay(this, () => { UIs.CaissaRemainObject.gameObject.SetActive(false); },0.2f);
 		}
 		
 		float rotate = UIs.CaissaRemainBG.transform.localRotation.eulerAngles.z - 90f;
@@ -192,9 +192,9 @@ public class PlayerGameController : GameController
 		var piece = UIs.board.piece (from);
 		piece.GetComponent<Piece> ().SetMoveTime (0.3f);
 		var boardEffect = UIs.board.boardEffect.Set (BoardEffect.Type.CaissaMove, piece.transform);
-		DelayAction.Delay (this, () => {
+		ExtensionsDelayAction.DelayAction.Delay (this, () => {
 			Move (from, to, type);
-			DelayAction.Delay(this, () => {
+			ExtensionsDelayAction.DelayAction.Delay(this, () => {
 				piece.GetComponent<Piece>().SetMoveTime(0.1f);
 				UIs.board.boardEffect.Erase(boardEffect);
 				if(callback != null){

@@ -270,9 +270,9 @@ public class PracticeGameController : PlayerGameController
 
 			Coordinate from = new Coordinate(str.Substring(0, 2));
 			Coordinate to = new Coordinate(str.Substring(2, 2));
-			Piece.Type promote = Piece.Type.Blank;
+			Chess.Piece.Type promote = Chess.Piece.Type.Blank;
 			if (str.Length == 5) {
-				promote = Piece.typeFromString(str.Substring(4, 1));
+				promote = Chess.Piece.typeFromString(str.Substring(4, 1));
 			}
 
 			base.taskFactory.StartNew(_Move(from, to, promote, callback, minTime));
@@ -280,7 +280,7 @@ public class PracticeGameController : PlayerGameController
 	}
 
 	// 思考開始から最低待機時間が経過するまで待ってから手を指す
-	private IEnumerator _Move(Coordinate from, Coordinate to, Piece.Type type, System.Action callback, float minTime)
+	private IEnumerator _Move(Coordinate from, Coordinate to, Chess.Piece.Type type, System.Action callback, float minTime)
 	{
 		yield return new WaitForSeconds(Mathf.Max(0, minTime - (Time.realtimeSinceStartup - thinkStartTime)));
 

@@ -156,7 +156,7 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 	protected override void Timeout(bool front)  {
 		if (front && isNetworkGameStarted) {
 			tcpip.Send("lose timeout", true);
-			UIs.ShowReason(new Result(DrawType.Timeout));
+			UIs.ShowReason(new Game.Result(DrawType.Timeout));
 		}
 	}
 
@@ -641,7 +641,7 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 		base.ClickResultTop();
 	}
 
-	public override void PlayVoiceSound (State state) {
+	public override void PlayVoiceSound (Game.State state) {
 		if (state.promoted || state.kingSideCasling || state.queenSideCasling || state.enpassant) {
 		} else {
 			base.PlayVoiceSound (state);
@@ -652,7 +652,7 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 		drawOffered = false;
 		tcpip.Send ("drawoffer_response accept", true);
 		TimerStop (true);
-		EndByWhiteResult (new Result(DrawType.DrawOffer));
+		EndByWhiteResult (new Game.Result(DrawType.DrawOffer));
 		UIs.ShowBottomObject (null);
 	}
 

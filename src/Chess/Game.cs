@@ -8,7 +8,7 @@ namespace Chess{
 	public class Game{
 		List<Move> moves;
 
-		Board gameBoard				= new Board();
+		TrainingBot.Board gameBoard				= new TrainingBot.Board();
 
 		public string			fenOrStartpos;
 		public Position			position			= new Position();
@@ -104,7 +104,7 @@ namespace Chess{
 			get{ return stateRecords[stateRecords.Count-1]; }
 		}
 
-		static string FEN(Board gameBoard){
+		static string FEN(TrainingBot.Board gameBoard){
 			string fen = gameBoard.ToFEN();
 			if(fen == "startpos") return "rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1";
 			else return fen.Substring(4);
@@ -115,7 +115,7 @@ namespace Chess{
 		}
 
 		public Position GetPosition( int index ){
-			Board gameBoard		= new Board();
+			TrainingBot.Board gameBoard		= new TrainingBot.Board();
 			string input		= fenOrStartpos + " moves";
 			for(int i = 0; i < index; ++i){
 				if( stateRecords[i].whiteResult == null ) input += " " + stateRecords[i].OneRecord();

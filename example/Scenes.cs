@@ -1,0 +1,28 @@
+// The scenes as their scene files would build them: one builder per scene id (example/Scenes/*Scene.cs),
+// registered with the engine stand-in.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	// Scene names for the `go` command, by id.
+	public static readonly Dictionary<string, int> Ids = new Dictionary<string, int>();
+
+	static void Register(int id, string name, System.Action build)
+	{
+		Ids[name] = id;
+		EngineHost.RegisterScene(id, name, build);
+	}
+
+	static void Register()
+	{
+		Register(0, "launch", BuildLaunch);
+	}
+
+	// Registers every scene and loads the launch scene.
+	public static void Start()
+	{
+		Register();
+		Application.LoadLevel(0);
+	}
+}

@@ -1,0 +1,13 @@
+// Stand-in for the Metaps analytics SDK: records nothing.
+using UnityEngine;
+
+public class MetapsAnalyticsScript : MonoBehaviour {
+	public static MetapsAnalyticsScript scriptInstance;
+	public string iosApplicationId;
+	public string androidApplicationId;
+
+	public void StartSessionImpl() { }
+	public static void SetLogEnabled(bool enabled) { }
+	public static void TrackEvent(string category, string name) { }
+	public static void TrackPurchase(string productId, double price, string currency) { }
+}

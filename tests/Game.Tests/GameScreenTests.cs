@@ -1,0 +1,60 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GameScreenTests {
+	public class Marker : MonoBehaviour, IErasableEffect {
+		public static int sets, erases;
+		public void Set() { sets++; }
+		public void Erase() { erases++; Destroy(gameObject); }
+	}
+
+	public GameScreenTests() {
+		EngineHost.Reset();
+	}
+
+	[Fact]
+	public void BoardEffectErasesById_AndByType() {
+		Marker.sets = Marker.erases = 0;
+		var effect = new GameObject("board").AddComponent<BoardEffect>();
+		effect._effectPrefabs = new GameObject[(int)BoardEffect.Type.CanMove + 1];
+		effect._effectPrefabs[(int)BoardEffect.Type.CanMove] = EngineHost.Prefab("canmove", g => g.AddComponent<Marker>());
+		effect._effectPrefabs[(int)BoardEffect.Type.Move] = EngineHost.Prefab("move");
+
+		int a = effect.Set(BoardEffect.Type.CanMove, new Vector3(10, 0, 0));
+		int b = effect.Set(BoardEffect.Type.CanMove, new Vector3(20, 0, 0));
+		int m = effect.Set(BoardEffect.Type.Move, effect.transform);
+		Assert.Equal(-1, effect.Set(BoardEffect.Type.Check, Vector3.zero));
+		Assert.Equal(3, new[] { a, b, m }.Distinct().Count());
+		Assert.Equal(2, Marker.sets);
+		Assert.Equal(3, effect.transform.childCount);
+
+		Assert.True(effect.Erase(m));
+		Assert.False(effect.Erase(m));
+		Assert.True(effect.Erase(BoardEffect.Type.CanMove, -1));
+		Assert.Equal(2, Marker.erases);
+		Assert.False(effect.Erase(a));
+		Assert.False(effect.Erase(BoardEffect.Type.CanMove, -1));
+		EngineHost.Step(0.1f);
+		Assert.Equal(0, effect.transform.childCount);
+	}
+
+	[Fact]
+	public void ReasonEffectCallsBack() {
+		var reason = new GameObject("reason").AddComponent<ResultReasonEffect>();
+		reason.reasonLabel = new GameObject("label").AddComponent<UILabel>();
+		bool shown = false;
+		reason.Show(new Chess.Game.Result(true, WinLoseType.Checkmate), () => shown = true);
+		Assert.Equal("Checkmate", reason.reasonLabel.text);
+		Assert.True(EngineHost.RunUntil(() => shown, 2));
+	}
+
+	[Fact]
+	public void SoundEffectFlagIsItsOwn() {
+		GameBGM.SetPlayerPrefs(true);
+		GameSoundEffect.SetPlayerPrefs(false);
+		Assert.False(GameSoundEffect.LoadPlayerPrefs());
+		Assert.True(GameBGM.LoadPlayerPrefs());
+		GameSoundEffect.SetPlayerPrefs(true);
+	}
+}
