@@ -17,6 +17,7 @@ public static partial class Scenes
 	static void Register()
 	{
 		Register(0, "launch", BuildLaunch);
+		Register(1, "opening", BuildOpening);
 	}
 
 	// Registers every scene and loads the launch scene.

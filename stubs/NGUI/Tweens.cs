@@ -36,10 +36,10 @@ public abstract class UITweener : MonoBehaviour
 
 	protected void Update()
 	{
-		float time = Time.time;
-		if (!mStarted) { mStarted = true; mStartTime = time + delay; }
+		float time = Time.time, delta = Time.deltaTime;
+		if (!mStarted) { delta = 0f; mStarted = true; mStartTime = time + delay; }
 		if (time < mStartTime) return;
-		mFactor += amountPerDelta * Time.deltaTime;
+		mFactor += amountPerDelta * delta;
 		if (style == Style.Loop) {
 			if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
 		} else if (style == Style.PingPong) {

@@ -37,7 +37,7 @@ namespace UnityEngine
 		}
 		public static void RunFor(float seconds, float dt = 1 / 30f)
 		{
-			for (float t = 0; t < seconds; t += dt) Step(dt);
+			for (int i = 0, n = (int)Math.Ceiling(seconds / dt - 1e-4); i < n; i++) Step(dt);
 		}
 		public static bool RunUntil(Func<bool> done, float maxRealSeconds = 10, float dt = 1 / 30f)
 		{
