@@ -27,6 +27,7 @@ public static class Commands
 			case "url": WebViewObject.Current.Navigate(arg); return "";
 			case "gui": EngineHost.PressGUI(arg); return "";
 			case "send": return Send(arg);
+			case "alert": Alert.shown[Alert.shown.Count - 1].Press(int.Parse(arg)); return "";
 			}
 			if (Extra.TryGetValue(words[0], out var command)) return command(arg);
 			return "unknown command: " + words[0] + "\n";
@@ -126,6 +127,8 @@ public static class Commands
 		}
 		var web = WebViewObject.Current;
 		if (web != null && web.Visible) s.AppendLine("web " + web.Url + "\n" + web.Text);
+		if (web != null) web.EvaluatedJS.ForEach(js => s.AppendLine("  [js] " + js));
+		foreach (var a in Alert.shown) s.AppendLine("  [dialog] " + a.title + ": " + a.message + " [" + string.Join(" | ", a.buttons.Select((b, i) => i + " " + b)) + "]");
 		foreach (var label in EngineHost.GUIButtons) s.AppendLine("  [gui] " + label);
 		foreach (var show in Shows) s.Append(show());
 		return s.ToString();

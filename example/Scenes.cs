@@ -18,6 +18,9 @@ public static partial class Scenes
 	{
 		Register(0, "launch", BuildLaunch);
 		Register(1, "opening", BuildOpening);
+		Register(3, "signup", BuildSignup);
+		Register(4, "mypage", BuildMypage);
+		Register(9, "webpage", BuildWebpage);
 	}
 
 	// Registers every scene and loads the launch scene.

@@ -4,6 +4,7 @@
  * PlayerPrefs, so they survive restarts.
  */
 using UnityEngine;
+using VelteVia;
 
 public class CurrentUser : SingletonMonoBehaviour<CurrentUser>
 {

@@ -10,6 +10,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using VelteVia;
 
 public class FacebookButton : MonoBehaviour
 {
@@ -52,7 +53,7 @@ public class FacebookButton : MonoBehaviour
 public class ImageUploader : MonoBehaviour
 {
     #region 写真アップローダー
-    private static string uploadURL = "http://android.uploader.example/facebook/photo_uploader.php";
+    private static string uploadURL { get { return WebServerEnvironment.App.EnvironmentJSONObject()["image_upload_url"].str; } }
 
     public static void UpdateImage(Action<string> successCallback, Action<string> failureCallback)
     {

@@ -10,6 +10,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using VelteVia;
 
 public class GPGSPlugin : SingletonMonoBehaviour<GPGSPlugin>
 {

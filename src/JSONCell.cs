@@ -10,6 +10,6 @@ public abstract class JSONCell : MonoBehaviour {
 	protected string user_id;
 	
 	public void GoMyPage(){
-		VelteVia.SceneManager.Instance.LoadNewScene(ChessSceneID.MyPageSceneID(VelteVia.SceneManager.Instance), "user_id", this.user_id);
+		SceneManager.Instance.LoadNewScene(ChessSceneID.MyPageSceneID(SceneManager.Instance), "user_id", this.user_id);
 	}
 }

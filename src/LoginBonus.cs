@@ -137,7 +137,7 @@ public class LoginBonus : MonoBehaviour
 		ShowDoneFinished (daycount);
 		ShowDoneAnim (daycount);
 
-		DelayAction.Delay(this, () => {
+		ExtensionsDelayAction.DelayAction.Delay(this, () => {
 			ShowPanel2(daycount);
 		}, 0.5f);
 	}

@@ -1,5 +1,6 @@
 using System.Runtime.InteropServices;
 using UnityEngine;
+using VelteVia;
 
 public class SystemDataPlugin : SingletonMonoBehaviour<SystemDataPlugin> {
 

@@ -359,12 +359,12 @@ public abstract class ToUnityURLNavigator {
 
   private IEnumerator LoginWithSNSData(string callback_url, string uuid, string password, SNSPlugin sns, SNSUserData userData) {
     WWW www = WebServerEnvironment.API.SignUPWithSNSWWW(
-      callback_url: callback_url,
-      uuid: uuid,
+      callback: callback_url,
+      id: uuid,
       name: userData.GetName(),
-      icon_url: userData.GetIconURL(),
+      icon: userData.GetIconURL(),
       password: password,
-      snsUnit: new WebServerEnvironment.API.SNSUnit(sns, userData));
+      sns: new WebServerEnvironment.API.SNSUnit(sns, userData));
     yield return www;
     SignupEndProcess(www);    
   }

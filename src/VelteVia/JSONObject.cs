@@ -2,6 +2,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 
 namespace VelteVia
@@ -15,6 +16,8 @@ namespace VelteVia
 		{
 			public static implicit operator ArrayList(JSONList l) { return new ArrayList(l); }
 		}
+
+		static readonly JsonSerializerOptions quote = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
 		public Type type = Type.NULL;
 		public JSONList list = new JSONList();
@@ -83,13 +86,13 @@ namespace VelteVia
 		public override string ToString()
 		{
 			switch (type) {
-			case Type.STRING: return JsonSerializer.Serialize(str);
+			case Type.STRING: return JsonSerializer.Serialize(str, quote);
 			case Type.NUMBER: return n.ToString("R", CultureInfo.InvariantCulture);
 			case Type.BOOL: return b ? "true" : "false";
 			case Type.ARRAY: return "[" + string.Join(",", list) + "]";
 			case Type.OBJECT:
 				var fields = new string[keys.Count];
-				for (int i = 0; i < keys.Count; i++) fields[i] = JsonSerializer.Serialize(keys[i]) + ":" + list[i];
+				for (int i = 0; i < keys.Count; i++) fields[i] = JsonSerializer.Serialize(keys[i], quote) + ":" + list[i];
 				return "{" + string.Join(",", fields) + "}";
 			}
 			return "null";

@@ -79,7 +79,8 @@ namespace UnityEngine
 		}
 		internal static void EndFrame() { lastButtons = drawn; pressed.Clear(); }
 		internal static void Reset() { lock (pending) pending.Clear(); pressed.Clear(); lastButtons = new string[0]; }
-		public static bool Button(Rect position, string text) { drawn.Add(text); return pressed.Remove(text); }
+		// The host's label matches with or without the label's outer spaces (a typed command loses them).
+		public static bool Button(Rect position, string text) { drawn.Add(text); return pressed.Remove(text) || pressed.Remove(text.Trim()); }
 	}
 
 	public static class Debug

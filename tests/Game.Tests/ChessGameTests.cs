@@ -9,12 +9,12 @@ public class ChessGameTests {
 
 		Assert.True(game.stateRecords[4].enpassant);
 		Assert.Contains("xd6", game.stateRecords[4].record);
-		Assert.Equal(Piece.Type.Blank, game.piece(new Coordinate("d5")).type);
+		Assert.Equal(Chess.Piece.Type.Blank, game.piece(new Coordinate("d5")).type);
 		Assert.Equal("Bb5+", game.stateRecords[6].record);
 		Assert.Equal("0-0", game.stateRecords[10].record);
-		Assert.Equal(Piece.Type.Rook, game.piece(new Coordinate("f1")).type);
+		Assert.Equal(Chess.Piece.Type.Rook, game.piece(new Coordinate("f1")).type);
 		Assert.EndsWith("xd8=Q+", game.stateRecords[14].record);
-		Assert.Equal(Piece.Type.Queen, game.piece(new Coordinate("d8")).type);
+		Assert.Equal(Chess.Piece.Type.Queen, game.piece(new Coordinate("d8")).type);
 		Assert.False(game.IsEnd());
 	}
 

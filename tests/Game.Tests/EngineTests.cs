@@ -24,7 +24,7 @@ public class EngineTests {
 		engine.SendBestMove();
 
 		Assert.Equal(output[0], output[1]);
-		Board board = new Board();
+		var board = new TrainingBot.Board();
 		board.Position(position);
 		List<Move> moves;
 		board.GenerateMoves(out moves);
