@@ -14,6 +14,8 @@ public static partial class Scenes
 
 	static void BuildLaunch()
 	{
+		// The spinner prefab that Indicator loads from Resources.
+		EngineHost.SetResource("Indicator", EngineHost.Prefab("Indicator", p => { p.AddComponent<UISprite>(); p.AddComponent<RotateAll>(); p.AddComponent<Indicator>(); }));
 		new GameObject("InitData", typeof(InitData));
 		Kept("SceneManager", typeof(SceneManager));
 		var bgm = Kept("GameBGM", typeof(AudioSource), typeof(GameBGM));

@@ -103,31 +103,86 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip clip) { }
 	}
 
+	public class AnimationEvent
+	{
+		public float time;
+		public string functionName, stringParameter;
+	}
+	// A clip built by the host: events (sent as messages) and GameObject "m_IsActive" curves; the other curves of the scene's clips are not here.
 	public class AnimationClip : Object
 	{
-		public float length = 1;
+		internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+		internal readonly List<(string path, AnimationCurve curve)> actives = new List<(string, AnimationCurve)>();
+		public float length { get { return events.Select(e => e.time).Concat(actives.Select(a => a.curve.keys.Last().time)).DefaultIfEmpty(0).Max(); } }
+		public void AddEvent(AnimationEvent evt) { events.Add(evt); events.Sort((x, y) => x.time.CompareTo(y.time)); }
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+		{
+			if (type == typeof(GameObject) && propertyName == "m_IsActive") actives.Add((relativePath, curve));
+		}
 	}
 	public class AnimationState
 	{
 		public AnimationClip clip;
 		public float time, speed = 1;
+		internal int next;
+		internal bool fresh;
 	}
-	// The clips are not here: any asked clip name answers a blank clip of one second, played in name only.
+	// Plays one clip at a time on the host's clock: its events and active curves act as time passes, then it stops. Unknown clip names answer blank clips.
 	public class Animation : Behaviour, IEnumerable
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+		[SerializeField] List<AnimationClip> clips = new List<AnimationClip>();
 		public AnimationClip clip;
+		AnimationState current;
 		AnimationState State(string name)
 		{
 			if (!states.TryGetValue(name, out AnimationState s))
-				states[name] = s = new AnimationState { clip = clip != null && clip.name == name ? clip : new AnimationClip { name = name } };
+				states[name] = s = new AnimationState { clip = clips.Find(c => c.name == name) ?? (clip != null && clip.name == name ? clip : new AnimationClip { name = name }) };
 			return s;
 		}
 		public AnimationState this[string name] { get { return State(name); } }
 		public AnimationClip GetClip(string name) { return State(name).clip; }
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			var c = (AnimationClip)clip.CloneAsset();
+			c.name = newName;
+			clips.Add(c);
+			states.Remove(newName);
+		}
 		public bool Play() { return clip != null && Play(clip.name); }
-		public bool Play(string animation) { State(animation).time = 0; return true; }
-		public void Stop() { }
+		public bool Play(string animation)
+		{
+			current = State(animation);
+			current.time = 0;
+			current.next = 0;
+			current.fresh = Engine.inFrame;
+			if (!Engine.animations.Contains(this)) Engine.animations.Add(this);
+			return true;
+		}
+		public void Stop() { current = null; }
+		internal bool Advance(float dt)
+		{
+			AnimationState s = current;
+			if (s == null || destroyed) return false;
+			if (!isActiveAndEnabled) return true;
+			if (!s.fresh) s.time += dt * s.speed;
+			s.fresh = false;
+			foreach (var (path, curve) in s.clip.actives)
+			{
+				float v = curve.keys[0].value;
+				foreach (Keyframe k in curve.keys) if (k.time <= s.time) v = k.value;
+				(path == "" ? transform : transform.Find(path))?.gameObject.SetActive(v > 0.5f);
+			}
+			while (s.next < s.clip.events.Count && s.clip.events[s.next].time <= s.time)
+			{
+				AnimationEvent e = s.clip.events[s.next++];
+				gameObject.SendMessage(e.functionName, e.stringParameter, SendMessageOptions.DontRequireReceiver);
+				if (current != s) return current != null;
+			}
+			if (s.time < s.clip.length) return true;
+			current = null;
+			return false;
+		}
 		public IEnumerator GetEnumerator()
 		{
 			if (clip != null) State(clip.name);

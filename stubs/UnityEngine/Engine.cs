@@ -16,6 +16,7 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
+		internal static readonly List<Animation> animations = new List<Animation>();
 		internal static readonly List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
 		internal static readonly ConcurrentQueue<Action> mainQueue = new ConcurrentQueue<Action>();
 		internal static readonly Dictionary<int, (string name, Action build)> scenes = new Dictionary<int, (string, Action)>();
@@ -57,6 +58,7 @@ namespace UnityEngine
 		internal static void Added(Component c)
 		{
 			if (!(c is MonoBehaviour mb)) return;
+			Defaults(mb, 0);
 			behaviours.Add(mb);
 			if (deferDepth > 0) { mb.pending = true; pendingAwake.Add(mb); }
 			else Activate(mb);
@@ -192,6 +194,7 @@ namespace UnityEngine
 					if (!i.owner.destroyed) Call(i.owner, i.method);
 				}
 				RunCoroutines(false);
+				animations.RemoveAll(a => !a.Advance(Time.deltaTime));
 				Each("LateUpdate");
 				GUI.BeginFrame();
 				Each("OnGUI");
@@ -255,6 +258,24 @@ namespace UnityEngine
 					if (!f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField)) || backingFields && f.Name.EndsWith("k__BackingField")))
 						yield return f;
 		}
+		// Unity's serializer leaves no serialized string, array, List<> or [Serializable] class field null.
+		static void Defaults(object o, int depth)
+		{
+			foreach (FieldInfo f in Serialized(o.GetType(), false))
+			{
+				Type t = f.FieldType;
+				if (f.GetValue(o) != null) continue;
+				if (t == typeof(string)) f.SetValue(o, "");
+				else if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(t));
+				else if (depth < 7 && Plain(t)) { object v = Activator.CreateInstance(t); Defaults(v, depth + 1); f.SetValue(o, v); }
+			}
+		}
+		static bool Plain(Type t)
+		{
+			return t.IsClass && !t.IsAbstract && !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t)
+				&& !typeof(Delegate).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System") && t.GetConstructor(Type.EmptyTypes) != null;
+		}
 		static bool SceneType(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters; }
 		static IEnumerable<Component> Placeholders(Component c)
 		{
@@ -263,9 +284,7 @@ namespace UnityEngine
 			{
 				Type t = f.FieldType;
 				if (f.GetValue(c) != null) continue;
-				if (t.IsArray && SceneType(t.GetElementType())) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
-				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && SceneType(t.GetGenericArguments()[0])) f.SetValue(c, Activator.CreateInstance(t));
-				else if (SceneType(t) && (t == typeof(GameObject) || t == typeof(Transform) || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null))
+				if (SceneType(t) && (t == typeof(GameObject) || t == typeof(Transform) || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null))
 				{
 					var go = new GameObject(f.Name);
 					go.transform.SetParent(c.transform, false);
@@ -297,6 +316,7 @@ namespace UnityEngine
 							object v = Copy(f.GetValue(from), map, 0, out bool ok);
 							if (ok) f.SetValue(pair.Value, v);
 						}
+				foreach (Object o in map.Values) if (o is MonoBehaviour mb) Defaults(mb, 0);
 				return map[original];
 			}
 			finally { EndDefer(); }
@@ -338,7 +358,7 @@ namespace UnityEngine
 				foreach (object x in (IList)v) n.Add(Copy(x, map, depth, out _));
 				return n;
 			}
-			if (t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && depth < 8 && t.GetConstructor(Type.EmptyTypes) != null)
+			if (depth < 7 && Plain(t))
 			{
 				object n = Activator.CreateInstance(t);
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
@@ -357,7 +377,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			foreach (GameObject go in objects.ToArray()) DestroyNow(go);
-			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); pendingAwake.Clear();
+			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); animations.Clear(); destroyQueue.Clear(); pendingAwake.Clear();
 			while (mainQueue.TryDequeue(out _)) { }
 			deferDepth = assetDepth = 0;
 			sceneId = -1;

@@ -57,4 +57,36 @@ public class GameScreenTests {
 		Assert.True(GameBGM.LoadPlayerPrefs());
 		GameSoundEffect.SetPlayerPrefs(true);
 	}
+
+	static T Controller<T>() where T : GameController {
+		var go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		return go.AddComponent<T>();
+	}
+
+	[Fact]
+	public void SwitcherTurnsOnTheModesControllerAndConnectsIt() {
+		GameModeSwitcher sw = null;
+		EngineHost.RegisterScene(90, "switcher", () => {
+			new GameObject("SceneManager").AddComponent<SceneManager>();
+			SceneManager.Instance.SetSceneInfoData(GameModeSwitcher.SceneInfoModeKey, GameModeSwitcher.Mode.Test);
+			sw = new GameObject("switcher").AddComponent<GameModeSwitcher>();
+			sw.uiController = new GameObject("ui").AddComponent<GameUIController>();
+			sw.uiController.board = new GameObject("board").AddComponent<Board>();
+			sw.networkGameController = Controller<TCPGameController>();
+			sw.practiceGameController = Controller<PracticeGameController>();
+			sw.watchGameController = Controller<WatchGameController>();
+			sw.testGameController = Controller<TestGameController>();
+			foreach (var c in new GameController[] { sw.networkGameController, sw.practiceGameController, sw.watchGameController, sw.testGameController })
+				c.gameModeSwitcher = sw;
+		});
+		Application.LoadLevel(90);
+		EngineHost.Step(0.1f);
+
+		var test = sw.testGameController;
+		Assert.True(test.gameObject.activeSelf);
+		Assert.False(sw.practiceGameController.gameObject.activeSelf || sw.networkGameController.gameObject.activeSelf || sw.watchGameController.gameObject.activeSelf);
+		Assert.Same(test, sw.uiController.board.eventDelegate);
+		Assert.Same(test, sw.uiController.uiDelegate);
+	}
 }
