@@ -128,6 +128,7 @@ public static class Commands
 		var web = WebViewObject.Current;
 		if (web != null && web.Visible) s.AppendLine("web " + web.Url + "\n" + System.Text.RegularExpressions.Regex.Replace(web.Text ?? "", "(<[^>]*>)+", " ").Trim());
 		if (web != null) web.EvaluatedJS.ForEach(js => s.AppendLine("  [js] " + js));
+		if (web != null) web.EvaluatedJS.Clear();
 		foreach (var a in Alert.shown) s.AppendLine("  [dialog] " + a.title + ": " + a.message + " [" + string.Join(" | ", a.buttons.Select((b, i) => i + " " + b)) + "]");
 		foreach (var label in EngineHost.GUIButtons) s.AppendLine("  [gui] " + label);
 		foreach (var show in Shows) s.Append(show());

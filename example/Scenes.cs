@@ -18,8 +18,12 @@ public static partial class Scenes
 	{
 		Register(0, "launch", BuildLaunch);
 		Register(1, "opening", BuildOpening);
+		Register(2, "game", BuildGame);
 		Register(3, "signup", BuildSignup);
 		Register(4, "mypage", BuildMypage);
+		Register(5, "settings", BuildSettings);
+		Register(6, "shop", BuildShop);
+		Register(7, "friends", BuildFriends);
 		Register(9, "webpage", BuildWebpage);
 	}
 

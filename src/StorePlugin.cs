@@ -175,7 +175,7 @@ public class StorePlugin : MonoBehaviour {
       var convertJSON = new JSONObject(jsonString);
       var skuList = new List<string>();
       foreach (JSONObject json in convertJSON.list) {
-        skuList.Add(json.str);
+        skuList.Add(json.str ?? json["product_id"].str);
       }
       OnePF.OpenIAB.queryInventory(skuList.ToArray());
     }

@@ -1,5 +1,6 @@
 // Scenes 11-17: the effect preview panels (the *Test components, pressed with `gui LABEL`, the opening popup's
 // with `tap`) with the effects they point at; `show` adds a line with the state of the panel's effect.
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -45,6 +46,33 @@ public static partial class Scenes
 			return label.gameObject;
 		}
 
+		public static CutinEffect Cutin(GameObject parent)
+		{
+			var cutin = Child(parent, "Cutin", typeof(Animation), typeof(CutinEffect)).GetComponent<CutinEffect>();
+			cutin.cutInPanel = Child(cutin.gameObject, "CutinPanel", typeof(UIPanel));
+			cutin.cutInPanel.SetActive(false);
+			cutin.bgTexture = Add<UITexture>(cutin.cutInPanel, "BG");
+			cutin.bgTextures = Textures("cutin_bg_");
+			return cutin;
+		}
+
+		public static void Button(GameObject parent, string method, MonoBehaviour target)
+		{
+			Add<UIButton>(parent, method).onClick.Add(new EventDelegate(target, method));
+		}
+
+		// An effect prefab that removes itself once played.
+		public static GameObject Gone(string name)
+		{
+			return EngineHost.Prefab(name, g => Set(g.AddComponent<AutoDestroy>(), "waitSec", 2f));
+		}
+
+		static string Music()
+		{
+			var clip = GameBGM.GetComponent().GetComponent<AudioSource>().clip;
+			return clip == null ? "" : ", music " + clip.name;
+		}
+
 		static string On(bool on) { return on ? "on" : "off"; }
 
 		static string State()
@@ -60,15 +88,12 @@ public static partial class Scenes
 				var t = result.centerTextEffect;
 				return "result: " + t.centerTextSprite.spriteName + ", light " + (t.winLight.activeSelf ? t.lightSprite.spriteName : "off")
 					+ ", background " + result.GetComponentInChildren<UITexture>().mainTexture?.name
-					+ ", buttons " + On(result.transform.Find("ResultButtons").gameObject.activeSelf) + "\n";
+					+ ", buttons " + On(result.transform.Find("ResultButtons").gameObject.activeSelf) + Music() + "\n";
 			}
 			if (Object.FindObjectOfType<BoardEffectTest>() != null)
 				return string.Concat(Object.FindObjectsOfType(typeof(TweenPosition)).Cast<TweenPosition>().Select(p => "moved " + p.name.TrimEnd() + " to " + p.to + ", now " + p.transform.localPosition + "\n"));
 			if (Object.FindObjectOfType<CommentTest>() != null)
 				return string.Concat(GameObject.Find("Comments").GetComponentsInChildren<UILabel>().Select(l => "comment '" + l.text + "' at x " + l.transform.localPosition.x.ToString("F0") + "\n"));
-			var popup = Object.FindObjectOfType<OpeningSmallPopupTest>();
-			if (popup != null)
-				return "popup " + On(popup.smallPopup.activeSelf) + ", alpha " + popup.smallPopup.GetComponent<UIWidget>().alpha.ToString("F2") + "\n";
 			return "";
 		}
 	}
@@ -77,20 +102,10 @@ public static partial class Scenes
 	{
 		var root = Fx.Root();
 		var test = Fx.Add<CutinTest>(root, "CutinTest");
-		test.cutinEffect = Cutin(root);
+		test.cutinEffect = Fx.Cutin(root);
 		test.game = Fx.Child(root, "Game");
 		test.game.SetActive(false);
 		Fx.Label(Fx.Child(root, "Waiting", typeof(WaitingEffect)), "Label", "Looking for an opponent...");
-	}
-
-	static CutinEffect Cutin(GameObject parent)
-	{
-		var cutin = Fx.Child(parent, "Cutin", typeof(Animation), typeof(CutinEffect)).GetComponent<CutinEffect>();
-		cutin.cutInPanel = Fx.Child(cutin.gameObject, "CutinPanel", typeof(UIPanel));
-		cutin.cutInPanel.SetActive(false);
-		cutin.bgTexture = Fx.Add<UITexture>(cutin.cutInPanel, "BG");
-		cutin.bgTextures = Fx.Textures("cutin_bg_");
-		return cutin;
 	}
 
 	static void BuildResultTest()
@@ -134,14 +149,9 @@ public static partial class Scenes
 		test.openingSmallPopupEffect = Fx.Set(test.smallPopup.GetComponent<OpeningSmallPopupEffect>(), "ta", ta);
 		test.content1 = Fx.Label(test.smallPopup, "Content1", "Popup content 1");
 		test.content2 = Fx.Label(test.smallPopup, "Content2", "Popup content 2");
-		Button(root, "Show1", test);
-		Button(root, "Show2", test);
-		Button(test.smallPopup, "Close", test);
+		Fx.Button(root, "Show1", test);
+		Fx.Button(root, "Show2", test);
+		Fx.Button(test.smallPopup, "Close", test);
 		test.smallPopup.SetActive(false);
-	}
-
-	static void Button(GameObject parent, string method, MonoBehaviour target)
-	{
-		Fx.Add<UIButton>(parent, method).onClick.Add(new EventDelegate(target, method));
 	}
 }

@@ -41,8 +41,11 @@ namespace GameServer
 			c.Request.InputStream.CopyTo(body);
 			var host = "http://" + c.Request.Url.Authority + "/";
 			object answer;
-			lock (server.Gate) answer = Route(c.Request.Url.AbsolutePath.Trim('/'), c.Request.QueryString, body.ToArray(), host);
-			var bytes = answer as byte[] ?? Encoding.UTF8.GetBytes(answer as string ?? Server.Json(answer ?? new { result = false, reason = "session" }));
+			byte[] bytes;
+			lock (server.Gate) {
+				answer = Route(c.Request.Url.AbsolutePath.Trim('/'), c.Request.QueryString, body.ToArray(), host);
+				bytes = answer as byte[] ?? Encoding.UTF8.GetBytes(answer as string ?? Server.Json(answer ?? new { result = false, reason = "session" }));
+			}
 			c.Response.StatusCode = answer == null ? 403 : 200;
 			c.Response.ContentType = answer is byte[] ? "image/png" : answer is string ? "text/html; charset=utf-8" : "application/json";
 			c.Response.OutputStream.Write(bytes, 0, bytes.Length);
@@ -64,6 +67,8 @@ namespace GameServer
 			case "users/simple_create.json":
 			case "users/simple_create_with_sns.json":
 				return SignUp(JsonDocument.Parse(body).RootElement, path.Contains("sns"));
+			case "m":
+				return Page("Shared game", "", "unity:live?game_id=" + q["game_id"]);
 			case "users/icon":
 				return Icon;
 			case "facebook/photo_uploader":
@@ -171,9 +176,9 @@ namespace GameServer
 			var name = j.GetProperty("name").GetString() ?? "";
 			var uuid = j.GetProperty("uuid").GetString();
 			var user = server.Accounts.Values.FirstOrDefault(a => a.Uuid == uuid);
-			if (user == null && (name.Trim() == "" || server.Accounts.Values.Any(a => a.Name == name)))
-				return new { result = false, reason = "name", reinput_name = true, sns,
-					suggested_names = new[] { "player" + (server.Accounts.Count + 1), (name.Trim() == "" ? "guest" : name) + "2" } };
+			if (user == null && name.Trim() == "") return new { result = false, reason = "name_empty" };
+			if (user == null && server.Accounts.Values.Any(a => a.Name == name))
+				return new { result = false, reason = "name_taken", reinput_name = true, sns, suggested_names = new[] { name + "2", name + "3" } };
 			bool create = user == null;
 			if (create) {
 				user = new Account { Id = (1001 + server.Accounts.Count).ToString(), Name = name, Uuid = uuid, Password = j.GetProperty("password").GetString() };

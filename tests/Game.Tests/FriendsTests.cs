@@ -1,0 +1,86 @@
+// Job (issue 12): friends and challenges through FriendController, NoticeManager and the Telop; the second user's side
+// through the project's client classes (WWW, NoticeGameTCPIP), with the server stand-in in-process.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using WebServerEnvironment;
+using Xunit;
+
+public class FriendsTests
+{
+	class Lines : GameTCPIPDelegate
+	{
+		public List<string> log = new List<string>();
+		public void DidReceiveLine(string line) { log.Add(line); }
+		public void DidConnect() { log.Add("connect"); }
+		public void WillReconnect() { }
+		public void DidReconnect() { }
+		public void StartConnect() { }
+		public void DidDisconnect() { }
+		public void DidFailFirstConnect() { }
+		public string[] Last(string command) { return log.LastOrDefault(l => l.Contains(" " + command + " "))?.Split(' '); }
+	}
+
+	static bool Shown(string text) { return EngineHost.RunUntil(() => Commands.Show().Contains(text)); }
+
+	static VelteVia.JSONObject Get(WWW www)
+	{
+		Assert.True(EngineHost.RunUntil(() => www.isDone));
+		return new VelteVia.JSONObject(www.text);
+	}
+
+	[Fact]
+	public void RequestAcceptedOnTheFriendsScreen_ChallengeRejectedThenAcceptedInTheTelopStartsAFriendGameForBoth()
+	{
+		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory().FullName);
+		var server = GameServer.Server.Start();
+		try {
+			EngineHost.Reset();
+			Scenes.Start();
+			Assert.True(Shown("unity:simple_signin"));
+			Commands.Run("url " + Regex.Match(Commands.Show(), @"unity:simple_signin\S+").Value + "alice");
+			Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentSceneId == 1));
+			string a = LoginInfo.Instance.id;
+
+			// bob signs up, joins the notice server and asks alice to be friends.
+			var bob = Get(API.SignUp(Host.MakeSecurePath("users/simple_create.json"), "bob", "device-b", "pw"));
+			string b = bob["id"].str, session = WWW.UnEscapeURL(bob["query"].str).Substring("session_id=".Length);
+			var lines = new Lines();
+			var tcpip = new GameObject("bob").AddComponent<NoticeGameTCPIP>();
+			tcpip.Delegate = lines;
+			tcpip.Initialize("127.0.0.1", (int)App.EnvironmentJSONObject()["tcpip_notice_port"].n);
+			tcpip.StartProcess();
+			Assert.True(EngineHost.RunUntil(() => lines.log.Contains("connect")));
+			tcpip.Send("c1 set_user_id " + b);
+			Assert.True(Get(new WWW(Host.MakeSecurePath("/users/send_friend_query?session_id={0}&user_id={1}&friend_query=add&friend_id={2}", new[] { session, b, a })))["result"].b);
+
+			// alice accepts on the friends screen; bob, online, gets her blitz challenge and rejects it.
+			Commands.Run("go friends");
+			Assert.True(Shown("RequestNum/Text: 1"));
+			Commands.Run("tap Requests");
+			Commands.Run("tap AcceptButton");
+			Assert.True(Shown("FriendList/User(Clone)/Name: bob"));
+			Commands.Run("tap ChallengingButton");
+			Commands.Run("tap Blitz");
+			Assert.True(EngineHost.RunUntil(() => lines.Last("challenge") != null));
+			var ch = lines.Last("challenge");
+			Assert.Equal(new[] { a, "alice", "1500", "ch_f180:2", "Blitz" }, ch.Skip(3).Take(5));
+			tcpip.Send("c2 reject_challenge " + ch[2] + " " + a + " ch_f180:2 reject");
+			Assert.True(Shown("Telop/Notice/Message: Your challenge has been rejected"));
+
+			// bob challenges to rapid; alice accepts in the Telop: both get game_start, alice's game screen opens on the friend game.
+			tcpip.Send("c3 challenge c4 " + a + " ch_t600:0");
+			Assert.True(Shown("Telop/Notice/Message: bob (1500) challenges you: Rapid"));
+			Commands.Run("tap Accept");
+			Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentSceneId == 2 && lines.Last("game_start") != null));
+			var start = lines.Last("game_start");
+			Assert.Equal(new[] { a, "ch_t600:0" }, start.Skip(3));
+			Assert.Equal("ch_t600:0;" + start[2] + ";friend", SceneManager.Instance.GetStringSceneInfoData("game_mode", ""));
+		} finally {
+			server.Stop();
+		}
+	}
+}
