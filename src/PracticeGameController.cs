@@ -221,7 +221,7 @@ public class PracticeGameController : PlayerGameController
 		bool botMoveTrigger = isBotTurn;
 		UIs.EnableButton(UIs.DrawButton, false);
 		
-		if (caissaMoveTrigger || botMoveTrigger) {
+		if ((caissaMoveTrigger || botMoveTrigger) && !game.IsEnd()) {
 			this.thinkStartTime = Time.realtimeSinceStartup;
 			var thread = new Thread(caissaMoveTrigger ? new ThreadStart(this.CaissaThink) : new ThreadStart(this.BotThink));
 			thread.Start();
@@ -265,7 +265,7 @@ public class PracticeGameController : PlayerGameController
 		string[] elements = line.Trim().Split();
 		string command = elements[0];
 
-		if (command == "bestmove") {
+		if (command == "bestmove" && elements.Length > 1) {
 			string str = elements[1];
 
 			Coordinate from = new Coordinate(str.Substring(0, 2));
@@ -283,6 +283,7 @@ public class PracticeGameController : PlayerGameController
 	private IEnumerator _Move(Coordinate from, Coordinate to, Chess.Piece.Type type, System.Action callback, float minTime)
 	{
 		yield return new WaitForSeconds(Mathf.Max(0, minTime - (Time.realtimeSinceStartup - thinkStartTime)));
+		if (game.IsEnd()) yield break;
 
 		if (isUserTurn && caissa) {
 			this.CaissaMove(from, to, type, callback);

@@ -21,7 +21,7 @@ public static partial class Scenes
 		public static Button Btn(GameObject parent, string name, UnityAction click, bool active = true)
 		{
 			var b = Obj(parent, name, active, typeof(Button)).GetComponent<Button>();
-			if (click != null) b.onClick.AddListener(click);
+			if (click != null) EngineHost.AddPersistentListener(b.onClick, click);
 			return b;
 		}
 

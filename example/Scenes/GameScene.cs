@@ -115,7 +115,10 @@ public static partial class Scenes
 		switcher.practiceGameController = Fx.Add<PracticeGameController>(switcher.gameObject, "Practice");
 		switcher.watchGameController = Fx.Add<WatchGameController>(switcher.gameObject, "Watch");
 		switcher.testGameController = Fx.Add<TestGameController>(switcher.gameObject, "Test");
-		foreach (var controller in switcher.GetComponentsInChildren<GameController>()) controller.gameObject.SetActive(false);
+		foreach (var controller in switcher.GetComponentsInChildren<GameController>()) {
+			controller.gameModeSwitcher = switcher;
+			controller.gameObject.SetActive(false);
+		}
 	}
 
 	static UserData GameUser(GameObject parent, string name, PieceCountData captured)

@@ -25,11 +25,13 @@ public static partial class Scenes
 		var indicator = Fx.Child(root, "Indicator", typeof(UISprite), typeof(RotateAll));
 		shop.cellPrefab = EngineHost.Prefab("ShopCell", p => {
 			var cell = p.AddComponent<ShopCell>();
-			var buy = button(p, "Buy", cell, "Purchase");
 			Fx.Set(cell, "TitleLabel0", Fx.Add<UILabel>(p, "Title"), "TitleLabel1", Fx.Add<UILabel>(p, "Title1"), "TitleLabel2", Fx.Add<UILabel>(p, "Title2"),
-				"PriceLabel", Fx.Add<UILabel>(buy, "Price"), "DescriptionLabel", Fx.Add<UILabel>(p, "Description"),
-				"BGSprite", p.AddComponent<UISprite>(), "ButtonSprite", buy.AddComponent<UISprite>(), "Button", buy.GetComponent<UIButton>());
+				"DescriptionLabel", Fx.Add<UILabel>(p, "Description"), "BGSprite", p.AddComponent<UISprite>());
+			var buy = button(p, "Buy", cell, "Purchase");
+			Fx.Set(cell, "PriceLabel", Fx.Add<UILabel>(buy, "Price"), "ButtonSprite", buy.AddComponent<UISprite>(), "Button", buy.GetComponent<UIButton>());
 		});
+		// buy N: taps the buy button of the N-th cell from the top (the cells are copies with one name).
+		Commands.Extra["buy"] = n => Commands.Tap(grid.transform.GetChild(int.Parse(n)).Find("Buy").gameObject);
 		Fx.Set(shop, "AgeCheckPanel", age, "ShopFramePanel", frame, "ShopContentsObject", contents, "Grid", grid, "IndicatorObject", indicator, "scrollView", scroll);
 	}
 }

@@ -43,7 +43,7 @@ namespace GameServer
 			object answer;
 			byte[] bytes;
 			lock (server.Gate) {
-				answer = Route(c.Request.Url.AbsolutePath.Trim('/'), c.Request.QueryString, body.ToArray(), host);
+				answer = Route(Uri.UnescapeDataString(c.Request.Url.AbsolutePath).Trim('/'), c.Request.QueryString, body.ToArray(), host);
 				bytes = answer as byte[] ?? Encoding.UTF8.GetBytes(answer as string ?? Server.Json(answer ?? new { result = false, reason = "session" }));
 			}
 			c.Response.StatusCode = answer == null ? 403 : 200;
@@ -182,7 +182,7 @@ namespace GameServer
 			bool create = user == null;
 			if (create) {
 				user = new Account { Id = (1001 + server.Accounts.Count).ToString(), Name = name, Uuid = uuid, Password = j.GetProperty("password").GetString() };
-				foreach (var c in server.Data["default_config"].AsObject()) user.Config[c.Key] = (bool)c.Value;
+				foreach (var c in server.Data["default_config"].AsObject()) user.Config[c.Key] = c.Value.GetValueKind() == System.Text.Json.JsonValueKind.Number ? (int)c.Value : (bool)c.Value;
 				server.Accounts[user.Id] = user;
 			}
 			user.Session = Guid.NewGuid().ToString("N");

@@ -49,7 +49,8 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public static string deviceUniqueIdentifier { get { return Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant(); } }
+		// One device per PlayerPrefs folder: a second player started with its own UNITY_PLAYERPREFS_DIR is another device.
+		public static string deviceUniqueIdentifier { get { return Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName + "/" + PlayerPrefs.Folder))).ToLowerInvariant(); } }
 		public static string deviceModel { get { return "PC"; } }
 	}
 

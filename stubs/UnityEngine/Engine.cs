@@ -345,6 +345,7 @@ namespace UnityEngine
 			ok = true;
 			if (v == null || v is string || v.GetType().IsValueType) return v;
 			if (v is Object o) return map.TryGetValue(o, out Object m) ? m : o;
+			if (v is Delegate d) return d.Target is Object target && map.TryGetValue(target, out Object nt) ? Delegate.CreateDelegate(d.GetType(), nt, d.Method) : d;
 			if (v is Array a)
 			{
 				Array n = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
@@ -361,12 +362,11 @@ namespace UnityEngine
 			if (depth < 7 && Plain(t))
 			{
 				object n = Activator.CreateInstance(t);
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-					if (!f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
-					{
-						object x = Copy(f.GetValue(v), map, depth + 1, out bool good);
-						if (good) f.SetValue(n, x);
-					}
+				foreach (FieldInfo f in Serialized(t, false))
+				{
+					object x = Copy(f.GetValue(v), map, depth + 1, out bool good);
+					if (good) f.SetValue(n, x);
+				}
 				return n;
 			}
 			ok = false;

@@ -29,6 +29,8 @@ namespace UnityEngine
 		}
 		// What Resources.Load(path) answers before it looks at the Resources folder.
 		public static void SetResource(string path, Object asset) { Resources.assets[path] = asset; }
+		// A listener as a scene file stores it (kept by RemoveAllListeners, copied by Instantiate onto the clone's own objects).
+		public static void AddPersistentListener(UnityEngine.Events.UnityEvent e, UnityEngine.Events.UnityAction call) { e.AddPersistent(call); }
 
 		public static void Step(float dt)
 		{

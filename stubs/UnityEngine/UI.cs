@@ -1,19 +1,23 @@
 // Stand-in for Unity's uGUI (UnityEngine.UI) and UnityEngine.Events as the code uses them; UnityEngine.SocialPlatforms is only named.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 
+	// The scene file's (persistent) listeners run first and stay through RemoveAllListeners; builders add them with EngineHost.AddPersistentListener.
 	[Serializable]
 	public class UnityEvent
 	{
+		[SerializeField] List<UnityAction> persistent = new List<UnityAction>();
 		[NonSerialized] readonly List<UnityAction> calls = new List<UnityAction>();
+		internal void AddPersistent(UnityAction call) { persistent.Add(call); }
 		public void AddListener(UnityAction call) { calls.Add(call); }
 		public void RemoveAllListeners() { calls.Clear(); }
-		public void Invoke() { foreach (UnityAction a in calls.ToArray()) a(); }
+		public void Invoke() { foreach (UnityAction a in persistent.Concat(calls).ToArray()) a(); }
 	}
 }
 

@@ -50,8 +50,9 @@ public class FriendsTests
 			string b = bob["id"].str, session = WWW.UnEscapeURL(bob["query"].str).Substring("session_id=".Length);
 			var lines = new Lines();
 			var tcpip = new GameObject("bob").AddComponent<NoticeGameTCPIP>();
+			UnityEngine.Object.DontDestroyOnLoad(tcpip.gameObject);
 			tcpip.Delegate = lines;
-			tcpip.Initialize("127.0.0.1", (int)App.EnvironmentJSONObject()["tcpip_notice_port"].n);
+			tcpip.Initialize("127.0.0.1", (int)new VelteVia.JSONObject(((TextAsset)Resources.Load("current_environment")).text)["tcpip_notice_port"].n);
 			tcpip.StartProcess();
 			Assert.True(EngineHost.RunUntil(() => lines.log.Contains("connect")));
 			tcpip.Send("c1 set_user_id " + b);
