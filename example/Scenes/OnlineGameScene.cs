@@ -25,7 +25,8 @@ public static partial class Scenes
 		GameButton(popup, "Close", network, "ClosePopUp");
 		popup.SetActive(false);
 		var cell = EngineHost.Prefab("ChatCell", g => g.AddComponent<ChatCell>().chatText = Fx.Add<UILabel>(g, "Text"));
-		Fx.Set(network, "ChatPopupContent", popup, "ChatScrollView", scroll, "grid", Fx.Add<UIGrid>(scroll.gameObject, "Grid"), "ChatCell", cell);
+		Fx.Set(network, "ChatPopupContent", popup, "ChatScrollView", scroll, "grid", Fx.Add<UIGrid>(scroll.gameObject, "Grid"), "ChatCell", cell,
+			"chat_message_jsons", null); // Unity keeps no List of JSONObject (not serializable): the popup loads users/chats
 
 		ui.BottomDrawOffering = Fx.Child(ui.gameObject, "DrawOffering");
 		ui.DrawOfferingLabel = Fx.Add<UILabel>(ui.BottomDrawOffering, "Label");
