@@ -25,6 +25,14 @@ public static partial class Scenes
 		Register(6, "shop", BuildShop);
 		Register(7, "friends", BuildFriends);
 		Register(9, "webpage", BuildWebpage);
+		Register(11, "cutin_test", BuildCutinTest);
+		Register(12, "result_test", BuildResultTest);
+		Register(13, "boardeffect_test", BuildBoardEffectTest);
+		Register(14, "caissa_test", BuildCaissaTest);
+		Register(15, "drawoffer_test", BuildDrawOfferTest);
+		Register(16, "comment_test", BuildCommentTest);
+		Register(17, "openingpopup_test", BuildOpeningPopupTest);
+		Register(10, "collection", BuildCollection);
 	}
 
 	// Registers every scene and loads the launch scene.

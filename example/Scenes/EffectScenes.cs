@@ -83,6 +83,18 @@ public static partial class Scenes
 				return "cut-in " + On(c.cutInPanel.activeSelf) + ": vs " + c.vs.spriteName + ", particles " + c.cutinParticle.startColor
 					+ ", background " + c.bgTexture.mainTexture?.name + "; game " + On(cutin.game.activeSelf) + "\n";
 			}
+			var caissa = Object.FindObjectOfType<CaissaEffectTest>();
+			if (caissa != null) {
+				var root = caissa.transform.parent;
+				var board = root.Find("Board").GetComponent<UISprite>();
+				var bg = root.GetComponentInChildren<BGController>();
+				var light = root.Find("CaissaButton/Light").GetComponent<TweenAlpha>();
+				var remain = caissa.CaissaRemainObject.activeSelf ? caissa.CaissaRemainSprite.spriteName : "off";
+				return "caissa: board alpha " + board.alpha.ToString("F1") + ", board caissa " + On(board.transform.Find("BoardCaissa").GetComponent<UISprite>().enabled)
+					+ ", background " + (bg.caissaBG.activeSelf ? "caissa" : bg.normalBG.activeSelf ? "normal" : "none") + ", character " + On(caissa.caissa.gameObject.activeSelf)
+					+ ", glow " + On(root.Find("CaissaButton/Glow").GetComponent<ParticleSystem>().enableEmission) + ", light " + (light.gameObject.activeSelf ? light.from.ToString("F2") + ".." + light.to.ToString("F2") + " in " + light.duration.ToString("F2") + "s" : "off")
+					+ ", remaining " + remain + ", flash " + Object.FindObjectOfType<CameraFade>()?.alpha.ToString("F2") + Music() + "\n";
+			}
 			var result = Object.FindObjectOfType<ResultEffect>();
 			if (result != null) {
 				var t = result.centerTextEffect;
@@ -153,5 +165,48 @@ public static partial class Scenes
 		Fx.Button(root, "Show2", test);
 		Fx.Button(test.smallPopup, "Close", test);
 		test.smallPopup.SetActive(false);
+	}
+
+	static void BuildCaissaTest()
+	{
+		var root = Fx.Root();
+		var bg = Fx.Add<BGController>(root, "BG");
+		var button = Fx.Child(root, "CaissaButton", typeof(UISprite), typeof(TweenAlpha));
+		var chara = Fx.Add<UISprite>(button, "Caissa");
+		var ta = button.GetComponent<TweenAlpha>();
+		ta.enabled = false;
+		var cbe = Fx.Set(button.AddComponent<CaissaButtonEffect>(), "buttonTA", ta, "particles", new List<ParticleSystem> { Fx.Add<ParticleSystem>(button, "Glow") });
+		var light = Fx.Child(button, "Light", typeof(UISprite), typeof(TweenAlpha), typeof(CaissaButtonBGLightEffect));
+		light.GetComponent<TweenAlpha>().style = UITweener.Style.PingPong;
+		var board = Fx.Add<UISprite>(root, "Board");
+		var boardCaissa = Fx.Add<UISprite>(board.gameObject, "BoardCaissa");
+		boardCaissa.enabled = false;
+		var cec = Fx.Set(Fx.Add<CaissaEffectController>(root, "CaissaEffect"), "caissaAppearEffect", Fx.Gone("CaissaAppear"),
+			"caissaButtonCharaSprite", chara, "board", board, "boardCaissa", boardCaissa, "bg", bg, "caissaFullScreen", Fx.Gone("CaissaFullScreen"),
+			"caissaFrontEffect", Fx.Gone("CaissaFront"), "root", root.GetComponent<UIRoot>(), "caissaButtonEffect", cbe);
+		var test = Fx.Add<CaissaEffectTest>(root, "CaissaEffectTest");
+		test.caissa = chara;
+		test.CaissaRemainObject = Fx.Child(button, "CaissaRemain", typeof(UIWidget));
+		test.CaissaRemainSprite = Fx.Add<UISprite>(test.CaissaRemainObject, "Num");
+		test.CaissaRemainBG = Fx.Child(test.CaissaRemainObject, "BG");
+		test.CaissaRemainObject.SetActive(false);
+		var gc = Fx.Child(root, "GameController");
+		gc.SetActive(false);
+		Fx.Set(test, "cec", cec, "cbble", light.GetComponent<CaissaButtonBGLightEffect>(), "cbe", cbe, "gc", gc.AddComponent<TCPGameController>());
+	}
+
+	static void BuildDrawOfferTest()
+	{
+		var root = Fx.Root();
+		var ui = Fx.Add<GameUIController>(root, "GameUI");
+		ui.cutinEffect = Fx.Cutin(root);
+		ui.BottomNormal = Fx.Label(root, "BottomNormal", "Draw | Resign");
+		ui.BottomDrawOffered = Fx.Label(root, "BottomDrawOffered", "Your opponent offers a draw: Accept | Decline");
+		ui.BottomDrawOffered.AddComponent<DrawOfferedEffect>();
+		ui.BottomDrawOffering = Fx.Child(root, "BottomDrawOffering", typeof(DrawOfferingEffect));
+		Fx.Label(ui.BottomDrawOffering, "Label", "Draw offered, waiting for the answer...");
+		ui.BottomDrawOffered.SetActive(false);
+		ui.BottomDrawOffering.SetActive(false);
+		Fx.Set(Fx.Add<DrawOfferEffectTest>(root, "DrawOfferEffectTest"), "guc", ui);
 	}
 }

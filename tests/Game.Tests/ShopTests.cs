@@ -52,8 +52,8 @@ public class ShopTests
 			// Elsewhere the list loads at once: the server's products that the store lists, the offer wall first.
 			Commands.Run("send SystemDataPlugin SetCountryCode USA");
 			Commands.Run("go shop");
+			Assert.True(EngineHost.RunUntil(() => GameObject.Find("Grid")?.transform.childCount == 4));
 			var grid = GameObject.Find("Grid").transform;
-			Assert.True(EngineHost.RunUntil(() => grid.childCount == 4));
 			var cells = Enumerable.Range(0, 4).Select(i => grid.GetChild(i)).ToArray();
 			Assert.Equal(new[] { "Free Passport", "Premium", "Caissa", "Caissa" }, cells.Select(c => Label(c, "Title")));
 			Assert.Equal(new[] { true, true, true, false }, cells.Select(c => c.Find("Buy").GetComponent<UIButton>().isEnabled));
