@@ -36,5 +36,8 @@ public static class Program
 			}
 			Thread.Sleep(15);
 		}
+		// Quitting destroys every object, so the connections close; their threads end with the process.
+		EngineHost.Reset();
+		Environment.Exit(0);
 	}
 }

@@ -126,7 +126,7 @@ public class Adverse : VelteVia.SingletonMonoBehaviour<Adverse> {
 			if (!Tapjoy.IsConnected) throw new Exception();
 			this.callbackCalled = false;
 			this.contentShow = true;
-			this.requestSuccessCallbacks[FREE_PASSPORT] = (placement) => { 
+			this.videoSuccessCallbacks[FREE_PASSPORT] = (placement) => { 
 				successCallback();
 			};
 			this.requestFailureCallbacks[FREE_PASSPORT] = (placement, y) => { failureCallback(); };
@@ -264,6 +264,7 @@ public class Adverse : VelteVia.SingletonMonoBehaviour<Adverse> {
 
 		Tapjoy.OnVideoComplete += () => {
 			this.TapjoyLog("OnVideoComplete",currentPlacement.GetName());
+			ChessBGM.PlayWaiting(GameBGM.Instance);
 			this.CallTapjoySuccessCallback(currentPlacement, this.videoSuccessCallbacks, this.videoFailureCallbacks);
 		};
 

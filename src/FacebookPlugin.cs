@@ -307,17 +307,18 @@ public class FacebookPlugin : SNSPluginMonoBehaviour<FacebookPlugin>, SNSPlugin
 
         public bool PresentTweetView(string msg, string url, string photoUrl)
         {
+            var link = string.IsNullOrEmpty(url) ? null : new System.Uri(url);
             if (!string.IsNullOrEmpty(photoUrl))
             {
                 Facebook.Unity.FB.LogInWithPublishPermissions(POST_PERMISSION, result => {});
 
                 // The publish-permission request and the share start together. The share does not
                 // wait for the permission result, and both callbacks are empty.
-                Facebook.Unity.FB.ShareLink(new System.Uri(url), "CHESS IXVORIO", msg, new System.Uri(photoUrl), result => {});
+                Facebook.Unity.FB.ShareLink(link, "CHESS IXVORIO", msg, new System.Uri(photoUrl), result => {});
             }
             else
             {
-                Facebook.Unity.FB.ShareLink(new System.Uri(url), "CHESS IXVORIO", msg, callback : result => {});
+                Facebook.Unity.FB.ShareLink(link, "CHESS IXVORIO", msg, callback : result => {});
             }
             // Always reports false, whichever branch ran.
             return false;

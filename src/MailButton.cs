@@ -18,11 +18,11 @@ public class MailButton : MonoBehaviour
         {
             button = gameObject.AddComponent<UIButton> ();
         }
-        // The handler is bound by method name, so renaming OnClick silently breaks the click.
-        button.onClick.Add (new EventDelegate (this, "OnClick"));
+        // Bound by method name; not OnClick, which NGUI's click message would call a second time.
+        button.onClick.Add (new EventDelegate (this, "Compose"));
     }
 
-    void OnClick ()
+    void Compose ()
     {
         WebServerEnvironment.Mail.SetMessage ("CHESS IXVORIO", msg, url);
     }

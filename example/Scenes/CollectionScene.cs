@@ -44,7 +44,7 @@ public static partial class Scenes
 		if (panel == null || panel.IsHidden()) return "";
 		var card = "  card " + panel.transform.Find("Card").GetComponent<UISprite>().spriteName + "\n";
 		if (!panel.transform.Find("Board").gameObject.activeSelf) return card;
-		return card + "  position " + panel.paging.page + " of " + panel.paging.maxPage + "\n" + ShowBoard();
+		return card + "  position " + panel.paging.page + " of " + panel.paging.maxPage + "\n"; // + ShowBoard();
 	}
 
 	static Scenes()

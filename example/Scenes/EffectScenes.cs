@@ -69,8 +69,8 @@ public static partial class Scenes
 
 		static string Music()
 		{
-			var clip = GameBGM.GetComponent().GetComponent<AudioSource>().clip;
-			return clip == null ? "" : ", music " + clip.name;
+			var bgm = GameBGM.GetComponent();
+			return bgm.PlayIndex < 0 ? "" : ", music " + bgm.entries[bgm.PlayIndex].name;
 		}
 
 		static string On(bool on) { return on ? "on" : "off"; }
@@ -95,8 +95,8 @@ public static partial class Scenes
 					+ ", glow " + On(root.Find("CaissaButton/Glow").GetComponent<ParticleSystem>().enableEmission) + ", light " + (light.gameObject.activeSelf ? light.from.ToString("F2") + ".." + light.to.ToString("F2") + " in " + light.duration.ToString("F2") + "s" : "off")
 					+ ", remaining " + remain + ", flash " + Object.FindObjectOfType<CameraFade>()?.alpha.ToString("F2") + Music() + "\n";
 			}
-			var result = Object.FindObjectOfType<ResultEffect>();
-			if (result != null) {
+			if (Object.FindObjectOfType<ResultTest>() != null) {
+				var result = Object.FindObjectOfType<ResultEffect>();
 				var t = result.centerTextEffect;
 				return "result: " + t.centerTextSprite.spriteName + ", light " + (t.winLight.activeSelf ? t.lightSprite.spriteName : "off")
 					+ ", background " + result.GetComponentInChildren<UITexture>().mainTexture?.name
@@ -200,6 +200,8 @@ public static partial class Scenes
 		var root = Fx.Root();
 		var ui = Fx.Add<GameUIController>(root, "GameUI");
 		ui.cutinEffect = Fx.Cutin(root);
+		ui.bg = Fx.Add<BGController>(root, "BG");
+		ui.caissaEffect = Fx.Add<CaissaEffectController>(root, "CaissaEffect");
 		ui.BottomNormal = Fx.Label(root, "BottomNormal", "Draw | Resign");
 		ui.BottomDrawOffered = Fx.Label(root, "BottomDrawOffered", "Your opponent offers a draw: Accept | Decline");
 		ui.BottomDrawOffered.AddComponent<DrawOfferedEffect>();

@@ -98,6 +98,7 @@ public static partial class Scenes
 			button.onClick.Add(new EventDelegate(promotion, "Invisible"));
 			button.gameObject.AddComponent<BoxCollider>();
 			button.gameObject.AddComponent<UISprite>().spriteName = "w_koma0" + (int)Enum.Parse<Chess.Piece.Type>(type);
+			button.tweenTarget = button.gameObject;
 			return button;
 		}).ToArray();
 		Fx.Set(promotion, "root", chooser, "uibuttons", choices, "colliders", choices.Select(b => (Collider)b.GetComponent<BoxCollider>()).ToArray());
@@ -134,6 +135,8 @@ public static partial class Scenes
 		if (board == null) return "no board\n";
 		Commands.Tap(board.piece(new Coordinate(arg.Substring(0, 2))).gameObject);
 		Commands.Tap(board.piece(new Coordinate(arg.Substring(2, 2))).gameObject);
+		// A refused move whose second tap picked a piece: tapping it again lets it go.
+		if (board.IsTap()) Commands.Tap(board.piece(new Coordinate(arg.Substring(2, 2))).gameObject);
 		return "";
 	}
 

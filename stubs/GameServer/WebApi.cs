@@ -201,6 +201,7 @@ namespace GameServer
 				if (me.Friends.Contains(id)) return new { result = false, errors = "already friends" };
 				if (!me.Requests.Contains(id)) {
 					f.Requests.Add(me.Id);
+					if (f.Notice != null) f.Notice.Send(Server.NewId() + " show_notice " + Server.NewId() + " message " + Server.Esc(me.Name + " sent you a friend request.") + " avatar_id " + me.Id + " action no_action auto_hide true");
 					break;
 				}
 				goto case "accept";

@@ -56,9 +56,11 @@ public class FriendsTests
 			tcpip.StartProcess();
 			Assert.True(EngineHost.RunUntil(() => lines.log.Contains("connect")));
 			tcpip.Send("c1 set_user_id " + b);
+			Assert.True(EngineHost.RunUntil(() => server.Accounts[a].Notice != null));
 			Assert.True(Get(new WWW(Host.MakeSecurePath("/users/send_friend_query?session_id={0}&user_id={1}&friend_query=add&friend_id={2}", new[] { session, b, a })))["result"].b);
+			Assert.True(Shown("Telop/Notice/Message: bob sent you a friend request."));
 
-			// alice accepts on the friends screen; bob, online, gets her blitz challenge and rejects it.
+			// alice, told in the Telop, accepts on the friends screen; bob, online, gets her blitz challenge and rejects it.
 			Commands.Run("go friends");
 			Assert.True(Shown("RequestNum/Text: 1"));
 			Commands.Run("tap Requests");

@@ -1,4 +1,4 @@
-// Stand-in for the Metaps analytics SDK: records nothing.
+// Stand-in for the Metaps analytics SDK: logs each event and purchase, records nothing.
 using UnityEngine;
 
 public class MetapsAnalyticsScript : MonoBehaviour {
@@ -8,6 +8,6 @@ public class MetapsAnalyticsScript : MonoBehaviour {
 
 	public void StartSessionImpl() { }
 	public static void SetLogEnabled(bool enabled) { }
-	public static void TrackEvent(string category, string name) { }
-	public static void TrackPurchase(string productId, double price, string currency) { }
+	public static void TrackEvent(string category, string name) { Debug.Log("Metaps event " + category + "/" + name); }
+	public static void TrackPurchase(string productId, double price, string currency) { Debug.Log("Metaps purchase " + productId + " " + price + " " + currency); }
 }

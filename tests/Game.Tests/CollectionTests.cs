@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Chess;
+using UnityEngine;
+using Xunit;
+
+public class CollectionTests : IDisposable {
+	readonly GameServer.Server server = GameServer.Server.Start();
+
+	public CollectionTests() {
+		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory("collection").FullName);
+		EngineHost.Reset();
+		Scenes.Start();
+		Until(() => WebViewObject.Current?.Text?.Contains("simple_signin") == true);
+		Commands.Run("url " + Regex.Match(WebViewObject.Current.Text, "unity:simple_signin[^\"]*").Value + "Alice");
+		Until(() => EngineHost.CurrentSceneId == 1);
+	}
+
+	public void Dispose() {
+		server.Stop();
+	}
+
+	static void Until(Func<bool> done) {
+		Assert.True(EngineHost.RunUntil(done, 10));
+	}
+
+	static string At(Board board, string square) {
+		var p = board.piece(new Coordinate(square));
+		return (p.white ? "white " : "black ") + p.type;
+	}
+
+	[Fact]
+	public void CardOpensOnItsLastPosition_PagingStepsThroughThePositions_DismissHidesIt() {
+		Commands.Run("go collection");
+		Until(() => EngineHost.CurrentSceneId == 10 && Commands.Show().Contains("Grid/Cell(Clone)/Title: Fork"));
+		var panel = UnityEngine.Object.FindObjectOfType<CollectionPanel>();
+		var board = panel.GetComponentInChildren<Board>();
+		Commands.Run("tap Cell(Clone)");
+		EngineHost.RunFor(0.3f);
+		Assert.False(panel.IsHidden());
+		Assert.Contains("CollectionPanel/Title: Fork", Commands.Run("show"));
+		Assert.Equal(11, panel.paging.page);
+		Assert.Equal("white Knight", At(board, "f7"));
+
+		Commands.Run("tap Previous");
+		Assert.Equal("black Pawn", At(board, "f7"));
+		Commands.Run("tap First");
+		Assert.Equal("white Pawn", At(board, "e2"));
+		Commands.Run("tap Next");
+		Assert.Equal(1, panel.paging.page);
+		Assert.Equal("white Pawn", At(board, "e4"));
+
+		Commands.Run("tap Dismiss");
+		EngineHost.RunFor(0.3f);
+		Assert.True(panel.IsHidden());
+	}
+}
