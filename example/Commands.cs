@@ -110,11 +110,19 @@ public static class Commands
 		return "";
 	}
 
+	// Under a faded-out panel, which draws nothing.
+	static bool Hidden(Transform t)
+	{
+		var panel = t.GetComponent<UIPanel>();
+		return panel != null && panel.alpha == 0 || t.parent != null && Hidden(t.parent);
+	}
+
 	public static string Show()
 	{
 		var s = new StringBuilder();
 		s.AppendLine("scene " + Scenes.Ids.FirstOrDefault(p => p.Value == EngineHost.CurrentSceneId).Key);
 		foreach (var g in Active()) {
+			if (Hidden(g.transform)) continue;
 			var label = g.GetComponent<UILabel>();
 			if (label != null && label.enabled && !string.IsNullOrEmpty(label.text)) s.AppendLine("  " + Path(g) + ": " + label.text);
 			var text = g.GetComponent<UnityEngine.UI.Text>();

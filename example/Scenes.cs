@@ -24,6 +24,7 @@ public static partial class Scenes
 		Register(5, "settings", BuildSettings);
 		Register(6, "shop", BuildShop);
 		Register(7, "friends", BuildFriends);
+		Register(8, "live", BuildLive);
 		Register(9, "webpage", BuildWebpage);
 		Register(11, "cutin_test", BuildCutinTest);
 		Register(12, "result_test", BuildResultTest);

@@ -3,6 +3,7 @@
 // `show` adds the card's art, page and board. `loginbonus DAY MESSAGE1|MESSAGE2` shows the login bonus on any screen
 // (`show` adds its pictures).
 using System.Linq;
+using Chess;
 using UnityEngine;
 
 public static partial class Scenes
@@ -37,14 +38,18 @@ public static partial class Scenes
 		Fx.Set(view, "grid", Fx.Add<UIGrid>(view.gameObject, "Grid"), "cellPrefab", cell, "collectionPanel", panel);
 	}
 
-	// The open card: its art, the page of its positions and the board (GameScene's board lines).
+	// The open card: its art, the page of its positions and the board (white capitals, rank 8 on top).
 	static string ShowCard()
 	{
 		var panel = Object.FindObjectOfType<CollectionPanel>();
 		if (panel == null || panel.IsHidden()) return "";
 		var card = "  card " + panel.transform.Find("Card").GetComponent<UISprite>().spriteName + "\n";
 		if (!panel.transform.Find("Board").gameObject.activeSelf) return card;
-		return card + "  position " + panel.paging.page + " of " + panel.paging.maxPage + "\n"; // + ShowBoard();
+		var board = panel.GetComponentInChildren<Board>();
+		var s = card + "  position " + panel.paging.page + " of " + panel.paging.maxPage + "\n";
+		for (int y = 7; y >= 0; y--)
+			s += "  " + (y + 1) + string.Concat(Enumerable.Range(0, 8).Select(x => board.piece(new Coordinate(x, y))).Select(q => " " + (q.white ? q.type.ToOneLetter() : q.type.ToOneLetter().ToLower()))) + "\n";
+		return s;
 	}
 
 	static Scenes()

@@ -140,7 +140,7 @@ public static partial class Scenes
 		return "";
 	}
 
-	// The board (white capitals, rank 8 on top), the effects on its squares and the Caissa moves left.
+	// The board (white capitals, rank 8 on top), the effects on its squares, the result and the Caissa moves left.
 	static string ShowBoard()
 	{
 		var board = UnityEngine.Object.FindObjectOfType<Board>();
@@ -159,6 +159,8 @@ public static partial class Scenes
 		for (int i = 0; i < effects.childCount; i++)
 			s.AppendLine("  effect " + effects.GetChild(i).name.Replace("(Clone)", "") + " " + board.coordinate(effects.GetChild(i).localPosition));
 		var ui = board.GetComponentInParent<GameUIController>();
+		var result = ui.endCutinEffect.resultEffect.centerTextEffect.centerTextSprite.spriteName;
+		if (!string.IsNullOrEmpty(result)) s.AppendLine("  " + result);
 		if (ui.CaissaRemainObject.activeInHierarchy && !string.IsNullOrEmpty(ui.CaissaRemainSprite.spriteName))
 			s.AppendLine("  caissa " + (ui.CaissaRemainSprite.gameObject.activeSelf ? ui.CaissaRemainSprite.spriteName : string.Concat(ui.CaissaNum2.GetComponentsInChildren<UISprite>().Select(d => d.spriteName))));
 		return s.ToString();

@@ -211,6 +211,7 @@ namespace GameServer
 			var line = "move " + move + " " + Server.F(left);
 			g.Seats[1 - seat.Side].Send(line);
 			foreach (var x in g.Watchers) x.Send(line);
+			if (g.Inc > 0) g.Broadcast("user_add_time w " + (seat.Side == 0 ? g.Inc : 0) + " b " + (seat.Side == 1 ? g.Inc : 0));
 			g.Broadcast(UserTime(g));
 			var end = g.Rules.End();
 			if (end != null) End(g, end.Split(' ')[0], end.Split(' ')[1]);

@@ -100,9 +100,7 @@ namespace UnityEngine
 		public bool isPlaying { get { return until > Time.time; } }
 		public void Play() { until = clip == null ? -1 : loop ? float.MaxValue : Time.time + clip.length; }
 		public void Stop() { until = -1; }
-		// The sound plays nowhere; the host can read the last one.
-		public AudioClip lastOneShot { get; private set; }
-		public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
+		public void PlayOneShot(AudioClip clip) { }
 	}
 
 	public class AnimationEvent

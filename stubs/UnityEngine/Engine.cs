@@ -266,10 +266,16 @@ namespace UnityEngine
 				Type t = f.FieldType;
 				if (f.GetValue(o) != null) continue;
 				if (t == typeof(string)) f.SetValue(o, "");
-				else if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
-				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(t));
+				else if (ElementType(t) is Type e) { if (Element(e)) f.SetValue(o, t.IsArray ? Array.CreateInstance(e, 0) : Activator.CreateInstance(t)); }
 				else if (depth < 7 && Plain(t)) { object v = Activator.CreateInstance(t); Defaults(v, depth + 1); f.SetValue(o, v); }
 			}
+		}
+		static Type ElementType(Type t) { return t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null; }
+		// The element types Unity serializes in an array or List<> (delegates stand for persistent listeners).
+		static bool Element(Type t)
+		{
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)
+				|| t.IsDefined(typeof(SerializableAttribute), false) && !(t.Namespace ?? "").StartsWith("System");
 		}
 		static bool Plain(Type t)
 		{
@@ -346,13 +352,14 @@ namespace UnityEngine
 			if (v == null || v is string || v.GetType().IsValueType) return v;
 			if (v is Object o) return map.TryGetValue(o, out Object m) ? m : o;
 			if (v is Delegate d) return d.Target is Object target && map.TryGetValue(target, out Object nt) ? Delegate.CreateDelegate(d.GetType(), nt, d.Method) : d;
+			Type t = v.GetType();
+			if (ElementType(t) is Type e && !Element(e)) { ok = false; return null; }
 			if (v is Array a)
 			{
 				Array n = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
 				for (int i = 0; i < a.Length; i++) n.SetValue(Copy(a.GetValue(i), map, depth, out _), i);
 				return n;
 			}
-			Type t = v.GetType();
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 			{
 				var n = (IList)Activator.CreateInstance(t);
@@ -383,6 +390,7 @@ namespace UnityEngine
 			sceneId = -1;
 			sceneName = "";
 			pendingLoad = null;
+			EngineHost.Opened.Clear();
 			Time.Reset();
 			Input.Reset();
 			GUI.Reset();

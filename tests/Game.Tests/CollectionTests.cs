@@ -39,7 +39,7 @@ public class CollectionTests : IDisposable {
 		Commands.Run("tap Cell(Clone)");
 		EngineHost.RunFor(0.3f);
 		Assert.False(panel.IsHidden());
-		Assert.Contains("CollectionPanel/Title: Fork", Commands.Run("show"));
+		Assert.Contains("CollectionPanel/Title: Fork", Commands.Show());
 		Assert.Equal(11, panel.paging.page);
 		Assert.Equal("white Knight", At(board, "f7"));
 
