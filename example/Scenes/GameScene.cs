@@ -120,6 +120,8 @@ public static partial class Scenes
 			controller.gameModeSwitcher = switcher;
 			controller.gameObject.SetActive(false);
 		}
+		BuildOnlineParts(ui, switcher.networkGameController);
+		ShareParts(ui, switcher);
 	}
 
 	static UserData GameUser(GameObject parent, string name, PieceCountData captured)
@@ -159,6 +161,7 @@ public static partial class Scenes
 		for (int i = 0; i < effects.childCount; i++)
 			s.AppendLine("  effect " + effects.GetChild(i).name.Replace("(Clone)", "") + " " + board.coordinate(effects.GetChild(i).localPosition));
 		var ui = board.GetComponentInParent<GameUIController>();
+		if (ui == null) return s.ToString();
 		var result = ui.endCutinEffect.resultEffect.centerTextEffect.centerTextSprite.spriteName;
 		if (!string.IsNullOrEmpty(result)) s.AppendLine("  " + result);
 		if (ui.CaissaRemainObject.activeInHierarchy && !string.IsNullOrEmpty(ui.CaissaRemainSprite.spriteName))

@@ -93,7 +93,7 @@ public class OnlineMatchTests : IDisposable
 	}
 
 	[Fact]
-	public void AGameOnTheGameScreenAgainstAClient()
+	public void BlitzOnTheGameScreenAgainstAClientToMate_ThenTheDailyLimit()
 	{
 		var (b, bs) = SignUp("bob");
 		var (alice, _) = SignUp("alice");

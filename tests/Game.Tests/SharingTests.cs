@@ -1,49 +1,28 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class SharingTests
 {
-	readonly ITestOutputHelper o;
-	public SharingTests(ITestOutputHelper o) { this.o = o; }
-
 	[Fact]
-	public void ScratchAdverse()
+	public void MailOfAFinishedGameHoldsItsLinkHeaderAndMoves()
 	{
 		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory().FullName);
-		var err = new StringWriter(); var old = Console.Error; Console.SetError(err);
-		try {
-			EngineHost.Reset();
-			Scenes.Start();
-			EngineHost.RunFor(1);
-			var ad = Adverse.Instance;
-			var bgm = GameBGM.GetComponent();
-			string log = "";
-			ad.Practice(); ad.ShopShow(); ad.GameEnd(); ad.Revenue("premium.month", 360);
-			bgm.PlayMusic("GameA");
-			ad.ShowVideoForHeavyUser(() => log += "heavy ok;", () => log += "heavy ng;");
-			EngineHost.RunFor(0.5f);
-			log += "music " + (bgm.PlayIndex < 0 ? "none" : bgm.entries[bgm.PlayIndex].name) + " playing " + bgm.IsPlaying() + ";";
-			bgm.PlayMusic("Shop");
-			ad.ShowOfferWall(() => log += "wall ok;", () => log += "wall ng;");
-			EngineHost.RunFor(0.5f);
-			bgm.PlayMusic("GameA");
-			ad.ShowAdColonyVideo(() => log += "adcolony ok;", () => log += "adcolony ng;");
-			EngineHost.RunFor(0.5f);
-			log += "music " + bgm.entries[bgm.PlayIndex].name + ";";
-			ad.ShowDirectVideoForLightUser(() => log += "light ok;", () => log += "light ng;");
-			EngineHost.RunFor(0.5f);
-			log += "alerts " + Alert.shown.Count + ";";
-			var admob = AndroidAdMobController.instance;
-			admob.Init("unit");
-			admob.addEventListener("on_interstitial_ad_closed", () => log += "interstitial closed;");
-			log += "banner " + (admob.CreateAdBanner(TextAnchor.LowerCenter, GADBannerSize.BANNER) != null) + ";";
-			admob.StartInterstitialAd();
-			EngineHost.RunFor(0.2f);
-			o.WriteLine(log);
-		} finally { Console.SetError(old); }
-		o.WriteLine(err.ToString());
+		EngineHost.Reset();
+		Scenes.Start();
+		Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentSceneId == 3));
+		Assert.Equal("", Commands.Run("go game Mode=3"));
+		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<TestGameController>() != null));
+		EngineHost.RunFor(1);
+		foreach (var move in new[] { "f2f3", "e7e5", "g2g4", "d8h4" }) {
+			Commands.Run("move " + move);
+			EngineHost.RunFor(0.3f);
+		}
+		EngineHost.Opened.Clear();
+		UnityEngine.Object.FindObjectOfType<TestGameController>().ClickMail();
+		Assert.Equal("mailto:?subject=CHESS%20IXVORIO&body=" + Uri.EscapeDataString("; http://127.0.0.1:18080/m?game_id=\n\n[Site \"CHESS IXVORIO\"]\n"
+			+ "[Date \"\"]\n[White \"\"]\n[Black \"\"]\n[Result \"0-1\"]\n\n 1. f3 e5  2. g4 Qh4# 0-1 \n\n"), EngineHost.Opened.Single());
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity): signs in the local user of this machine and answers every call through its callback at once.
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): signs in the local user of this machine and answers every call through its callback at once; a share goes to EngineHost.Opened.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -66,6 +66,7 @@ namespace Facebook.Unity {
 		}
 
 		public static void ShareLink(Uri contentURL, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null) {
+			UnityEngine.EngineHost.Opened.Add("facebook share " + contentURL + " \"" + contentDescription + "\"" + (photoURL == null ? "" : " photo " + photoURL));
 			Answer(callback, new Dictionary<string, string> { { "postId", UserId + "_" + DateTime.Now.Ticks } });
 		}
 
