@@ -1,4 +1,4 @@
-// The text and link of a game to share: kept for Twitter and handed to FacebookButton.
+// The text and link of a game to share: kept for Twitter, handed to FacebookButton (with a screenshot) and MailButton.
 using System.Collections.Generic;
 
 namespace WebServerEnvironment
@@ -13,7 +13,9 @@ namespace WebServerEnvironment
 			var info = new Dictionary<string, string> { { "game_id", game_id } };
 			message = white.name + " vs " + black.name;
 			url = Page.SharedLink(info);
-			FacebookButton.SetMessageWithDefaultURL(message, info);
+			FacebookButton.SetMessageWithDefaultURL(message, info, true);
+			MailButton.msg = message;
+			MailButton.url = url;
 		}
 	}
 }
