@@ -146,7 +146,8 @@ public static partial class Scenes
 	static string ShowBoard()
 	{
 		var board = UnityEngine.Object.FindObjectOfType<Board>();
-		if (board == null) return "";
+		var ui = board == null ? null : board.GetComponentInParent<GameUIController>();
+		if (ui == null) return "";
 		var s = new StringBuilder();
 		for (int y = 7; y >= 0; y--) {
 			s.Append("  " + (y + 1));
@@ -160,8 +161,6 @@ public static partial class Scenes
 		var effects = board.boardEffect.transform;
 		for (int i = 0; i < effects.childCount; i++)
 			s.AppendLine("  effect " + effects.GetChild(i).name.Replace("(Clone)", "") + " " + board.coordinate(effects.GetChild(i).localPosition));
-		var ui = board.GetComponentInParent<GameUIController>();
-		if (ui == null) return s.ToString();
 		var result = ui.endCutinEffect.resultEffect.centerTextEffect.centerTextSprite.spriteName;
 		if (!string.IsNullOrEmpty(result)) s.AppendLine("  " + result);
 		if (ui.CaissaRemainObject.activeInHierarchy && !string.IsNullOrEmpty(ui.CaissaRemainSprite.spriteName))

@@ -45,6 +45,8 @@ public static partial class Scenes
 		var go = Fx.Child(ui.gameObject, "Watch");
 		ui.watchUIs = new[] { go };
 		ui.gameUIs = new[] { ui.CaissaButton.gameObject };
+		// The position (with the board's numbers) comes before game_start shows GameContainer.
+		Fx.Set(ui.board, "numberParent", Fx.Child(ui.gameObject, "Numbers"));
 		GameButton(go, "Flip", watch, "ClickInverse");
 		GameButton(go, "Notation", watch, "ClickNotation");
 		GameButton(go, "NextGame", watch, "GoNext");
