@@ -121,14 +121,15 @@ public static partial class Scenes
 			controller.gameObject.SetActive(false);
 		}
 		BuildOnlineParts(ui, switcher.networkGameController);
+		BuildWatchParts(ui, switcher.watchGameController);
 		ShareParts(ui, switcher);
 	}
 
 	static UserData GameUser(GameObject parent, string name, PieceCountData captured)
 	{
-		return Fx.Set(Fx.Add<UserData>(parent, name), "pieceCountData", captured,
-			"NameLabels", new[] { Fx.Add<UILabel>(parent.transform.Find(name).gameObject, "Name") },
-			"TimeLabels", new[] { Fx.Add<UILabel>(parent.transform.Find(name).gameObject, "Time") });
+		var user = Fx.Add<UserData>(parent, name);
+		return Fx.Set(user, "pieceCountData", captured, "NameLabels", new[] { Fx.Add<UILabel>(user.gameObject, "Name") },
+			"TimeLabels", new[] { Fx.Add<UILabel>(user.gameObject, "Time") });
 	}
 
 	static string MoveOnBoard(string arg)

@@ -263,6 +263,7 @@ namespace GameServer
 				"game_state " + (g.Result == null ? "live" : "end"), "position startpos moves " + string.Join(" ", g.Moves),
 				"times " + Server.F(g.Initial) + " " + Server.F(g.Initial) + string.Concat(g.Times.Select(t => " " + Server.F(t))),
 				UserTime(g), "game_start" }).ToList();
+			if (g.Moves.Count == 0) lines.RemoveAll(l => l.StartsWith("times")); // the watcher takes times only after a move
 			if (g.Result != null) lines.Add("game_end " + g.Result + " " + g.Reason);
 			lines.ForEach(c.Send);
 			g.Watchers.Add(c);

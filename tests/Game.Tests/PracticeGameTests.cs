@@ -1,0 +1,47 @@
+// Job (issue 9): a practice game against the built-in engine, through the example's scene builders.
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class PracticeGameTests
+{
+	[Fact]
+	public void TheUserMovesByTaps_TheBotReplies_AndResigningShowsTheResult()
+	{
+		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory().FullName);
+		EngineHost.Reset();
+		Scenes.Start();
+		EngineHost.RunFor(0.5f);
+		Commands.Run("go game Mode=1 Level=2");
+		EngineHost.RunFor(4);
+		var show = Commands.Show();
+		Assert.Contains("Front/Name: Human", show);
+		Assert.Contains("Back/Name: Easy", show);
+
+		var board = UnityEngine.Object.FindObjectOfType<Board>();
+		bool white = board.isFrontWhite;
+		Func<string, Chess.Piece.Type> at = square => board.piece(new Chess.Coordinate(square)).type;
+		Func<string> last = () => Regex.Match(Commands.Show(), @"effect LastHand (\w\d)").Groups[1].Value;
+		if (!white) Assert.True(EngineHost.RunUntil(() => last() != ""));
+		string from = white ? "e2" : "e7", to = white ? "e4" : "e5";
+
+		Commands.Run("move " + from + (white ? "e5" : "e4"));
+		EngineHost.RunFor(0.5f);
+		Assert.Equal(Chess.Piece.Type.Pawn, at(from));
+		Commands.Run("move " + from + to);
+		EngineHost.RunFor(0.2f);
+		Assert.Equal(Chess.Piece.Type.Blank, at(from));
+		Assert.Equal(Chess.Piece.Type.Pawn, at(to));
+		// The bot's reply: another last move, or a capture on the user's square.
+		Assert.True(EngineHost.RunUntil(() => last() != to || board.piece(new Chess.Coordinate(to)).white != white));
+
+		Commands.Run("tap Resign");
+		Commands.Run("alert 0");
+		Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("PlayAgain [button]")));
+		show = Commands.Show();
+		Assert.Contains("Reason/Label: Resign", show);
+		Assert.Contains("result_lose", show);
+	}
+}
