@@ -35,14 +35,9 @@ public class FriendsTests
 	[Fact]
 	public void RequestAcceptedOnTheFriendsScreen_ChallengeRejectedThenAcceptedInTheTelopStartsAFriendGameForBoth()
 	{
-		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory().FullName);
 		var server = GameServer.Server.Start();
 		try {
-			EngineHost.Reset();
-			Scenes.Start();
-			Assert.True(Shown("unity:simple_signin"));
-			Commands.Run("url " + Regex.Match(Commands.Show(), @"unity:simple_signin\S+").Value + "alice");
-			Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentSceneId == 1));
+			NewUser.SignUp("alice");
 			string a = LoginInfo.Instance.id;
 
 			// bob signs up, joins the notice server and asks alice to be friends.

@@ -56,14 +56,9 @@ public class LiveTests
 	[Fact]
 	public void TheLiveListOpensARunningGame_TheWatcherSeesMovesClocksAudienceAndComments_PagesBack_AndTheEnd()
 	{
-		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory().FullName);
 		var server = GameServer.Server.Start();
 		try {
-			EngineHost.Reset();
-			Scenes.Start();
-			Assert.True(Shown("unity:simple_signin"));
-			Commands.Run("url " + Regex.Match(Commands.Show(), @"unity:simple_signin\S+").Value + "carol");
-			Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentSceneId == 1));
+			NewUser.SignUp("carol");
 
 			var players = new[] { new Player("alice"), new Player("bob") };
 			Assert.True(EngineHost.RunUntil(() => players.All(p => p.log.Any(l => l.EndsWith(" game_start")))));

@@ -9,12 +9,7 @@ public class SettingsTests : IDisposable {
 	readonly GameServer.Server server = GameServer.Server.Start();
 
 	public SettingsTests() {
-		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory("settings").FullName);
-		EngineHost.Reset();
-		Scenes.Start();
-		Until(() => WebViewObject.Current?.Text?.Contains("simple_signin") == true);
-		Commands.Run("url " + Regex.Match(WebViewObject.Current.Text, "unity:simple_signin[^\"]*").Value + "Alice");
-		Until(() => EngineHost.CurrentSceneId == 1);
+		NewUser.SignUp("Alice");
 	}
 
 	public void Dispose() {

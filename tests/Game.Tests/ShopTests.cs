@@ -27,17 +27,12 @@ public class ShopTests
 	[Fact]
 	public void AgeQuestionInJapan_ListFromServerAndStore_PurchasesEndUnpaid()
 	{
-		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory().FullName);
 		var server = GameServer.Server.Start();
 		string offerWall = null;
 		Action<TJPlacement> shown = p => offerWall = p.GetName();
 		TJPlacement.OnContentShow += shown;
 		try {
-			EngineHost.Reset();
-			Scenes.Start();
-			Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("unity:simple_signin")));
-			Commands.Run("url " + Regex.Match(Commands.Show(), @"unity:simple_signin\S+").Value + "dave");
-			Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentSceneId == 1));
+			NewUser.SignUp("dave");
 
 			// Japan: the age question first; under 16 without the guardian's consent goes back.
 			Commands.Run("send SystemDataPlugin SetCountryCode JP");
