@@ -22,7 +22,7 @@ public class SharingTests
 		}
 		EngineHost.Opened.Clear();
 		UnityEngine.Object.FindObjectOfType<TestGameController>().ClickMail();
-		Assert.Equal("mailto:?subject=CHESS%20IXVORIO&body=" + Uri.EscapeDataString("; http://127.0.0.1:18080/m?game_id=\n\n[Site \"CHESS IXVORIO\"]\n"
+		Assert.Equal("mailto:?subject=CHESS%20IXVORIO&body=" + Uri.EscapeDataString("; " + WebServerEnvironment.Host.MakeSecurePath("m") + "?game_id=\n\n[Site \"CHESS IXVORIO\"]\n"
 			+ "[Date \"\"]\n[White \"\"]\n[Black \"\"]\n[Result \"0-1\"]\n\n 1. f3 e5  2. g4 Qh4# 0-1 \n\n"), EngineHost.Opened.Single());
 	}
 }
