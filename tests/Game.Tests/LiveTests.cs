@@ -11,46 +11,6 @@ using Xunit;
 
 public class LiveTests
 {
-	class Player : GameTCPIPDelegate
-	{
-		public readonly List<string> log = new List<string>();
-		readonly ChessGameTCPIP tcpip;
-		readonly string session;
-		public readonly string id;
-
-		public Player(string name)
-		{
-			var www = API.SignUp(Host.MakeSecurePath("users/simple_create.json"), name, "device-" + name, "pw");
-			Assert.True(EngineHost.RunUntil(() => www.isDone));
-			var json = new VelteVia.JSONObject(www.text);
-			id = json["id"].str;
-			session = WWW.UnEscapeURL(json["query"].str).Substring("session_id=".Length);
-			var go = new GameObject(name);
-			UnityEngine.Object.DontDestroyOnLoad(go);
-			tcpip = go.AddComponent<ChessGameTCPIP>();
-			tcpip.Delegate = this;
-			tcpip.Initialize("127.0.0.1", (int)new VelteVia.JSONObject(((TextAsset)Resources.Load("current_environment")).text)["tcpip_port"].n);
-			tcpip.StartProcess();
-		}
-
-		// The game's own RSA sign-in token (WebServerEnvironment.App is internal).
-		static string Encrypt(string s) { return (string)typeof(LoginInfo).Assembly.GetType("WebServerEnvironment.App").GetMethod("Encrypt", new[] { typeof(string) }).Invoke(null, new object[] { s }); }
-
-		public void DidReceiveLine(string line)
-		{
-			log.Add(line);
-			if (line.StartsWith("nonce ")) tcpip.Send("register " + Encrypt(line.Substring(6) + session) + " ch_t600:0 connect 1", false);
-		}
-		public void DidConnect() { }
-		public void WillReconnect() { }
-		public void DidReconnect() { }
-		public void StartConnect() { }
-		public void DidDisconnect() { }
-		public void DidFailFirstConnect() { }
-
-		public void Move(string move) { tcpip.Send("move " + move + " 0"); }
-	}
-
 	static bool Shown(string text) { return EngineHost.RunUntil(() => Commands.Show().Contains(text)); }
 
 	[Fact]
@@ -60,7 +20,7 @@ public class LiveTests
 		try {
 			NewUser.SignUp("carol");
 
-			var players = new[] { new Player("alice"), new Player("bob") };
+			var players = new[] { GameClient.SignUp("alice", "ch_t600:0"), GameClient.SignUp("bob", "ch_t600:0") };
 			Assert.True(EngineHost.RunUntil(() => players.All(p => p.log.Any(l => l.EndsWith(" game_start")))));
 			var white = players.First(p => p.log.Any(l => l.Contains("user_id w " + p.id + " ")));
 			var black = players.First(p => p != white);

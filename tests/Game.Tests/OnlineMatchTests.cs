@@ -23,44 +23,6 @@ public class OnlineMatchTests : IDisposable
 
 	public void Dispose() { server.Stop(); }
 
-	// The game's own RSA sign-in token (WebServerEnvironment.App is internal).
-	static string Encrypt(string s) { return (string)typeof(LoginInfo).Assembly.GetType("WebServerEnvironment.App").GetMethod("Encrypt", new[] { typeof(string) }).Invoke(null, new object[] { s }); }
-
-	class Client : GameTCPIPDelegate
-	{
-		public readonly List<string> log = new List<string>();
-		public readonly ChessGameTCPIP tcpip;
-		readonly string id, session, mode;
-
-		public Client(string id, string session, string mode)
-		{
-			this.id = id;
-			this.session = session;
-			this.mode = mode;
-			var go = new GameObject("client " + id);
-			UnityEngine.Object.DontDestroyOnLoad(go);
-			tcpip = go.AddComponent<ChessGameTCPIP>();
-			tcpip.Delegate = this;
-			tcpip.Initialize("127.0.0.1", (int)new JSONObject(((TextAsset)Resources.Load("current_environment")).text)["tcpip_port"].n);
-			tcpip.StartProcess();
-		}
-
-		public void DidReceiveLine(string line)
-		{
-			log.Add(line);
-			if (line.StartsWith("nonce ")) tcpip.Send("register " + Encrypt(line.Substring(6) + session) + " " + mode + " connect 1", false);
-		}
-		public void DidConnect() { }
-		public void WillReconnect() { }
-		public void DidReconnect() { }
-		public void StartConnect() { }
-		public void DidDisconnect() { }
-		public void DidFailFirstConnect() { }
-
-		public bool Got(string text) { return EngineHost.RunUntil(() => log.Any(l => l.Contains(text))); }
-		public bool White() { return log.First(l => l.Contains(" user_id ")).Split(' ')[3] == id; }
-	}
-
 	static bool Shown(string text) { return EngineHost.RunUntil(() => Commands.Show().Contains(text)); }
 
 	// The sign-up page's link, run by the navigator; the new session answers users/config.
@@ -82,7 +44,7 @@ public class OnlineMatchTests : IDisposable
 	{
 		var (b, bs) = SignUp("bob");
 		var (c, cs) = SignUp("carol");
-		Client bob = new Client(b, bs, "ch_t600:0"), carol = new Client(c, cs, "ch_t600:0");
+		GameClient bob = new GameClient(b, bs, "ch_t600:0"), carol = new GameClient(c, cs, "ch_t600:0");
 		Assert.True(bob.Got(" game_start") && carol.Got(" game_start"));
 		var (white, black) = bob.White() ? (bob, carol) : (carol, bob);
 		Assert.False(black.White());
@@ -105,7 +67,7 @@ public class OnlineMatchTests : IDisposable
 		Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentSceneId == 1));
 
 		Commands.Run("send SceneManager iOSQuickActions 3");
-		var bob = new Client(b, bs, "ch_f180:2");
+		var bob = new GameClient(b, bs, "ch_f180:2");
 		Assert.True(bob.Got(" game_start"));
 		Assert.True(Shown("Front/Name: alice") && Shown("Back/Name: bob") && Shown("Back/Rating: 1500") && Shown("Time: 03:00") && Shown("Number(Clone)/Label: a"));
 		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<GameUIController>().BackSideUserData.avatar != null));
