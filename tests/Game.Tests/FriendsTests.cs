@@ -61,6 +61,8 @@ public class FriendsTests
 			Commands.Run("tap Requests");
 			Commands.Run("tap AcceptButton");
 			Assert.True(Shown("FriendList/User(Clone)/Name: bob"));
+			// The request notice hides itself after 2 s; challenging first would leave the answer in the hidden strip.
+			Assert.True(EngineHost.RunUntil(() => !Commands.Show().Contains("sent you a friend request")));
 			Commands.Run("tap ChallengingButton");
 			Commands.Run("tap Blitz");
 			Assert.True(EngineHost.RunUntil(() => lines.Last("challenge") != null));
