@@ -28,6 +28,7 @@ public static class Commands
 			case "gui": EngineHost.PressGUI(arg); return "";
 			case "send": return Send(arg);
 			case "alert": Alert.shown[Alert.shown.Count - 1].Press(int.Parse(arg)); return "";
+			case "nth": return Tap(Active().Where(g => g.name == arg.Split(' ', 2)[1]).ElementAt(int.Parse(arg.Split(' ')[0])));
 			}
 			if (Extra.TryGetValue(words[0], out var command)) return command(arg);
 			return "unknown command: " + words[0] + "\n";
@@ -82,21 +83,24 @@ public static class Commands
 		var info = new Hashtable();
 		foreach (var pair in words.Skip(1)) {
 			var kv = pair.Split('=', 2);
-			info[kv[0]] = int.TryParse(kv[1], out var n) ? n : kv[1];
+			// The enums (mode, level) as numbers; every other value as the string that the code's callers pass.
+			info[kv[0]] = kv[0] == GameModeSwitcher.SceneInfoModeKey || kv[0] == PracticeGameController.SceneInfoLevelKey ? int.Parse(kv[1]) : kv[1];
 		}
 		SceneManager.Instance.LoadNewScene(Scenes.Ids[words[0]], info);
 		return "";
 	}
 
-	// type NAME TEXT: the text goes into the input of that object.
+	// type NAME TEXT: the text goes into the input of that object, then Enter submits it.
 	static string Type(string arg)
 	{
 		var words = arg.Split(' ', 2);
 		var target = Find(words[0]);
 		var text = words.Length > 1 ? words[1] : "";
 		var input = target.GetComponent<UIInput>();
-		if (input != null) input.value = text;
-		else target.GetComponent<UnityEngine.UI.InputField>().text = text;
+		if (input != null) {
+			input.value = text;
+			input.Submit();
+		} else target.GetComponent<UnityEngine.UI.InputField>().text = text;
 		return "";
 	}
 

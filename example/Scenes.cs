@@ -34,6 +34,7 @@ public static partial class Scenes
 		Register(16, "comment_test", BuildCommentTest);
 		Register(17, "openingpopup_test", BuildOpeningPopupTest);
 		Register(10, "collection", BuildCollection);
+		FriendSearchCommand();
 	}
 
 	// Registers every scene and loads the launch scene.

@@ -1,4 +1,4 @@
-// The bundle version of this build (written by the build in the original project).
+// The bundle version of this build.
 public static class CurrentBundleVersion
 {
 	public const string version = "1.0.0";

@@ -71,7 +71,6 @@ public static partial class Scenes
 
 	static void BuildFriends()
 	{
-		FriendSearchCommand();
 		var root = new GameObject("Friends");
 		var fc = root.AddComponent<FriendController>();
 		Ugui.Btn(root, "Back", fc.Back);

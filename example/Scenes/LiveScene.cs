@@ -1,6 +1,6 @@
 // Scene 8 (live): LiveController with its paging, refresh button, player count and LiveCell prefab; and the watch parts of
 // scene 2 (BuildWatchParts, from BuildGame): WatchGameController's paging, notation list, flip, next-game, audience and
-// comment popup. `nth N NAME` taps the N-th (from 0) object of that name; `show` adds each row's button and ribbons and the page.
+// comment popup; `show` adds each row's button and ribbons and the page.
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -18,7 +18,6 @@ public static partial class Scenes
 
 	static void BuildLive()
 	{
-		Commands.Extra["nth"] = arg => Commands.Tap(Commands.Active().Where(g => g.name == arg.Split(' ', 2)[1]).ElementAt(int.Parse(arg.Split(' ')[0])));
 		if (!Commands.Shows.Contains(ShowLive)) Commands.Shows.Add(ShowLive);
 
 		var live = Fx.Add<LiveController>(Fx.Root(), "Live");

@@ -1,5 +1,5 @@
-// Scene 5 (settings): SettingController with its switches (tag = config key), a number field, the board design tab,
-// the account fields and its buttons (named after the controller's methods), wired as the scene file wires them.
+// Scene 5 (settings): SettingController with its switches (tag = config key), a number field (its Enter sends the config),
+// the board design tab, the account fields and its buttons (named after the controller's methods), wired as the scene file wires them.
 using System.Reflection;
 using UnityEngine;
 
@@ -21,8 +21,10 @@ public static partial class Scenes
 			highlights[i].AddComponent<UILabel>().text = "selected";
 		}
 		SettingsSet(board, "tabs", tabs, "highlights", highlights);
+		var ratingRange = SettingsChild(root, "rating_range").AddComponent<UIInput>();
+		ratingRange.onSubmit.Add(new EventDelegate(controller, "UpdateConfig"));
 		SettingsSet(controller, "BGMSwitch", buttons[0], "SESwitch", buttons[1], "SwitchButtons", buttons,
-			"Inputs", new[] { SettingsChild(root, "rating_range").AddComponent<UIInput>() }, "inputTags", new[] { "rating_range" },
+			"Inputs", new[] { ratingRange }, "inputTags", new[] { "rating_range" },
 			"EmailInput", SettingsChild(root, "Email").AddComponent<UIInput>(),
 			"PasswordInput", SettingsChild(root, "Password").AddComponent<UIInput>(),
 			"ConfirmPasswordInput", SettingsChild(root, "ConfirmPassword").AddComponent<UIInput>(), "BaordSpriteTabs", board);

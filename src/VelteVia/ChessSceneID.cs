@@ -3,24 +3,12 @@ namespace VelteVia
 {
 	public static class ChessSceneID
 	{
-		public const int Launch = 0;
 		public const int Opening = 1;
 		public const int Game = 2;
 		public const int SignUp = 3;
 		public const int MyPage = 4;
-		public const int Setting = 5;
 		public const int Shop = 6;
-		public const int Friend = 7;
-		public const int Live = 8;
 		public const int WebPage = 9;
-		public const int Collection = 10;
-		public const int BoardEffectTest = 11;
-		public const int CaissaEffectTest = 12;
-		public const int CommentTest = 13;
-		public const int CutinTest = 14;
-		public const int DrawOfferEffectTest = 15;
-		public const int OpeningSmallPopupTest = 16;
-		public const int ResultTest = 17;
 
 		public static int OpeningSceneID(SceneManager sceneManager) { return Opening; }
 		public static int GameSceneID(SceneManager sceneManager) { return Game; }

@@ -67,6 +67,7 @@ public class UIButton : MonoBehaviour
 public class UIInput : MonoBehaviour
 {
 	public UILabel label;
+	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	[SerializeField] string mValue = "";
 
 	public string value {
@@ -78,6 +79,9 @@ public class UIInput : MonoBehaviour
 	}
 
 	public string text { get { return value; } set { this.value = value; } }
+
+	// The user's Enter: the submit delegates run.
+	public void Submit() { EventDelegate.Execute(onSubmit); }
 }
 
 public class UIDragDropItem : MonoBehaviour {}

@@ -12,8 +12,6 @@ namespace UnityEngine
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static string temporaryCachePath { get { return Directory.CreateDirectory(Path.Combine(PlayerPrefs.Folder, "cache")).FullName; } }
-		public static int loadedLevel { get { return Engine.sceneId; } }
-		public static string loadedLevelName { get { return Engine.sceneName; } }
 		public static void LoadLevel(int index) { Engine.LoadLevel(index, false); }
 		public static void LoadLevel(string name) { Engine.LoadLevel(Id(name), false); }
 		public static AsyncOperation LoadLevelAsync(int index) { return Engine.LoadLevel(index, true); }
@@ -119,9 +117,7 @@ namespace UnityEngine
 			object v = this;
 			switch (cls + "." + methodName)
 			{
-				case "java.util.Locale.getCountry": v = r.TwoLetterISORegionName; break;
 				case "java.util.Locale.getISO3Country": v = r.ThreeLetterISORegionName; break;
-				case "java.util.Locale.getLanguage": v = c.TwoLetterISOLanguageName; break;
 				case "java.util.Locale.getISO3Language": v = c.ThreeLetterISOLanguageName; break;
 				case "android.content.Intent.setPackage": package = (string)args[0]; break;
 				case "android.content.Intent.setType": type = (string)args[0]; break;

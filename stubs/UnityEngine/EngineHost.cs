@@ -58,11 +58,5 @@ namespace UnityEngine
 		public static void RunOnMainThread(Action action) { Engine.mainQueue.Enqueue(action); }
 		// Every URL given to Application.OpenURL and every Android share intent started, in order (the host reads and clears it).
 		public static readonly List<string> Opened = new List<string>();
-		// The app goes to the background (true) or comes back (false): OnApplicationPause and OnApplicationFocus.
-		public static void Pause(bool paused)
-		{
-			Engine.SendAll("OnApplicationPause", paused);
-			Engine.SendAll("OnApplicationFocus", !paused);
-		}
 	}
 }

@@ -65,7 +65,6 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine) { Engine.coroutines.RemoveAll(c => c.owner == this && c.root == routine && c.Stop()); }
 		public void StopCoroutine(Coroutine routine) { Engine.coroutines.RemoveAll(c => c == routine && c.Stop()); }
 		public void StopCoroutine(string methodName) { Engine.coroutines.RemoveAll(c => c.owner == this && c.method == methodName && c.Stop()); }
-		public void StopAllCoroutines() { Engine.coroutines.RemoveAll(c => c.owner == this && c.Stop()); }
 
 		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = -1 }); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = repeatRate }); }

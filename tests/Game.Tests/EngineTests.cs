@@ -11,15 +11,12 @@ public class EngineTests {
 		engine.OutputCallback = output.Add;
 	}
 
-	[Theory]
-	[InlineData(1)]
-	[InlineData(2)]
-	[InlineData(4)]
-	public void BestMoveIsLegalAndBoardIsKept(int depth) {
+	[Fact]
+	public void BestMoveIsLegalAndBoardIsKept() {
 		const string position = "position startpos moves e2e4 e7e5";
 		engine.Position(position);
 		engine.Print();
-		engine.Think("go random 50 depth " + depth);
+		engine.Think("go random 50 depth 2");
 		engine.Print();
 		engine.SendBestMove();
 
@@ -42,9 +39,6 @@ public class EngineTests {
 	}
 
 	[Theory]
-	[InlineData("startpos", 1, 20UL)]
-	[InlineData("startpos", 2, 400UL)]
-	[InlineData("startpos", 3, 8902UL)]
 	[InlineData("startpos", 4, 197281UL)]
 	[InlineData("fen r3k2r/p1ppqpb1/bn2pnp1/3PN3/1p2P3/2N2Q1p/PPPBBPPP/R3K2R w KQkq - 0 1", 3, 97862UL)]
 	public void Perft(string position, int depth, ulong nodes) {

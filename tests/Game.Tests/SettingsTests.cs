@@ -31,11 +31,12 @@ public class SettingsTests : IDisposable {
 	}
 
 	[Fact]
-	public void SwitchIsKeptForTheNextVisit_MismatchedPasswordIsRefused_LogoutOpensSignUp() {
+	public void SwitchAndNumberAreKeptForTheNextVisit_MismatchedPasswordIsRefused_LogoutOpensSignUp() {
 		Go("go settings", 5);
 		Until(() => Shows("show_effect/On: on"));
 		Commands.Run("tap show_effect");
 		Commands.Run("tap bgm");
+		Commands.Run("type rating_range 350");
 		Assert.False(ChessPlayerPrefs.GetShowEffect());
 		Assert.False(GameBGM.SoundOn);
 		EngineHost.RunFor(0.5f);
@@ -43,6 +44,7 @@ public class SettingsTests : IDisposable {
 		Go("go settings", 5);
 		Until(() => Shows("show_effect/Off: off"));
 		Assert.True(Shows("bgm/Off: off"));
+		Assert.True(Shows("rating_range [input] 350"));
 
 		Commands.Run("type Email alice@example.com");
 		Commands.Run("type Password secret1");

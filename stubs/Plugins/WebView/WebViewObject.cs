@@ -15,7 +15,6 @@ public class WebViewObject : MonoBehaviour {
 	public string Text { get; private set; }
 	public readonly List<string> EvaluatedJS = new List<string>();
 	public bool Visible { get; private set; }
-	public int[] Margins { get; private set; }
 
 	void Awake() {
 		instances.Add(this);
@@ -52,10 +51,6 @@ public class WebViewObject : MonoBehaviour {
 
 	public void SetVisible(bool visible) {
 		Visible = visible;
-	}
-
-	public void SetMargins(int left, int top, int right, int bottom) {
-		Margins = new[] { left, top, right, bottom };
 	}
 
 	// For the host: a link followed in the page. An http(s) link loads; any other (e.g. unity:...) goes whole to Init's callback.
