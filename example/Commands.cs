@@ -140,6 +140,23 @@ public static class Commands
 		foreach (var a in Alert.shown) s.AppendLine("  [dialog] " + a.title + ": " + a.message + " [" + string.Join(" | ", a.buttons.Select((b, i) => i + " " + b)) + "]");
 		foreach (var label in EngineHost.GUIButtons) s.AppendLine("  [gui] " + label);
 		foreach (var show in Shows) s.Append(show());
+		return s.Append(ShowOpened()).ToString();
+	}
+
+	// What the device opened since the last `show`; a mailto: link is printed as the mail it composes.
+	static string ShowOpened()
+	{
+		var s = new StringBuilder();
+		foreach (var url in EngineHost.Opened) {
+			if (!url.StartsWith("mailto:")) {
+				s.AppendLine("  [open] " + url.Replace("\n", "\n    "));
+				continue;
+			}
+			var q = url.Substring(url.IndexOf('?') + 1).Split('&').Select(kv => kv.Split('=', 2)).ToDictionary(kv => kv[0], kv => Uri.UnescapeDataString(kv[1]));
+			s.AppendLine("  [mail] " + q["subject"]);
+			foreach (var line in q["body"].TrimEnd().Split('\n')) s.AppendLine("    " + line);
+		}
+		EngineHost.Opened.Clear();
 		return s.ToString();
 	}
 }

@@ -8,6 +8,11 @@ public class ChessWebViewPlugin : WebViewPlugin {
 		SingletonMonoBehaviour<NoticeManager>.Instance.SetState( "web" );
 
 		Hashtable info = SceneManager.Instance.nowSceneInfo;
+		if( Application.loadedLevel == ChessSceneID.SignUp ) {
+			url = WebServerEnvironment.Page.Signup();
+		} else if( Application.loadedLevel == ChessSceneID.MyPage ) {
+			url = WebServerEnvironment.Page.MyPage( ( info["user_id"] ?? LoginInfo.Instance.id ).ToString() );
+		}
 		if( info != null && info.ContainsKey( "url" ) ) {
 			url = (string)info["url"];
 		}

@@ -1,5 +1,6 @@
 /*
  * On start, installs the alert URL navigator and sets root scene 1.
+ * Then opens the sign-up scene when nobody is logged in, else the opening scene.
  */
 using UnityEngine;
 using VelteVia;
@@ -8,5 +9,6 @@ public class InitData : MonoBehaviour {
 	private void Start(){
 		GeneralAlert.urlnavigator = new ChessToUnityURLNavigator();
 		SceneManager.Instance.SetRootSceneID(1);
+		Application.LoadLevel(LoginInfo.Instance.IsLogin() ? ChessSceneID.Opening : ChessSceneID.SignUp);
 	}
 }

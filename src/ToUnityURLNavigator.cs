@@ -180,6 +180,7 @@ public abstract class ToUnityURLNavigator {
 
       else if (action == UNITY_ACTION_OPEN_EXTERN_URL) {
           var url = GetQueryValue(q, required:true, key:"url");
+          Application.OpenURL(url);
       } 
 
       else if (action == UNITY_ACTION_SOUND) {

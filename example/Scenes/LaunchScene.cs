@@ -1,5 +1,5 @@
-// Scene 0 (launch): the singletons that live across scenes; then the sign-up scene when nobody is logged in,
-// else the opening scene. Scene 1 (opening): the top menu, whose code is not in the project (`go` stands in).
+// Scene 0 (launch): InitData and the singletons that live across scenes (InitData then opens the sign-up scene or
+// the opening scene). Scene 1 (opening): the top menu, whose code is not in the project (`go` stands in).
 using UnityEngine;
 using VelteVia;
 
@@ -32,7 +32,6 @@ public static partial class Scenes
 		Kept("QuickActions", typeof(QuickActions));
 		Kept("FacebookPlugin", typeof(FacebookPlugin));
 		Kept("TwitterPlugin", typeof(TwitterPlugin));
-		EngineHost.RunOnMainThread(() => Application.LoadLevel(LoginInfo.Instance.IsLogin() ? 1 : 3));
 	}
 
 	// The banner as the scene file holds it: a hidden notice (message, avatar, accept/reject or close) and the ticker text.

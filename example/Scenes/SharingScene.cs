@@ -1,15 +1,12 @@
 // Scene 2 (game), the sharing buttons: Twitter, Facebook and mail on the online game's result screen and in the watch
-// screen's SNS popup; `show` adds what the device was asked to open (a mailto: link as the mail, the Twitter share).
-using System;
+// screen's SNS popup.
 using System.Linq;
-using System.Text;
 using UnityEngine;
 
 public static partial class Scenes
 {
 	static void ShareParts(GameUIController ui, GameModeSwitcher switcher)
 	{
-		if (!Commands.Shows.Contains(ShowOpened)) Commands.Shows.Add(ShowOpened);
 		var result = ui.endCutinEffect.resultEffect;
 		var buttons = result.transform.Find("ResultButtons").gameObject;
 		Fx.Set(result, "TwitterButton", ShareTwitter(buttons), "FacebookButton", ShareFacebook(buttons),
@@ -42,22 +39,5 @@ public static partial class Scenes
 		var go = Fx.Child(parent, "FacebookButton", typeof(UIButton), typeof(FacebookButton));
 		go.GetComponent<UIButton>().onClick.Add(new EventDelegate(go.GetComponent<FacebookButton>(), "Click"));
 		return go;
-	}
-
-	// What the device opened since the last `show`; a mailto: link is printed as the mail it composes.
-	static string ShowOpened()
-	{
-		var s = new StringBuilder();
-		foreach (var url in EngineHost.Opened) {
-			if (!url.StartsWith("mailto:")) {
-				s.AppendLine("  [open] " + url.Replace("\n", "\n    "));
-				continue;
-			}
-			var q = url.Substring(url.IndexOf('?') + 1).Split('&').Select(kv => kv.Split('=', 2)).ToDictionary(kv => kv[0], kv => Uri.UnescapeDataString(kv[1]));
-			s.AppendLine("  [mail] " + q["subject"]);
-			foreach (var line in q["body"].TrimEnd().Split('\n')) s.AppendLine("    " + line);
-		}
-		EngineHost.Opened.Clear();
-		return s.ToString();
 	}
 }

@@ -92,10 +92,10 @@ namespace WebServerEnvironment
 		}
 
 		/// <summary>Returns the URL string for the "my page" page.</summary>
-		public static string MyPage() {
+		public static string MyPage(string user_id) {
 			return Host.MakeSecurePath("mypage?session_id={0}&user_id={1}", new string[] {
 				LoginInfo.Instance.session,
-				LoginInfo.Instance.id
+				user_id
 			});
 		}
 

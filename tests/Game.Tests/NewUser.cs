@@ -7,13 +7,19 @@ using Xunit;
 
 static class NewUser
 {
-	public static void SignUp(string name)
+	// The sign-up page's link, to be followed with a name after it.
+	public static string SignUpLink()
 	{
 		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory().FullName);
 		EngineHost.Reset();
 		Scenes.Start();
 		Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("unity:simple_signin")));
-		Commands.Run("url " + Regex.Match(Commands.Show(), @"unity:simple_signin\S+").Value + name);
+		return "url " + Regex.Match(Commands.Show(), @"unity:simple_signin\S+").Value;
+	}
+
+	public static void SignUp(string name)
+	{
+		Commands.Run(SignUpLink() + name);
 		Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentSceneId == 1));
 	}
 }

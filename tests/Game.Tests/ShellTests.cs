@@ -66,16 +66,4 @@ public class ShellTests {
 		Assert.Equal("s=1", LoginInfo.Instance.session);
 		Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentSceneId == 1, 5));
 	}
-
-	[Fact]
-	public void LoginIsKeptAcrossARestart() {
-		new GameObject("login").AddComponent<LoginInfo>().SaveLoginInfo("u2", "pw", "s2");
-		EngineHost.Reset();
-		new GameObject("login").AddComponent<LoginInfo>();
-		Assert.True(LoginInfo.Instance.IsLogin());
-		Assert.Equal("u2", LoginInfo.Instance.id);
-		Assert.Equal("s2", LoginInfo.Instance.session);
-		LoginInfo.Instance.DeleteLoginInfo();
-		Assert.False(LoginInfo.Instance.IsLogin());
-	}
 }

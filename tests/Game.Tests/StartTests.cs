@@ -1,28 +1,25 @@
-// Job (issue 8): start the game, sign up, and move between screens, through the example's scene builders.
+// Job (issue 8): start the game, sign up, and move between screens, through the example's scene builders;
+// (issue 20) a taken name's answer, another user's My Page and its extern, SNS and store links.
 using System;
-using System.IO;
-using System.Text.RegularExpressions;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class StartTests
 {
 	[Fact]
-	public void SignUpIsKeptAcrossARestartAndGoAndBackMoveBetweenScreens()
+	public void SignUpIsKeptAcrossARestart_ATakenNameIsAnswered_AndMyPageRunsItsLinks()
 	{
-		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory().FullName);
 		var server = GameServer.Server.Start();
 		try {
-			EngineHost.Reset();
-			Scenes.Start();
-			Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("unity:simple_signin")));
+			var link = NewUser.SignUpLink();
 			Assert.Equal(3, EngineHost.CurrentSceneId);
-			var link = Regex.Match(Commands.Show(), @"unity:simple_signin\S+").Value;
-			Commands.Run("url " + link);
+			Commands.Run(link);
 			Assert.True(EngineHost.RunUntil(() => WebViewObject.Current.EvaluatedJS.Count > 0));
 			Assert.StartsWith("window.alert('error", WebViewObject.Current.EvaluatedJS[0]);
-			Commands.Run("url " + link + "alice");
+			Commands.Run(link + "alice");
 			Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentSceneId == 1));
+			var alice = LoginInfo.Instance.id;
 
 			EngineHost.Reset();
 			Scenes.Start();
@@ -30,6 +27,22 @@ public class StartTests
 			Assert.Equal(1, EngineHost.CurrentSceneId);
 			Commands.Run("go mypage");
 			Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("alice Rating")));
+
+			link = NewUser.SignUpLink().Replace("uuid=", "uuid=2"); // another device (App keeps its uuid for the process)
+			Commands.Run(link + "alice");
+			Assert.True(EngineHost.RunUntil(() => WebViewObject.Current.EvaluatedJS.Contains("reinput_name({\"sns\":false,\"suggested_names\":[\"alice2\",\"alice3\"]})")));
+			Commands.Run(link + "bob");
+			Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentSceneId == 1));
+			Commands.Run("go mypage user_id=" + alice);
+			Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("alice Rating")));
+			var web = WebViewObject.Current;
+			Commands.Run("url unity:extern?url=http%3A%2F%2Fexample.org%2F");
+			Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("[open] http://example.org/")));
+			Commands.Run("url " + web.Text.Split('"').First(l => l.StartsWith("unity:facebook_user_info")));
+			Commands.Run("url unity:store?product_info=" + Uri.EscapeDataString("{\"product_ids\":[\"caissa.pack10\"],\"callback_url\":\"products\"}"));
+			Assert.True(EngineHost.RunUntil(() => web.EvaluatedJS.Count == 2));
+			Assert.Contains("sns_user_info_success()", web.EvaluatedJS);
+			Assert.Contains(web.EvaluatedJS, js => js.StartsWith("products([{"));
 			Commands.Run("back");
 			Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentSceneId == 1));
 		} finally {
