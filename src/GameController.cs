@@ -339,6 +339,7 @@ public abstract class GameController : ConcurrentBehaviour, BoardEventDelegate
     }
 
     public virtual void ClickResultTwitter() {
+        SingletonMonoBehaviour<TwitterPlugin>.Instance.PresentTweetView(WebServerEnvironment.TwitterFacebook.message, WebServerEnvironment.TwitterFacebook.url);
     }
 
     public virtual void ClickResultFacebook() {

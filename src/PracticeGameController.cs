@@ -143,6 +143,7 @@ public class PracticeGameController : PlayerGameController
 		UIs.endCutinEffect.resultEffect.isTwitterButtonOn = false;
 		UIs.endCutinEffect.resultEffect.isFacebookButtonOn = false;
 		UIs.endCutinEffect.resultEffect.isMailButtonOn = false;
+		UIs.endCutinEffect.resultEffect.isPlayNowButtonOn = showTop;
 
 		UIs.DisableButton(UIs.DrawButton);
 		UIs.DismissRatings();

@@ -12,13 +12,13 @@ public static partial class Scenes
 		if (!Commands.Shows.Contains(ShowOpened)) Commands.Shows.Add(ShowOpened);
 		var result = ui.endCutinEffect.resultEffect;
 		var buttons = result.transform.Find("ResultButtons").gameObject;
-		Fx.Set(result, "TwitterButton", ShareTwitter(buttons), "FacebookButton", ShareFacebook(buttons),
+		Fx.Set(result, "TwitterButton", GameButton(buttons, "TwitterButton", ui, "ClickResultTwitter").gameObject, "FacebookButton", ShareFacebook(buttons),
 			"MailButton", GameButton(buttons, "MailButton", switcher.networkGameController, "ClickMail").gameObject);
 
 		// Watching: the watch screen's SNS button opens the popup; its mail button carries MailButton.
 		var watch = switcher.watchGameController;
 		var popup = Fx.Child(ui.gameObject, "SNSPopup");
-		ShareTwitter(popup);
+		GameButton(popup, "TwitterButton", watch, "ClickResultTwitter");
 		ShareFacebook(popup);
 		Fx.Child(popup, "MailButton", typeof(MailButton));
 		GameButton(popup, "Close", watch, "ClosePopUp");
@@ -27,14 +27,6 @@ public static partial class Scenes
 		var open = GameButton(ui.gameObject, "SNS", watch, "SNSPoupClick").gameObject;
 		open.SetActive(false);
 		ui.watchUIs = ui.watchUIs.Append(open).ToArray();
-	}
-
-	// The button posts the game's text and link (kept by TwitterFacebook) through the launch scene's TwitterPlugin.
-	static GameObject ShareTwitter(GameObject parent)
-	{
-		var button = Fx.Add<UIButton>(parent, "TwitterButton");
-		button.onClick.Add(new EventDelegate(() => TwitterPlugin.Instance.PresentTweetView(WebServerEnvironment.TwitterFacebook.message, WebServerEnvironment.TwitterFacebook.url)));
-		return button.gameObject;
 	}
 
 	static GameObject ShareFacebook(GameObject parent)

@@ -459,6 +459,7 @@ namespace Chess{
 								if(cur[j] != str[j]) split[j] = true;
 							}
 						}
+						if(curType == Piece.Type.Pawn && state.isGet) split[0] = true;
 						record		+= curType != Piece.Type.Pawn ? PieceName.ToOneLetter( curType ) : string.Empty;
 						for(int j = 0; j < 2; ++j){
 							record	+= split[j] ? cur.Substring(j, 1) : string.Empty;

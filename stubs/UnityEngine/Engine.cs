@@ -382,7 +382,8 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
+			// The scene's objects go first, then those kept across scenes, as Unity unloads them.
+			foreach (GameObject go in objects.Where(g => g.transform.parent == null).OrderBy(g => g.kept).ToArray()) DestroyNow(go);
 			foreach (GameObject go in objects.ToArray()) DestroyNow(go);
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); animations.Clear(); destroyQueue.Clear(); pendingAwake.Clear();
 			while (mainQueue.TryDequeue(out _)) { }

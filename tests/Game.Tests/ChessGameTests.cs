@@ -8,14 +8,16 @@ public class ChessGameTests {
 		game.Reset("startpos moves e2e4 h7h6 e4e5 d7d5 e5d6 g8f6 f1b5 c8d7 g1f3 d7b5 e1g1 b8c6 d6c7 a7a6 c7d8q");
 
 		Assert.True(game.stateRecords[4].enpassant);
-		Assert.Contains("xd6", game.stateRecords[4].record);
+		Assert.Equal("exd6.e.p", game.stateRecords[4].record);
 		Assert.Equal(Chess.Piece.Type.Blank, game.piece(new Coordinate("d5")).type);
 		Assert.Equal("Bb5+", game.stateRecords[6].record);
 		Assert.Equal("0-0", game.stateRecords[10].record);
 		Assert.Equal(Chess.Piece.Type.Rook, game.piece(new Coordinate("f1")).type);
-		Assert.EndsWith("xd8=Q+", game.stateRecords[14].record);
+		Assert.Equal("cxd8=Q+", game.stateRecords[14].record);
 		Assert.Equal(Chess.Piece.Type.Queen, game.piece(new Coordinate("d8")).type);
 		Assert.False(game.IsEnd());
+		game.Reset("startpos moves e2e4 d7d5 e4d5");
+		Assert.Equal("exd5", game.LastState.record);
 	}
 
 	[Theory]

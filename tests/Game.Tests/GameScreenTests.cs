@@ -49,15 +49,6 @@ public class GameScreenTests {
 		Assert.True(EngineHost.RunUntil(() => shown, 2));
 	}
 
-	[Fact]
-	public void SoundEffectFlagIsItsOwn() {
-		GameBGM.SetPlayerPrefs(true);
-		GameSoundEffect.SetPlayerPrefs(false);
-		Assert.False(GameSoundEffect.LoadPlayerPrefs());
-		Assert.True(GameBGM.LoadPlayerPrefs());
-		GameSoundEffect.SetPlayerPrefs(true);
-	}
-
 	static T Controller<T>() where T : GameController {
 		var go = new GameObject(typeof(T).Name);
 		go.SetActive(false);

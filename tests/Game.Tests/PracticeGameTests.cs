@@ -39,8 +39,9 @@ public class PracticeGameTests
 
 		Commands.Run("tap Resign");
 		Commands.Run("alert 0");
-		Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("PlayAgain [button]")));
+		Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("Top [button]")));
 		show = Commands.Show();
+		Assert.DoesNotContain("PlayAgain", show);
 		Assert.Contains("Reason/Label: Resign", show);
 		Assert.Contains("result_lose", show);
 	}

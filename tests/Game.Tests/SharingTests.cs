@@ -7,7 +7,7 @@ using Xunit;
 public class SharingTests
 {
 	[Fact]
-	public void MailOfAFinishedGameHoldsItsLinkHeaderAndMoves()
+	public void MailOfAFinishedGameHoldsItsLinkHeaderAndMoves_TwitterSharesIt()
 	{
 		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory().FullName);
 		EngineHost.Reset();
@@ -24,5 +24,7 @@ public class SharingTests
 		UnityEngine.Object.FindObjectOfType<TestGameController>().ClickMail();
 		Assert.Equal("mailto:?subject=CHESS%20IXVORIO&body=" + Uri.EscapeDataString("; " + WebServerEnvironment.Host.MakeSecurePath("m") + "?game_id=\n\n[Site \"CHESS IXVORIO\"]\n"
 			+ "[Date \"\"]\n[White \"\"]\n[Black \"\"]\n[Result \"0-1\"]\n\n 1. f3 e5  2. g4 Qh4# 0-1 \n\n"), EngineHost.Opened.Single());
+		UnityEngine.Object.FindObjectOfType<GameUIController>().ClickResultTwitter();
+		Assert.StartsWith("intent com.twitter.android text/plain", EngineHost.Opened.Last());
 	}
 }
