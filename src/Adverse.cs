@@ -264,7 +264,6 @@ public class Adverse : VelteVia.SingletonMonoBehaviour<Adverse> {
 
 		Tapjoy.OnVideoComplete += () => {
 			this.TapjoyLog("OnVideoComplete",currentPlacement.GetName());
-			ChessBGM.PlayWaiting(GameBGM.Instance);
 			this.CallTapjoySuccessCallback(currentPlacement, this.videoSuccessCallbacks, this.videoFailureCallbacks);
 		};
 

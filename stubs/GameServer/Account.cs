@@ -1,4 +1,5 @@
 // A user of the game-server stand-in: made by sign-up, kept in memory.
+using System;
 using System.Collections.Generic;
 
 namespace GameServer
@@ -9,6 +10,7 @@ namespace GameServer
 		public float Rating = 1500;
 		public int Streak, Wins, Losses, Draws, GamesToday;
 		public string Day = "";
+		public DateTime Premium = DateTime.UnixEpoch;
 		public Dictionary<string, object> Config = new Dictionary<string, object>();
 		public Dictionary<string, float[]> Against = new Dictionary<string, float[]>();
 		public HashSet<string> Friends = new HashSet<string>(), Requests = new HashSet<string>();

@@ -124,7 +124,7 @@ namespace GameServer
 				user.Day = today;
 				user.GamesToday = 0;
 			}
-			if (user.GamesToday >= (int)server.Data["daily_game_limit"]) {
+			if (user.GamesToday >= (int)server.Data["daily_game_limit"] && user.Premium <= DateTime.UtcNow) {
 				c.Send("alert " + Server.Esc(Server.Json(new { reason = "game_limit" })));
 				return;
 			}

@@ -76,6 +76,10 @@ namespace GameServer
 			case "users/update_sns.json":
 				var ok = server.Sessions.ContainsKey(JsonDocument.Parse(body).RootElement.GetProperty("session_id").GetString());
 				return new { success = ok, errors = new[] { ok ? "" : "Please sign up again." } };
+			case "tapjoy/reward": // the ad network's callback when a video ends: a short premium time for one more game
+				Account viewer;
+				if (server.Accounts.TryGetValue(q["snuid"] ?? "", out viewer)) viewer.Premium = DateTime.UtcNow.AddMinutes(1);
+				return new { result = viewer != null };
 			case "api/android_receipt": // no store key is here, so no receipt can be verified: the purchase fails
 				return new { result = false };
 			}
@@ -132,8 +136,8 @@ namespace GameServer
 				return new { chats = server.Data["chats"].AsArray().Select((t, i) => new { id = i, text = (string)t }) };
 			case "users/comments":
 				return new { comments = server.Data["comments"].AsArray().Select((t, i) => new { id = i, text = (string)t }) };
-			case "users/premium_date": // premium comes only from a purchase, which the billing stand-in never makes
-				return new { premium_date = "1970-01-01T00:00:00Z" };
+			case "users/premium_date": // from a video's reward only: the billing stand-in never makes a purchase
+				return new { premium_date = me.Premium.ToString("o") };
 			case "games/live_game":
 				int page;
 				int.TryParse(q["page"], out page);

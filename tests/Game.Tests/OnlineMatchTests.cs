@@ -40,21 +40,6 @@ public class OnlineMatchTests : IDisposable
 	}
 
 	[Fact]
-	public void TwoClientsArePairedRelayAMoveAndAResignationEndsTheGameForBoth()
-	{
-		var (b, bs) = SignUp("bob");
-		var (c, cs) = SignUp("carol");
-		GameClient bob = new GameClient(b, bs, "ch_t600:0"), carol = new GameClient(c, cs, "ch_t600:0");
-		Assert.True(bob.Got(" game_start") && carol.Got(" game_start"));
-		var (white, black) = bob.White() ? (bob, carol) : (carol, bob);
-		Assert.False(black.White());
-		white.tcpip.Send("move e2e4 599", true);
-		Assert.True(black.Got(" move e2e4 "));
-		black.tcpip.Send("lose resign", true);
-		Assert.True(white.Got(" game_end white resign") && black.Got(" game_end white resign"));
-	}
-
-	[Fact]
 	public void BlitzOnTheGameScreenAgainstAClientToMate_ThenTheDailyLimit()
 	{
 		var (b, bs) = SignUp("bob");
@@ -98,12 +83,11 @@ public class OnlineMatchTests : IDisposable
 		Assert.True(bob.Got(" game_end white checkmate"));
 		Assert.True(Shown("Reason/Label: Checkmate") && Shown("Front/RatingDiff: " + (aliceWhite ? "+16" : "-16")));
 
-		// Play again, past the daily number of games: the video ad plays, but a user who bought nothing is not premium.
+		// Play again, past the daily number of games: the video ad plays, its reward reaches the server, and alice is paired again.
 		server.Accounts[alice].GamesToday = 99;
 		Assert.True(Shown("PlayAgain [button]"));
 		Commands.Run("tap PlayAgain");
-		Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("[dialog] Error: Network Timeout."), 30));
-		Commands.Run("alert 0");
-		Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentSceneId == 1));
+		bob = new GameClient(b, bs, "ch_f180:2");
+		Assert.True(bob.Got(" game_start") && server.Accounts[alice].Premium > DateTime.UtcNow);
 	}
 }

@@ -1,5 +1,10 @@
-// Stand-in for the Tapjoy SDK (TapjoyUnity): connects at once; a placement has content, and showing it plays a video that starts and completes over the next frames.
+// Stand-in for the Tapjoy SDK (TapjoyUnity) and the ad network's server: connects at once (the connection lives as long as
+// the engine's objects); a placement has content, and showing it plays a video that starts and completes over the next
+// frames. At its end the reward callback, the game server's https_host + /tapjoy/reward?snuid=USER, is called for the user
+// that SetUserID named, as the ad network's server-to-server callback would.
 using System;
+using System.Net.Http;
+using System.Text.Json;
 using UnityEngine;
 
 namespace TapjoyUnity {
@@ -10,15 +15,20 @@ namespace TapjoyUnity {
 		public static event Action OnVideoStart;
 		public static event Action OnVideoComplete;
 
-		public static bool IsConnected { get; private set; }
+		static GameObject connection;
+		static string userId;
+		static readonly HttpClient http = new HttpClient();
+
+		public static bool IsConnected { get { return connection != null; } }
 
 		public static void Connect() {
-			IsConnected = true;
+			connection = new GameObject("Tapjoy");
+			UnityEngine.Object.DontDestroyOnLoad(connection);
 			EngineHost.RunOnMainThread(() => { if (OnConnectSuccess != null) OnConnectSuccess(); });
 		}
 
 		public static void SetDebugEnabled(bool enabled) { }
-		public static void SetUserID(string userId) { }
+		public static void SetUserID(string userId) { Tapjoy.userId = userId; }
 		public static void TrackPurchase(string productId, string currencyCode, double price) { }
 
 		public static void ShowDefaultEarnedCurrencyAlert() {
@@ -28,7 +38,14 @@ namespace TapjoyUnity {
 		internal static void PlayVideo() {
 			EngineHost.RunOnMainThread(() => {
 				if (OnVideoStart != null) OnVideoStart();
-				EngineHost.RunOnMainThread(() => { if (OnVideoComplete != null) OnVideoComplete(); });
+				EngineHost.RunOnMainThread(() => {
+					var host = JsonDocument.Parse(((TextAsset)Resources.Load("current_environment")).text).RootElement.GetProperty("https_host").GetString();
+					try {
+						http.GetAsync(host + "/tapjoy/reward?snuid=" + Uri.EscapeDataString(userId ?? "")).Wait();
+					} catch (AggregateException) {
+					}
+					if (OnVideoComplete != null) OnVideoComplete();
+				});
 			});
 		}
 	}
