@@ -11,7 +11,7 @@ public class ChessWebViewPlugin : WebViewPlugin {
 		if( Application.loadedLevel == ChessSceneID.SignUp ) {
 			url = WebServerEnvironment.Page.Signup();
 		} else if( Application.loadedLevel == ChessSceneID.MyPage ) {
-			url = WebServerEnvironment.Page.MyPage( ( info["user_id"] ?? LoginInfo.Instance.id ).ToString() );
+			url = WebServerEnvironment.Page.MyPage( (string)( info["user_id"] ?? LoginInfo.Instance.id ) );
 		}
 		if( info != null && info.ContainsKey( "url" ) ) {
 			url = (string)info["url"];

@@ -12,6 +12,7 @@ namespace UnityEngine
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static string temporaryCachePath { get { return Directory.CreateDirectory(Path.Combine(PlayerPrefs.Folder, "cache")).FullName; } }
+		public static int loadedLevel { get { return Engine.sceneId; } }
 		public static void LoadLevel(int index) { Engine.LoadLevel(index, false); }
 		public static void LoadLevel(string name) { Engine.LoadLevel(Id(name), false); }
 		public static AsyncOperation LoadLevelAsync(int index) { return Engine.LoadLevel(index, true); }
