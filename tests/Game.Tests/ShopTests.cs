@@ -44,7 +44,7 @@ public class ShopTests
 			Assert.StartsWith("Users underage must get guardian", Press(1));
 			Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentSceneId == 1));
 
-			// Elsewhere the list loads at once: the server's products that the store lists, the offer wall first.
+			// Elsewhere the list loads at once: the server's products that the store lists with its prices, the offer wall first.
 			Commands.Run("send SystemDataPlugin SetCountryCode USA");
 			Commands.Run("go shop");
 			Assert.True(EngineHost.RunUntil(() => GameObject.Find("Grid")?.transform.childCount == 4));
@@ -52,7 +52,7 @@ public class ShopTests
 			var cells = Enumerable.Range(0, 4).Select(i => grid.GetChild(i)).ToArray();
 			Assert.Equal(new[] { "Free Passport", "Premium", "Caissa", "Caissa" }, cells.Select(c => Label(c, "Title")));
 			Assert.Equal(new[] { true, true, true, false }, cells.Select(c => c.Find("Buy").GetComponent<UIButton>().isEnabled));
-			Assert.Equal("Unavailable", Label(cells[3], "Buy/Price"));
+			Assert.Equal(new[] { "", "$4.99", "$0.99", "Unavailable" }, cells.Select(c => Label(c, "Buy/Price")));
 
 			// A subscription and a one-off product: the billing stand-in answers unpaid, nothing is granted.
 			Commands.Run("buy 1");

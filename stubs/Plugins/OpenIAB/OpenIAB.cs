@@ -1,4 +1,4 @@
-// Stand-in for OpenIAB (OnePF): billing is supported, the asked products are listed, and every purchase fails unpaid (purchaseFailedEvent) as nothing here can take a payment.
+// Stand-in for OpenIAB (OnePF): billing is supported, the asked products that the store holds are listed with its prices, and every purchase fails unpaid (purchaseFailedEvent) as nothing here can take a payment.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -77,12 +77,15 @@ namespace OnePF {
 	}
 
 	public static class OpenIAB {
+		// The store's products (those of the server stand-in) and their prices.
+		static readonly Dictionary<string, string> prices = new Dictionary<string, string> { { "premium.month", "$4.99" }, { "caissa.pack10", "$0.99" }, { "caissa.pack30", "$2.49" } };
+
 		public static void init(Options options) {
 			EngineHost.RunOnMainThread(OpenIABEventManager.BillingSupported);
 		}
 
 		public static void queryInventory(string[] skus) {
-			var inventory = new Inventory(skus.Select(sku => new SkuDetails { Sku = sku, Price = "" }).ToList());
+			var inventory = new Inventory(skus.Where(prices.ContainsKey).Select(sku => new SkuDetails { Sku = sku, Price = prices[sku] }).ToList());
 			EngineHost.RunOnMainThread(() => OpenIABEventManager.InventoryQueried(inventory));
 		}
 
