@@ -153,7 +153,7 @@ public class NoticeGameTCPIP : GameTCPIP
 			d.RecvUserInfos(cmd_id, users_info_json) ;
 		}
 		else if( cmd == "challenge") {
-			d.RecvChallenge(cmd_id, data[0], data[1], WWW.UnEscapeURL(data[2]), int.Parse(data[3]), data[4], WWW.UnEscapeURL(data[5]), WWW.UnEscapeURL(data[6]), WWW.UnEscapeURL(data[7])) ;
+			d.RecvChallenge(cmd_id, data[0], data[1], data[2], int.Parse(data[3]), data[4], data[5], WWW.UnEscapeURL(data[6]), WWW.UnEscapeURL(data[7])) ;
 		}
 		else if( cmd == "cancel_challenge" ) {
 			d.RecvCancelChallenge(cmd_id, data[0], data[1]) ;

@@ -15,7 +15,6 @@ public class ShopController : MonoBehaviour
 		}
 		protected override void SetIndicatorVisibility(bool visibility)
 		{
-			this.shopController.IndicatorObject.SetActive(true);
 			this.shopController.IndicatorObject.GetComponentInChildren<RotateAll>().Fade(visibility);
 		}
 		protected override void SetMaskViewVisibility(bool visibility)

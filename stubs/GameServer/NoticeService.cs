@@ -53,7 +53,7 @@ namespace GameServer
 				var query = "?challenge_id=" + w[2] + "&user_id=" + me.Id + "&game_mode_name=" + Server.Esc(w[4]);
 				var modes = server.Data["game_modes"];
 				var display = modes[w[4]] != null ? (string)modes[w[4]] : w[4];
-				if (ToUser(w[3], string.Join(" ", "challenge", w[2], me.Id, Server.Esc(me.Name), (int)me.Rating, w[4], Server.Esc(display),
+				if (ToUser(w[3], string.Join(" ", "challenge", w[2], me.Id, me.Name, (int)me.Rating, w[4], display,
 					Server.Esc("accept_challenge" + query), Server.Esc("reject_challenge" + query))) && server.Accounts.TryGetValue(w[3], out other))
 					challenges[w[2]] = new[] { me, other };
 				else

@@ -40,8 +40,8 @@ public class FriendsTests
 			NewUser.SignUp("alice");
 			string a = LoginInfo.Instance.id;
 
-			// bob signs up, joins the notice server and asks alice to be friends.
-			var bob = Get(API.SignUp(Host.MakeSecurePath("users/simple_create.json"), "bob", "device-b", "pw"));
+			// bob (a name that URL escaping changes) signs up, joins the notice server and asks alice to be friends.
+			var bob = Get(API.SignUp(Host.MakeSecurePath("users/simple_create.json"), "böb", "device-b", "pw"));
 			string b = bob["id"].str, session = WWW.UnEscapeURL(bob["query"].str).Substring("session_id=".Length);
 			var lines = new Lines();
 			var tcpip = new GameObject("bob").AddComponent<NoticeGameTCPIP>();
@@ -53,14 +53,14 @@ public class FriendsTests
 			tcpip.Send("c1 set_user_id " + b);
 			Assert.True(EngineHost.RunUntil(() => server.Accounts[a].Notice != null));
 			Assert.True(Get(new WWW(Host.MakeSecurePath("/users/send_friend_query?session_id={0}&user_id={1}&friend_query=add&friend_id={2}", new[] { session, b, a })))["result"].b);
-			Assert.True(Shown("Telop/Notice/Message: bob sent you a friend request."));
+			Assert.True(Shown("Telop/Notice/Message: böb sent you a friend request."));
 
 			// alice, told in the Telop, accepts on the friends screen; bob, online, gets her blitz challenge and rejects it.
 			Commands.Run("go friends");
 			Assert.True(Shown("RequestNum/Text: 1"));
 			Commands.Run("tap Requests");
 			Commands.Run("tap AcceptButton");
-			Assert.True(Shown("FriendList/User(Clone)/Name: bob"));
+			Assert.True(Shown("FriendList/User(Clone)/Name: böb"));
 			// The request notice hides itself after 2 s; challenging first would leave the answer in the hidden strip.
 			Assert.True(EngineHost.RunUntil(() => !Commands.Show().Contains("sent you a friend request")));
 			Commands.Run("tap ChallengingButton");
@@ -73,7 +73,7 @@ public class FriendsTests
 
 			// bob challenges to rapid; alice accepts in the Telop: both get game_start, alice's game screen opens on the friend game.
 			tcpip.Send("c3 challenge c4 " + a + " ch_t600:0");
-			Assert.True(Shown("Telop/Notice/Message: bob (1500) challenges you: Rapid"));
+			Assert.True(Shown("Telop/Notice/Message: böb (1500) challenges you: Rapid"));
 			Commands.Run("tap Accept");
 			Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentSceneId == 2 && lines.Last("game_start") != null));
 			var start = lines.Last("game_start");
