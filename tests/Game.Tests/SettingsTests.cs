@@ -36,15 +36,16 @@ public class SettingsTests : IDisposable {
 		Until(() => Shows("show_effect/On: on"));
 		Commands.Run("tap show_effect");
 		Commands.Run("tap bgm");
-		Commands.Run("type rating_range 350");
 		Assert.False(ChessPlayerPrefs.GetShowEffect());
 		Assert.False(GameBGM.SoundOn);
-		EngineHost.RunFor(0.5f);
+		EngineHost.RunUntil(() => false, 0.5f); // half a second of real time: the switches' config reaches the server first
+		Commands.Run("type rating_range 350");
+		EngineHost.RunUntil(() => false, 0.5f);
 		Go("back", 1);
 		Go("go settings", 5);
 		Until(() => Shows("show_effect/Off: off"));
 		Assert.True(Shows("bgm/Off: off"));
-		Assert.True(Shows("rating_range [input] 350"));
+		Until(() => Shows("rating_range [input] 350"));
 
 		Commands.Run("type Email alice@example.com");
 		Commands.Run("type Password secret1");
