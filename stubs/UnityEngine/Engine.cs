@@ -23,7 +23,6 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> pendingAwake = new List<MonoBehaviour>();
 		static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
 		internal static int assetDepth, deferDepth, sceneId = -1;
-		internal static string sceneName = "";
 		internal static bool inFrame;
 		internal static AsyncOperation pendingLoad;
 		const int PlaceholderDepth = 2;
@@ -207,11 +206,6 @@ namespace UnityEngine
 			}
 			finally { inFrame = false; }
 		}
-		internal static void SendAll(string message, object arg)
-		{
-			foreach (MonoBehaviour mb in behaviours.ToArray())
-				if (!mb.destroyed && mb.go.activeInHierarchy) Call(mb, message, arg, true);
-		}
 
 		// ---- scenes ----
 		internal static AsyncOperation LoadLevel(int id, bool async)
@@ -228,7 +222,6 @@ namespace UnityEngine
 			destroyQueue.Clear();
 			foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null && !go.kept) DestroyNow(go);
 			sceneId = op.scene;
-			sceneName = scenes[op.scene].name;
 			Build(scenes[op.scene].build);
 			op.progress = 1;
 			op.isDone = true;
@@ -389,7 +382,6 @@ namespace UnityEngine
 			while (mainQueue.TryDequeue(out _)) { }
 			deferDepth = assetDepth = 0;
 			sceneId = -1;
-			sceneName = "";
 			pendingLoad = null;
 			EngineHost.Opened.Clear();
 			Time.Reset();
