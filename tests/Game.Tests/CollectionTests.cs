@@ -50,4 +50,21 @@ public class CollectionTests : IDisposable {
 		EngineHost.RunFor(0.3f);
 		Assert.True(panel.IsHidden());
 	}
+
+	[Fact]
+	public void LoginBonusMarksTheDaysAndShowsTheMessages_CloseRemovesIt() {
+		Commands.Run("loginbonus 3 Welcome back|Day 4 brings more");
+		EngineHost.RunFor(0.6f);
+		var show = Commands.Show();
+		Assert.Contains("Day1/BG1Game/DoneFinish: finished", show);
+		Assert.Contains("Day2/BG1Game/DoneFinish: finished", show);
+		Assert.DoesNotContain("Day3/BG1Game/DoneFinish", show);
+		Assert.Contains("Day3/BG1Game/Done: done", show);
+		Assert.Contains("Panel1/Message1: Welcome back", show);
+		Assert.Contains("Panel2/Message2: Day 4 brings more", show);
+		Until(() => Commands.Show().Contains("[image] Next"));
+		Commands.Run("tap Close");
+		EngineHost.RunFor(0.1f);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<LoginBonus>());
+	}
 }

@@ -80,4 +80,16 @@ public class GameScreenTests {
 		Assert.Same(test, sw.uiController.board.eventDelegate);
 		Assert.Same(test, sw.uiController.uiDelegate);
 	}
+
+	[Fact]
+	public void CutinPanelsButtonPlaysTheCutinForItsOpponent() {
+		Scenes.Start();
+		EngineHost.RunFor(0.5f);
+		Commands.Run("go cutin_test");
+		EngineHost.RunFor(1);
+		Commands.Run("gui start_cutin 2");
+		EngineHost.RunFor(1);
+		Assert.Contains("cut-in on: vs ", Commands.Show());
+		Assert.Contains("background cutin_bg_2; game on", Commands.Show());
+	}
 }

@@ -45,4 +45,28 @@ public class PracticeGameTests
 		Assert.Contains("Reason/Label: Resign", show);
 		Assert.Contains("result_lose", show);
 	}
+
+	[Fact]
+	public void WithThePracticeCaissaSwitchOn_CaissaExplainsItself_ThenPlaysTheUsersMoves() {
+		var server = GameServer.Server.Start();
+		try {
+			NewUser.SignUp("Carol");
+			Commands.Run("go settings");
+			Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("practice_caissa/Off")));
+			Commands.Run("tap practice_caissa");
+			EngineHost.RunUntil(() => false, 0.5f); // the config reaches the server
+			Commands.Run("go game Mode=1 Level=2");
+			EngineHost.RunFor(4);
+			Assert.Contains("Caissa [button]", Commands.Show());
+			var board = UnityEngine.Object.FindObjectOfType<Board>();
+			if (!board.isFrontWhite) Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("effect LastHand")));
+
+			Commands.Run("tap Caissa");
+			Assert.Equal("Caissa", Alert.shown[Alert.shown.Count - 1].title);
+			Commands.Run("alert 0");
+			Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("caissa caissa_num_2")));
+		} finally {
+			server.Stop();
+		}
+	}
 }
