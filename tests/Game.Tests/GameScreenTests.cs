@@ -89,7 +89,8 @@ public class GameScreenTests {
 		EngineHost.RunFor(1);
 		Commands.Run("gui start_cutin 2");
 		EngineHost.RunFor(1);
-		Assert.Contains("cut-in on: vs ", Commands.Show());
-		Assert.Contains("background cutin_bg_2; game on", Commands.Show());
+		var show = Commands.Show();
+		Assert.Contains("cut-in on: vs ", show);
+		Assert.Contains("background cutin_bg_2; game on", show);
 	}
 }
