@@ -10,7 +10,7 @@ namespace Chess{
 
 		TrainingBot.Board gameBoard				= new TrainingBot.Board();
 
-		public string			fenOrStartpos;
+		public string			fenOrStartpos		= "startpos";
 		public Position			position			= new Position();
 
 		public float			whiteStartTime		= -1.0f;
@@ -137,6 +137,7 @@ namespace Chess{
 			position			= Position.PositionFromFen( fen );
 
 			stateRecords		= new List<State>();
+			whiteResult			= null;
 			if( spm.Length < 2 ) return;
 
 			string[] movesStr	= spm[1].Split(' ');
@@ -155,7 +156,7 @@ namespace Chess{
 		public int Ply(){ return stateRecords.Count / 2; }
 
 		public string ToFEN(){
-			string fen		= "startpos moves ";
+			string fen		= fenOrStartpos + " moves ";
 			foreach(State state in stateRecords){
 				fen			+= " " + state.OneRecord();
 			}
@@ -382,7 +383,7 @@ namespace Chess{
 		}
 
 		public int NotationLimit(){
-			return stateRecords.Count / 2;
+			return (stateRecords.Count + (IsEnd() ? 0 : 1)) / 2;
 		}
 
 		public string NotationHeader(int move){

@@ -71,7 +71,7 @@ namespace Chess
                 case Piece.Type.Bishop: name += "Bishop"; break;
                 case Piece.Type.Queen:  name += "Queen "; break;
                 case Piece.Type.King:   name += "King  "; break;
-                case Piece.Type.Blank:  name += "Blank  "; break;
+                case Piece.Type.Blank:  name += "Blank "; break;
             }
             return name;
         }

@@ -167,6 +167,7 @@ namespace TrainingBot
 			catch (System.IO.IOException ex)
 			{
 				Output(ex.Message);
+				sr.Close();
 				return;
 			}
 

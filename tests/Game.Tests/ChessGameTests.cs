@@ -18,6 +18,9 @@ public class ChessGameTests {
 		Assert.False(game.IsEnd());
 		game.Reset("startpos moves e2e4 d7d5 e4d5");
 		Assert.Equal("exd5", game.LastState.record);
+		Assert.Contains("2. exd5", game.PGN());
+		game.Reset("fen 4k3/8/8/8/8/8/8/R3K3 w - - 0 1 moves a1a2");
+		Assert.StartsWith("fen 4k3/8/8/8/8/8/8/R3K3 w - - 0 1", game.ToFEN());
 	}
 
 	[Theory]
@@ -34,5 +37,8 @@ public class ChessGameTests {
 		Assert.Equal(record, game.LastState.record);
 		Game.Result result = game.whiteResult;
 		Assert.Equal(reason, result.IsDraw() ? result.drawType.ToString() : result.winLoseType.ToString());
+		Assert.Contains(lastMove + " " + record, game.PGN());
+		game.Reset("startpos moves e2e4");
+		Assert.False(game.IsEnd());
 	}
 }
