@@ -42,6 +42,8 @@ public class GameBGM: SingletonMonoBehaviour<GameBGM>
 	 */
 	private float MaxVolume = 1.0f;
 
+	private Coroutine fading;
+
 	/**
 	 * BGMを再生してよいかどうかのフラグ
 	 */
@@ -133,8 +135,15 @@ public class GameBGM: SingletonMonoBehaviour<GameBGM>
 		
 		AudioClip next_clip = Clips[bgm_index];
 
-		// With the same clip on an enabled source, nothing restarts unless forcely is set, even
-		// after StopMusic. FadeOut leaves the source disabled, so the next call restarts it.
+		// A fade still running would lower and then disable the music asked for here.
+		if (fading != null)
+		{
+			StopCoroutine(fading);
+			GetComponent<AudioSource>().volume = MaxVolume;
+		}
+
+		// With the same clip on an enabled source, nothing restarts unless forcely is set.
+		// StopMusic and FadeOut leave the source disabled, so the next call restarts it.
 		if (forcely || next_clip != GetComponent<AudioSource>().clip || GetComponent<AudioSource>().enabled == false)
 		{  // BGMの内容が異なる場合か
 			GetComponent<AudioSource>().clip = next_clip;
@@ -151,11 +160,12 @@ public class GameBGM: SingletonMonoBehaviour<GameBGM>
 	public void StopMusic()
 	{
 		GetComponent<AudioSource>().Stop();
+		GetComponent<AudioSource>().enabled = false;
 	}
 	
 	public void FadeOut(float duration = 1.0f, Action callback = null)
 	{
-		StartCoroutine(_Fadeout(duration, callback));
+		fading = StartCoroutine(_Fadeout(duration, callback));
 	}
 	
 	IEnumerator _Fadeout(float duration = 1.0f, Action callback = null)

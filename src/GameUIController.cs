@@ -62,7 +62,7 @@ public class GameUIController : MonoBehaviour {
 	void Update(){
 		if (_inverse != inverse) {
 			_inverse = inverse;
-			Inverse ();
+			Inverse (inverse);
 		}
 	}
 	

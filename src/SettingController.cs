@@ -165,7 +165,7 @@ public class SettingController : MonoBehaviour
 					JSONObject response = new JSONObject(www.text);
 					if (response["result"].b)
 					{
-						new HTTPWWW().SimpleGetURL(WebServerEnvironment.API.CanLogout(), delegate(WWW _www)
+						new HTTPWWW().SimpleGetURL(WebServerEnvironment.API.Logout(), delegate(WWW _www)
 						{
 							JSONObject logoutResponse = new JSONObject(_www.text);
 							if (logoutResponse["result"].b)

@@ -82,6 +82,22 @@ public class GameScreenTests {
 	}
 
 	[Fact]
+	public void SettingInverseSwapsTheSidesAndKeepsIt() {
+		Scenes.Start();
+		EngineHost.RunFor(0.5f);
+		Commands.Run("go game Mode=3");
+		EngineHost.RunFor(1);
+		var ui = Object.FindObjectOfType<GameUIController>();
+		bool frontWhite = ui.board.isFrontWhite;
+		ui.inverse = true; // as the inspector sets it
+		EngineHost.RunFor(0.1f);
+		Assert.True(ui.inverse);
+		Assert.False(ui.FrontSideUserData.red);
+		Assert.True(ui.BackSideUserData.red);
+		Assert.NotEqual(frontWhite, ui.board.isFrontWhite);
+	}
+
+	[Fact]
 	public void CutinPanelsButtonPlaysTheCutinForItsOpponent() {
 		Scenes.Start();
 		EngineHost.RunFor(0.5f);

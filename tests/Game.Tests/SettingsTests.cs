@@ -31,7 +31,7 @@ public class SettingsTests : IDisposable {
 	}
 
 	[Fact]
-	public void SwitchAndNumberAreKeptForTheNextVisit_MismatchedPasswordIsRefused_LogoutOpensSignUp() {
+	public void SwitchAndNumberAreKeptForTheNextVisit_MusicComesBack_MismatchedPasswordIsRefused_LogoutEndsTheSession() {
 		Go("go settings", 5);
 		Until(() => Shows("show_effect/On: on"));
 		Commands.Run("tap show_effect");
@@ -46,6 +46,8 @@ public class SettingsTests : IDisposable {
 		Until(() => Shows("show_effect/Off: off"));
 		Assert.True(Shows("bgm/Off: off"));
 		Until(() => Shows("rating_range [input] 350"));
+		Commands.Run("tap bgm"); // on again: the opening music stopped on the first visit plays
+		Assert.True(GameBGM.GetComponent().IsPlaying());
 
 		Commands.Run("type Email alice@example.com");
 		Commands.Run("type Password secret1");
@@ -58,9 +60,11 @@ public class SettingsTests : IDisposable {
 		Until(() => LoginInfo.Instance.password == "secret1");
 		Commands.Run("alert 0");
 
+		string session = LoginInfo.Instance.session;
 		Commands.Run("tap Logout");
 		Go("alert 0", 3);
 		Assert.False(LoginInfo.Instance.IsLogin());
+		Assert.False(server.Sessions.ContainsKey(session));
 	}
 
 	[Fact]
