@@ -96,8 +96,8 @@ public class Board : MonoBehaviour {
 			GameObject w_fieldEffect = (GameObject)Instantiate(Resources.Load(effect), new Vector3(0, 0, 0), Quaternion.identity);
 
 			w_fieldEffect.transform.parent = boardEvent.transform;
-			w_fieldEffect.transform.localScale =  boardEvent.transform.localScale;
-			w_fieldEffect.transform.localPosition = boardEvent.transform.position;
+			w_fieldEffect.transform.localScale =  Vector3.one;
+			w_fieldEffect.transform.localPosition = Vector3.zero;
 
 			w_boardEffect = w_fieldEffect.GetComponent<BoardEffect>();
 
@@ -109,8 +109,8 @@ public class Board : MonoBehaviour {
 			GameObject b_fieldEffect = (GameObject)Instantiate(Resources.Load(b_effect), new Vector3(0, 0, 0), Quaternion.identity);
 			
 			b_fieldEffect.transform.parent = boardEvent.transform;
-			b_fieldEffect.transform.localScale =  boardEvent.transform.localScale;
-			b_fieldEffect.transform.localPosition = boardEvent.transform.position;
+			b_fieldEffect.transform.localScale =  Vector3.one;
+			b_fieldEffect.transform.localPosition = Vector3.zero;
 			
 			b_boardEffect = b_fieldEffect.GetComponent<BoardEffect>();
 			

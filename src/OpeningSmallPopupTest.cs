@@ -31,7 +31,7 @@ public class OpeningSmallPopupTest : MonoBehaviour {
         openingSmallPopupEffect.Dismiss ();
         DelayAction.Delay (() => 
         {
-                smallPopup.SetActive (false);
+                if (!openingSmallPopupEffect.show) smallPopup.SetActive (false);  // not when shown again meanwhile
         }, openingSmallPopupEffect.duration);
     }
 }

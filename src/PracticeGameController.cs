@@ -324,7 +324,7 @@ public class PracticeGameController : PlayerGameController
 
 		SetCaissaCount(caissaCount);
 
-		if(caissaCount > 97) {
+		if(caissaCount >= 97) {
 			UIs.EnableButton(UIs.CaissaButton, false);
 		}
 	}

@@ -801,7 +801,7 @@ public class WatchGameController : GameController, ChessGameTCPIPDelegate {
     ChatBoxButtonBackgroundOff.gameObject.SetActive (false);
     ChatBoxButtonBackgroundDelay.gameObject.SetActive (true);
 
-    StartCoroutine (DelayEnable(5));
+    StartCoroutine (DelayEnable(seconds));
   }
 
   IEnumerator DelayEnable(int seconds)
