@@ -47,9 +47,9 @@ public class CurrentUser : SingletonMonoBehaviour<CurrentUser>
 
 	public static string FormatRanking(int level)
 	{
-		// Only exactly 11, 12 and 13 are special-cased; otherwise the last digit decides, so 22
+		// Numbers ending in 11, 12 and 13 get th; otherwise the last digit decides, so 22
 		// gives 22nd. Negative values get th, because C# % keeps the sign.
-		if (level == 11 || level == 12 || level == 13) {
+		if (level % 100 == 11 || level % 100 == 12 || level % 100 == 13) {
 			return "" + level + "th";
 		}
 		

@@ -89,7 +89,10 @@ public class FriendController : MonoBehaviour
             SetUserData(friends_json["user_data"], user, LIST_TYPE.FRIEND);
             SetFriendList(friends_json["friend_list"], FRIENDS_MANAGE_MODE.CHALLENGE);
             SetRequestList(friends_json["request_list"]);
-        }, () => { });
+        }, () =>
+        {
+            ShowAlert(string.Empty, "Error", ALERT_BUTTON_TYPE.OK);
+        });
     }
 
     // Update is called once per frame
@@ -290,6 +293,11 @@ public class FriendController : MonoBehaviour
             manage_button.GetComponent<Button>().interactable = true;
             friend_empty_text.SetActive(false);
         }
+        else
+        {
+            manage_button.GetComponent<Button>().interactable = false;
+            friend_empty_text.SetActive(true);
+        }
 
         if (manage_mode == FRIENDS_MANAGE_MODE.MANAGE)
         {
@@ -455,7 +463,7 @@ public class FriendController : MonoBehaviour
             if (id == user_id)
             {
                 // ChatComponentのoffline処理を流す
-                if (chat_box_popup.activeSelf)
+                if (chat_box_popup.activeSelf && chat_box_popup.GetComponent<ChatComponent>().friend_id == user_id)
                 {
                     ChatComponent chatCtr = chat_box_popup.GetComponent<ChatComponent>();
                     chatCtr.ChangeToOffline();
@@ -478,7 +486,7 @@ public class FriendController : MonoBehaviour
             if (id == user_id)
             {
                 // ChatComponentのonline処理を流す
-                if (chat_box_popup.activeSelf)
+                if (chat_box_popup.activeSelf && chat_box_popup.GetComponent<ChatComponent>().friend_id == user_id)
                 {
                     ChatComponent chatCtr = chat_box_popup.GetComponent<ChatComponent>();
                     chatCtr.ChangeToOnline();
@@ -620,6 +628,10 @@ public class FriendController : MonoBehaviour
         if (requestlist_object.Count > 0)
         {
             request_box_popup.transform.Find("Wrapper/txtEmpty").gameObject.SetActive(false);
+        }
+        else
+        {
+            request_box_popup.transform.Find("Wrapper/txtEmpty").gameObject.SetActive(true);
         }
     }
 

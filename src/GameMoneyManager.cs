@@ -80,12 +80,12 @@ public class GameMoneyManager
         var format = "{0:f1}";
         var suffix = "";
         double m;
-        if (count > Math.Pow(10, 9))
+        if (count >= Math.Pow(10, 9))
         {
             m = 1.0 * count / Math.Pow(10, 9);
             suffix = "B";
         }
-        else if (count > Math.Pow(10, 6))
+        else if (count >= Math.Pow(10, 6))
         {
             m = 1.0 * count / Math.Pow(10, 6);
             suffix = "M";

@@ -41,10 +41,13 @@ public class Indicator : MonoBehaviour {
             
             var GO = actives[tag];
 
-            GO.GetComponentInChildren<RotateAll>().FadeOut(()=>
+            if (GO != null)
             {
-                Destroy(GO);     
-            });
+                GO.GetComponentInChildren<RotateAll>().FadeOut(()=>
+                {
+                    Destroy(GO);     
+                });
+            }
 
             // The tag is freed at once, so it can be shown again while the old spinner is still
             // fading out before it is destroyed.

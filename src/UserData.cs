@@ -16,6 +16,7 @@ public class UserData : MonoBehaviour {
 	// Chat
 	[SerializeField]
 	private GameObject chatBox;
+	int chatCount;
 
 	
 	public UISprite WinLoseSprite;
@@ -128,7 +129,9 @@ public class UserData : MonoBehaviour {
 		}
 		
 		chat_label.text = chat_message;
+		int shown = ++chatCount;
 		ExtensionsDelayAction.DelayAction.Delay( this, () => {
+			if( shown != chatCount ) return;
 			chat_label.text = string.Empty;
 			chatBox.SetActive( false );
 		}, 3.0f );
@@ -142,7 +145,8 @@ public class UserData : MonoBehaviour {
 	
 	// 勝率を計算して表示
 	public void SetAgainstWinRate( float winRate ) {
-		string label = string.Format( "." + (int) (1000.0 * winRate) );
+		int rate = (int) System.Math.Round( 1000.0 * winRate );
+		string label = string.Format( "{0}.{1:D3}", rate >= 1000 ? "1" : "", rate % 1000 );
 		SetLabelTexts( label, AgainstWinRateLabels );
 	}
 	public void SetAgainstWinRate() {

@@ -83,4 +83,43 @@ public class FriendsTests
 			server.Stop();
 		}
 	}
+
+	[Fact]
+	public void OpenChatFollowsOnlyItsOwnFriendGoingOfflineOrComingOnline()
+	{
+		var server = GameServer.Server.Start();
+		try {
+			NewUser.SignUp("alice");
+			string a = LoginInfo.Instance.id;
+			// bob and carol ask alice to be friends and she accepts; the chat with bob (the first row) is open.
+			var ids = new List<string>();
+			foreach (var name in new[] { "bob", "carol" }) {
+				var u = Get(API.SignUp(Host.MakeSecurePath("users/simple_create.json"), name, "device-" + name, "pw"));
+				ids.Add(u["id"].str);
+				string session = WWW.UnEscapeURL(u["query"].str).Substring("session_id=".Length);
+				Assert.True(Get(new WWW(Host.MakeSecurePath("/users/send_friend_query?session_id={0}&user_id={1}&friend_query=add&friend_id={2}", new[] { session, ids.Last(), a })))["result"].b);
+				Assert.True(Get(new WWW(API.FriendQuerySent("accept", ids.Last())))["result"].b);
+			}
+			Commands.Run("go friends");
+			Assert.True(Shown("User(Clone)/Name: carol"));
+			Commands.Run("nth 0 ChatButton");
+			Assert.True(Shown("ChatPopup/Wrapper/FriendName: bob"));
+
+			// The notice side: bob comes online and carol goes offline; bob's chat still sends.
+			Commands.Run("send Friends SetOnlineFriend " + ids[0]);
+			Commands.Run("send Friends SetOfflineFriend " + ids[1]);
+			Commands.Run("type Message Hello");
+			Commands.Run("tap ChatPopup/Wrapper/Send");
+			Assert.Contains("ChatPopup/Wrapper/Log: alice: Hello", Commands.Show());
+
+			// bob goes offline and carol comes online: bob's chat no longer sends.
+			Commands.Run("send Friends SetOfflineFriend " + ids[0]);
+			Commands.Run("send Friends SetOnlineFriend " + ids[1]);
+			Commands.Run("type Message Again");
+			Commands.Run("tap ChatPopup/Wrapper/Send");
+			Assert.DoesNotContain("alice: Again", Commands.Show());
+		} finally {
+			server.Stop();
+		}
+	}
 }
