@@ -23,9 +23,10 @@ public class TodayBonusManager
         }
         var dtStr = PlayerPrefs.GetString(key);
         var dt = PlayerPrefsUtility.StringToDateTime(dtStr);
-        var now = DateTime.UtcNow.Subtract(span);
-        // True when no date is stored, or when the span has passed since the stored date.
-        return now.CompareTo(dt) >= 0;
+        var now = DateTime.UtcNow.Add(span);
+        // True when no date is stored, or when now plus span is at or before the stored date; with
+        // a zero span, that means the stored date has not passed yet.
+        return now.CompareTo(dt) <= 0;
     }
 
     public bool IsAlreadyRecommendTodayGame()
