@@ -1,7 +1,9 @@
 // The TCP game/watch server of the stand-in: nonce and register, pairing by game mode, moves with clocks, draw offers,
-// resignation and time-out, ratings, numbered lines resent on reconnect, and watchers of a game.
+// resignation and time-out, ratings, numbered lines resent on reconnect, and watchers of a game. A move's remaining
+// seconds are read as a plain number (a move that gives another form is refused).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 
@@ -66,7 +68,7 @@ namespace GameServer
 			var opponent = g.Seats[1 - seat.Side];
 			switch (w[0]) {
 			case "move":
-				Move(g, seat, w[1]);
+				if (float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out _)) Move(g, seat, w[1]);
 				break;
 			case "drawoffer_request":
 				if (g.DrawOffer == null) {

@@ -2,6 +2,7 @@
 // the other side of the game screen is a ChessGameTCPIP client with a delegate (the engine is one per process).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -58,11 +59,15 @@ public class OnlineMatchTests : IDisposable
 		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<GameUIController>().BackSideUserData.avatar != null));
 
 		// Scholar's mate by whoever is white; bob offers a draw, alice declines; a template chat; alice's line drops once.
+		// alice's device writes a decimal comma; the server reads her clock's seconds as a plain number.
 		bool aliceWhite = !bob.White();
+		var culture = CultureInfo.CurrentCulture;
 		var moves = new[] { "e2e4", "e7e5", "f1c4", "b8c6", "d1h5", "g8f6", "h5f7" };
 		for (int i = 0; i < moves.Length; i++) {
 			if (aliceWhite == (i % 2 == 0)) {
+				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 				Commands.Run("move " + moves[i]);
+				CultureInfo.CurrentCulture = culture;
 				Assert.True(bob.Got(" move " + moves[i] + " "));
 			} else {
 				bob.tcpip.Send("move " + moves[i] + " 170", true);
