@@ -32,6 +32,7 @@ public class NoticeManager : VelteVia.SingletonMonoBehaviour<NoticeManager>, Gam
     private string challenged_game_mode = string.Empty;
     private string challenging_id = string.Empty;
     private string challenging_user_id = string.Empty;
+    private string challenging_cmd_id = string.Empty;
 
     private string rematch_user_id = string.Empty;
     private string rematch_game_mode = string.Empty;
@@ -146,7 +147,7 @@ public class NoticeManager : VelteVia.SingletonMonoBehaviour<NoticeManager>, Gam
             CancelChallenge (challenging_id, challenging_user_id);
         }
         if (challenged) {
-            RejectChallenge(challenged_id, challenged_user_id, game_mode_name, "reject");
+            RejectChallenge(challenged_id, challenged_user_id, challenged_game_mode, "reject");
         }
         SetTelopAvatarAction (user_id);
         string icon_url = WebServerEnvironment.API.UserIcon (user_id);
@@ -156,8 +157,12 @@ public class NoticeManager : VelteVia.SingletonMonoBehaviour<NoticeManager>, Gam
         VelteVia.SingletonMonoBehaviour<Telop>.Instance.SetNotice (message, icon_url, null, () => {
         });
         VelteVia.SingletonMonoBehaviour<Telop>.Instance.ShowNotice (true, true);
-        var cmd_id = tcpip.SendCreateID ("challenge_id");
+        var cmd_id = challenging_cmd_id = tcpip.SendCreateID ("challenge_id");
         successStringObjectsCallbacks [cmd_id] = (challenge_id) => {
+            // cancelled, or replaced by a newer challenge, before its id came
+            if (challenging_id != "challenging" || challenging_cmd_id != cmd_id) {
+                return;
+            }
             currentNoticeID = challenging_id = challenge_id;
             tcpip.SendChallenge(challenging_id, user_id, game_mode_name);
             VelteVia.SingletonMonoBehaviour<Telop>.Instance.SetNotice (message, icon_url, null, () => {
@@ -187,7 +192,9 @@ public class NoticeManager : VelteVia.SingletonMonoBehaviour<NoticeManager>, Gam
 
     public void CancelChallenge(string challenge_id, string user_id)
     {
-        tcpip.SendCancelChallenge (challenge_id, user_id);
+        if (challenge_id != "challenging") {
+            tcpip.SendCancelChallenge (challenge_id, user_id);
+        }
         this.challenging_id = string.Empty;
         if (currentNoticeID == challenge_id) {
             VelteVia.SingletonMonoBehaviour<Telop>.Instance.SetNotice("You are now cancelling", null, null, null);

@@ -738,7 +738,7 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 		
 		if(index >= 0 && !isUserTurn) {
 			float time = TimerGet(true);
-			tcpip.Send("move " + game.stateRecords[index].OneRecord().ToLower() + " " + time, true);
+			tcpip.Send("move " + game.stateRecords[index].OneRecord().ToLower() + " " + time.ToString(CultureInfo.InvariantCulture), true);
 		}
 		UIs.ShowCaissaComment (false);
 		
