@@ -199,6 +199,7 @@ public abstract class GameTCPIP : ConcurrentBehaviour
 					throw new Exception();
 				}
 				isConnect = sendHellowEnable = true;
+				ReconnectCount = 0;
 
 				NetworkStream ns = client.GetStream();
 				reader = new StreamReader(ns);

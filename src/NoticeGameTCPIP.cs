@@ -8,6 +8,8 @@ public class NoticeGameTCPIP : GameTCPIP
 {
 	// 生成時に使われる文字列のみを定義.
 	static string validChars = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
+	// Randomのインスタンスは使い回す(続けて作ると同じ種になり、同じ文字列が出る)
+	static System.Random random = new System.Random();
 	
 	public override void Initialize(string host, int port)
 	{
@@ -23,14 +25,12 @@ public class NoticeGameTCPIP : GameTCPIP
 	}
 	public static string GenerateNonce(int length) 
 	{
-		// Randomのインスタンスを作っておく
-		var random = new System.Random();
 		// 出力する文字列用のStringBuilderのインスタンス
 		var builder = new StringBuilder();
 		
 		// 利用可能なランダム実行結果を取得する
 		for( var i = 0; i < length; i += 1 ) {
-			builder.Append( validChars[ random.Next( 0, validChars.Length - 1 ) ] );
+			builder.Append( validChars[ random.Next( 0, validChars.Length ) ] );
 		}
 		return builder.ToString();
 	}
@@ -96,6 +96,9 @@ public class NoticeGameTCPIP : GameTCPIP
 		string user_id_params = string.Empty;
 		foreach( string user_id in user_ids ) {
 			user_id_params += user_id + " ";
+		}
+		if( without_me ) {
+			user_id_params += "options without_me";
 		}
 		return SendWithCmdID( string.Format("search_users ids {0}",user_id_params) );
 	}

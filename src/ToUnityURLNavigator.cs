@@ -296,8 +296,8 @@ public abstract class ToUnityURLNavigator {
       if (query.Length > 0) {
         var keyvalues = query.Split('&');
         for (int i = 0; i < keyvalues.Length; ++i) {
-          var keyvalue = keyvalues[i].Split('=');
-          query_hash[keyvalue[0]] = WWW.UnEscapeURL(keyvalue[1]);
+          var keyvalue = keyvalues[i].Split(new[] { '=' }, 2);
+          query_hash[keyvalue[0]] = keyvalue.Length > 1 ? WWW.UnEscapeURL(keyvalue[1]) : string.Empty;
         }
       }
       return query_hash;

@@ -40,7 +40,7 @@ namespace WebServerEnvironment {
 		}
 
 		public static String Encrypt(String str, string publicKey) {
-			var rsa = new RSACryptoServiceProvider();
+			using var rsa = new RSACryptoServiceProvider();
 			rsa.FromXmlString(publicKey);
 
 			var bytes = System.Text.Encoding.UTF8.GetBytes(str);
