@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using VelteVia;
@@ -16,7 +17,7 @@ public class ChessGameTCPIP : GameTCPIP {
 
     public static float GetFloatFromUserInfo(string[] splits, bool white) {
 
-        return float.Parse(GetStringFromUserInfo(splits, white));
+        return float.Parse(GetStringFromUserInfo(splits, white), CultureInfo.InvariantCulture);
     }
 
     public static string GetStringFromUserInfo(string[] splits, bool white) {
@@ -76,13 +77,13 @@ public class ChessGameTCPIP : GameTCPIP {
             RecvStringUserData(d, splits, reconnect_count, splits[0]);
             break;
         case "times":
-            d.RecvTimes(float.Parse(splits[1]), float.Parse(splits[2]), ChessJSONObject.SubArray(splits, 3, splits.Length - 3).Select((s)=>{
-                return float.Parse(s);
+            d.RecvTimes(float.Parse(splits[1], CultureInfo.InvariantCulture), float.Parse(splits[2], CultureInfo.InvariantCulture), ChessJSONObject.SubArray(splits, 3, splits.Length - 3).Select((s)=>{
+                return float.Parse(s, CultureInfo.InvariantCulture);
             }).ToArray());
             break;
         case "move":
             float time = -1f;
-            if(!float.TryParse(splits[2], out time))  time = -1f;
+            if(!float.TryParse(splits[2], NumberStyles.Float, CultureInfo.InvariantCulture, out time))  time = -1f;
             d.RecvMove(splits[1], time);
             break;
         case "position":

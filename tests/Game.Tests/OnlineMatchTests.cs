@@ -59,16 +59,16 @@ public class OnlineMatchTests : IDisposable
 		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<GameUIController>().BackSideUserData.avatar != null));
 
 		// Scholar's mate by whoever is white; bob offers a draw, alice declines; a template chat; alice's line drops once.
-		// alice's device writes a decimal comma; the server reads her clock's seconds as a plain number.
+		// alice's device writes a decimal comma; the clocks' seconds go both ways as plain numbers.
 		bool aliceWhite = !bob.White();
 		var culture = CultureInfo.CurrentCulture;
 		var moves = new[] { "e2e4", "e7e5", "f1c4", "b8c6", "d1h5", "g8f6", "h5f7" };
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		for (int i = 0; i < moves.Length; i++) {
 			if (aliceWhite == (i % 2 == 0)) {
-				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 				Commands.Run("move " + moves[i]);
-				CultureInfo.CurrentCulture = culture;
 				Assert.True(bob.Got(" move " + moves[i] + " "));
+				Assert.DoesNotMatch(@"Time: (0[4-9]|[1-9]\d)", Commands.Show());
 			} else {
 				bob.tcpip.Send("move " + moves[i] + " 170", true);
 				Assert.True(Shown("effect LastHand " + moves[i].Substring(2)));
@@ -85,6 +85,7 @@ public class OnlineMatchTests : IDisposable
 			}
 			if (i == 3) server.Games.Matches.Last().Seats.First(s => s.User.Id == alice).Conn.Close();
 		}
+		CultureInfo.CurrentCulture = culture;
 		Assert.True(bob.Got(" game_end white checkmate"));
 		Assert.True(Shown("Reason/Label: Checkmate") && Shown("Front/RatingDiff: " + (aliceWhite ? "+16" : "-16")));
 
