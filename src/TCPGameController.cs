@@ -688,7 +688,7 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 		base.CaissaAddUp();
 		caissaDeposit += 3;
 		SetCaissaCount(caissaDeposit);
-		if (caissaDeposit > 97) {
+		if (caissaDeposit >= 97) {
 			UIs.EnableButton(UIs.CaissaButton, false);
 		}
 	}
