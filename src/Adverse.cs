@@ -129,6 +129,7 @@ public class Adverse : VelteVia.SingletonMonoBehaviour<Adverse> {
 			this.videoSuccessCallbacks[FREE_PASSPORT] = (placement) => { 
 				successCallback();
 			};
+			this.videoFailureCallbacks[FREE_PASSPORT] = (placement, y) => { failureCallback(); };
 			this.requestFailureCallbacks[FREE_PASSPORT] = (placement, y) => { failureCallback(); };
 			
 			var placement = TJPlacement.CreatePlacement(FREE_PASSPORT);
@@ -211,7 +212,7 @@ public class Adverse : VelteVia.SingletonMonoBehaviour<Adverse> {
 			SetUserid(LoginInfo.Instance.id);
 		};
 		Tapjoy.OnConnectFailure += () => {
-			this.CallTapjoyFailureCallback(this.currentPlacement, "connect_error", this.requestFailureCallbacks);
+			if (this.currentPlacement != null) this.CallTapjoyFailureCallback(this.currentPlacement, "connect_error", this.requestFailureCallbacks);
 		};
 
 		TJPlacement.OnContentReady += (placement) => {
@@ -267,8 +268,8 @@ public class Adverse : VelteVia.SingletonMonoBehaviour<Adverse> {
 			this.CallTapjoySuccessCallback(currentPlacement, this.videoSuccessCallbacks, this.videoFailureCallbacks);
 		};
 
-		Tapjoy.OnVideoError += (errorMessage) => {
-			this.TapjoyLog("OnVideoError", currentPlacement.GetName());
+		TJPlacement.OnContentDismiss += (placement) => {
+			this.TapjoyLog("OnContentDismiss", currentPlacement.GetName());
 			this.CallTapjoyFailureCallback(currentPlacement, "close", this.requestFailureCallbacks);
 			ChessBGM.PlayWaiting(GameBGM.Instance);
 		};
@@ -300,7 +301,6 @@ public class Adverse : VelteVia.SingletonMonoBehaviour<Adverse> {
 				if (adshown){
 					AdColonyLog("OnVideoFinished", "Completed");
 					ChessBGM.PlayWaiting(GameBGM.Instance);
-					this.CallAdColonySuccessCallback("aaa", v4vcSuccess, v4vcFail);
 				}else{
 					AdColonyLog("OnVideoFinished", "Failed");
 					this.CallAdColonyFailureCallback("aaa", v4vcSuccess, v4vcFail);
@@ -311,6 +311,7 @@ public class Adverse : VelteVia.SingletonMonoBehaviour<Adverse> {
 				if (videoSuccessCallbacks) {
 					AdColonyLog ("OnV4VCResult", "V4VC SUCCESS: name = " + name + ", amount = " + amount);
 					returnReward = name;
+					this.CallAdColonySuccessCallback("aaa", v4vcSuccess, v4vcFail);
 				} else {
 					AdColonyLog ("OnV4VCResult", "V4VC FAILED!");
 					this.CallAdColonyFailureCallback("aaa", v4vcSuccess, v4vcFail);

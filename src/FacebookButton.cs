@@ -103,6 +103,7 @@ public class ImageUploader : MonoBehaviour
         screenShot.ReadPixels(new Rect(0, 0, width, height), 0, 0);
         screenShot.Apply();
         byte[] buf = screenShot.EncodeToPNG();
+        Destroy(screenShot);
         return buf;
     }
 

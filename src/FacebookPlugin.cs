@@ -70,6 +70,7 @@ public class FacebookPlugin : SNSPluginMonoBehaviour<FacebookPlugin>, SNSPlugin
 
         var text = "";
         Texture2D tex = null;
+        fbRequestSuccess = false;
 
         if (!string.IsNullOrEmpty(result.Error))
             text = "Error Response:\n" + result.Error;

@@ -26,7 +26,7 @@ public class GPGSPlugin : SingletonMonoBehaviour<GPGSPlugin>
 
 	/// <summary>
 	/// Callbacks are answered newest first. Each UserInfoCallback call uses up exactly one, and
-	/// Stack.Pop throws InvalidOperationException when none is pending.
+	/// with none pending it only caches the player.
 	/// </summary>
 	public Stack<Action<string>> userInfoCallbacks = new Stack<Action<string>>();
 
@@ -129,11 +129,14 @@ public class GPGSPlugin : SingletonMonoBehaviour<GPGSPlugin>
 			sns_name = _sns_name;
 			// Example: id 42 and name Ann give {"id":"42","name":"Ann"}. A failure returns only an
 			// error flag and keeps the cached values.
-			result = "{\"id\":\"" + id + "\",\"name\":\"" + sns_name + "\"}";
+			var json = JSONObject.obj;
+			json.AddField("id", id);
+			json.AddField("name", sns_name);
+			result = json.ToString();
 		} else {
 			result = "{\"error\":\"true\"}";
 		}
-		userInfoCallbacks.Pop ().Invoke (result);
+		if (userInfoCallbacks.Count > 0) userInfoCallbacks.Pop ().Invoke (result);
 	}
 	
 	private void ShowAchivmentsUI() {
@@ -204,7 +207,7 @@ public class GPGSPlugin : SingletonMonoBehaviour<GPGSPlugin>
 		
 		
 		// Both outcomes call UserInfoCallback, so each player_loaded event pops one pending
-		// callback.
+		// callback, if any.
 		if(result.isSuccess) {
 			playerLabel = Singletone<GooglePlayManager>.instance.player.name;
 

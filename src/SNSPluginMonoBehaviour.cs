@@ -37,8 +37,7 @@ public class SNSPluginMonoBehaviour<T> : SingletonMonoBehaviour<T> where T: SNSP
 			sns.UserInfo(userdataCallback, errorCallback);
 		},
 		errorCallback, 
-		(string str) => {
-		});
+		errorCallback);
 	}
 	public void Logout() {
 		FB.LogOut();

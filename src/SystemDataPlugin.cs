@@ -41,10 +41,11 @@ public class SystemDataPlugin : SingletonMonoBehaviour<SystemDataPlugin> {
         }
 
         private string GetLocaleValue(string method) {
-            AndroidJavaClass locale = new AndroidJavaClass("java.util.Locale");
-            AndroidJavaObject current_locale = locale.CallStatic<AndroidJavaObject>("getDefault");
-            string countoryCode = current_locale.Call<string>(method);
-            return countoryCode;
+            using (AndroidJavaClass locale = new AndroidJavaClass("java.util.Locale"))
+            using (AndroidJavaObject current_locale = locale.CallStatic<AndroidJavaObject>("getDefault")) {
+                string countoryCode = current_locale.Call<string>(method);
+                return countoryCode;
+            }
         }
 
         public string CountryCode() {
@@ -73,7 +74,15 @@ public class SystemDataPlugin : SingletonMonoBehaviour<SystemDataPlugin> {
   private string language_code = string.Empty;
 
   void Awake() {
-    system = new SystemDataPluginOnAndroid();
+    if (Application.platform == RuntimePlatform.IPhonePlayer) {
+      var ios = new SystemDataPluginOnIOS(name);
+      ios.SetData();
+      system = ios;
+    } else if (Application.platform == RuntimePlatform.Android) {
+      system = new SystemDataPluginOnAndroid();
+    } else {
+      system = new SystemDataPluginOnDammy();
+    }
   }
 
   public string CountryCode() {

@@ -204,7 +204,7 @@ public class TwitterPlugin : SNSPluginMonoBehaviour<TwitterPlugin>, SNSPlugin {
 
       if (!string.IsNullOrEmpty(imgPath) && File.Exists(imgPath)) {
       AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
-      AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", imgPath);
+      AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + imgPath);
       intent.Call<AndroidJavaObject>("putExtra", "android.intent.extra.STREAM", uriObject);
       }
 
@@ -296,7 +296,13 @@ public class TwitterPlugin : SNSPluginMonoBehaviour<TwitterPlugin>, SNSPlugin {
 
   protected override SNSPluginImp Plugin() {
     if (sns == null) {
-      sns = new TwitterPluginOnAndroid(gameObject);
+      if (Application.platform == RuntimePlatform.IPhonePlayer) {
+        sns = new TwitterPluginOnIOS(gameObject);
+      } else if (Application.platform == RuntimePlatform.Android) {
+        sns = new TwitterPluginOnAndroid(gameObject);
+      } else {
+        sns = new TwitterPluginDummy();
+      }
     }
     return sns;
   }

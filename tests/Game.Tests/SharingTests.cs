@@ -24,7 +24,15 @@ public class SharingTests
 		UnityEngine.Object.FindObjectOfType<TestGameController>().ClickMail();
 		Assert.Equal("mailto:?subject=CHESS%20IXVORIO&body=" + Uri.EscapeDataString("; " + WebServerEnvironment.Host.MakeSecurePath("m") + "?game_id=\n\n[Site \"CHESS IXVORIO\"]\n"
 			+ "[Date \"\"]\n[White \"\"]\n[Black \"\"]\n[Result \"0-1\"]\n\n 1. f3 e5  2. g4 Qh4# 0-1 \n\n"), EngineHost.Opened.Single());
+		// Neither Android nor iPhone: Twitter is the plug-in's stand-in, which opens nothing.
 		UnityEngine.Object.FindObjectOfType<GameUIController>().ClickResultTwitter();
-		Assert.StartsWith("intent com.twitter.android text/plain", EngineHost.Opened.Last());
+		Assert.Single(EngineHost.Opened);
+		// Watching: a Facebook message without a link is shared without one.
+		Commands.Run("go game Mode=2");
+		Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("SNS [button]")));
+		Commands.Run("tap SNS");
+		FacebookButton.SetMessage("Checkmate");
+		Commands.Run("tap SNSPopup/FacebookButton");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.Opened.Contains("facebook share  \"Checkmate\""), 5));
 	}
 }

@@ -38,6 +38,22 @@ public class ShellTests {
 	}
 
 	[Fact]
+	public void AdColonyVideoWhoseRewardTheNetworkRefuses_OnlyTheFailureRuns() {
+		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", System.IO.Directory.CreateTempSubdirectory().FullName);
+		Scenes.Start();
+		Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentSceneId == 3));
+		// Only this launch's Adverse listens (the plug-in's handlers are static).
+		AdColony.OnVideoFinished = null;
+		AdColony.OnV4VCResult = null;
+		int paid = 0, failed = 0;
+		SingletonMonoBehaviour<Adverse>.Instance.ShowAdColonyVideo(() => paid++, () => failed++);
+		var result = AdColony.OnV4VCResult;
+		AdColony.OnV4VCResult = (success, name, amount) => result(false, name, amount);
+		EngineHost.RunFor(0.5f);
+		Assert.Equal((0, 1), (paid, failed));
+	}
+
+	[Fact]
 	public void AlertButtonSignsUpThroughTheNavigator_UnknownActionsThrow() {
 		EngineHost.RegisterScene(99, "shell-launch", () => {
 			var g = new GameObject("launch");

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using TapjoyUnity;
 using UnityEngine;
+using VelteVia;
 using Xunit;
 
 public class ShopTests
@@ -30,9 +31,13 @@ public class ShopTests
 		var server = GameServer.Server.Start();
 		string offerWall = null;
 		Action<TJPlacement> shown = p => offerWall = p.GetName();
+		TextWriter err = Console.Error, log = new StringWriter();
 		TJPlacement.OnContentShow += shown;
 		try {
 			NewUser.SignUp("dave");
+
+			// A desktop has no locale plug-in: the country is only what the device sends.
+			Assert.Equal("", SingletonMonoBehaviour<SystemDataPlugin>.Instance.CountryCode());
 
 			// Japan: the age question first; under 16 without the guardian's consent goes back.
 			Commands.Run("send SystemDataPlugin SetCountryCode JP");
@@ -70,12 +75,18 @@ public class ShopTests
 			paid.DynamicInvoke(purchase);
 			Assert.Equal("Server Error", Press(0));
 
+			// The wall's video ends: the shop is told (the earned currency alert), and the music stopped for the video plays again.
+			Console.SetError(log);
 			Commands.Run("buy 0");
 			Assert.True(EngineHost.RunUntil(() => offerWall != null, 5));
+			EngineHost.RunFor(1);
+			Assert.Contains("Tapjoy: no currency earned", log.ToString());
+			Assert.True(GameBGM.GetComponent().IsPlaying());
 			Commands.Run("back");
 			Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentSceneId == 1));
 		} finally {
 			TJPlacement.OnContentShow -= shown;
+			Console.SetError(err);
 			server.Stop();
 		}
 	}

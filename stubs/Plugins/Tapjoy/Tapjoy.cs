@@ -1,7 +1,7 @@
 // Stand-in for the Tapjoy SDK (TapjoyUnity) and the ad network's server: connects at once (the connection lives as long as
 // the engine's objects); a placement has content, and showing it plays a video that starts and completes over the next
-// frames. At its end the reward callback, the game server's https_host + /tapjoy/reward?snuid=USER, is called for the user
-// that SetUserID named, as the ad network's server-to-server callback would.
+// frames, then the content closes. At the video's end the reward callback, the game server's https_host +
+// /tapjoy/reward?snuid=USER, is called for the user that SetUserID named, as the ad network's server-to-server callback would.
 using System;
 using System.Net.Http;
 using System.Text.Json;
@@ -35,7 +35,7 @@ namespace TapjoyUnity {
 			Debug.Log("Tapjoy: no currency earned");
 		}
 
-		internal static void PlayVideo() {
+		internal static void PlayVideo(TJPlacement placement) {
 			EngineHost.RunOnMainThread(() => {
 				if (OnVideoStart != null) OnVideoStart();
 				EngineHost.RunOnMainThread(() => {
@@ -45,6 +45,7 @@ namespace TapjoyUnity {
 					} catch (AggregateException) {
 					}
 					if (OnVideoComplete != null) OnVideoComplete();
+					placement.Dismiss();
 				});
 			});
 		}
@@ -55,6 +56,7 @@ namespace TapjoyUnity {
 		public static event Action<TJPlacement, string> OnRequestFailure;
 		public static event Action<TJPlacement> OnContentReady;
 		public static event Action<TJPlacement> OnContentShow;
+		public static event Action<TJPlacement> OnContentDismiss;
 
 		readonly string name;
 
@@ -83,7 +85,11 @@ namespace TapjoyUnity {
 
 		public void ShowContent() {
 			if (OnContentShow != null) OnContentShow(this);
-			Tapjoy.PlayVideo();
+			Tapjoy.PlayVideo(this);
+		}
+
+		internal void Dismiss() {
+			if (OnContentDismiss != null) OnContentDismiss(this);
 		}
 	}
 }
