@@ -96,20 +96,15 @@ namespace UnityEngine
 		public static void LogException(Exception exception) { Write("Exception: ", exception); }
 	}
 
-	// Android's Java bridge, answering only what the code asks: java.util.Locale from .NET's culture and region, and the share intent
-	// (UnityPlayer.currentActivity, android.content.Intent, android.net.Uri) whose startActivity goes to EngineHost.Opened. Other classes exist only on a device.
+	// Android's Java bridge, answering only what the code asks: java.util.Locale from .NET's culture and region. Other classes exist only on a device.
 	public class AndroidJavaObject : IDisposable
 	{
-		static readonly string[] known = { "java.util.Locale", "android.content.Intent", "com.unity3d.player.UnityPlayer", "android.net.Uri", "android.app.Activity" };
 		readonly string cls;
-		string package, type, uri;
-		readonly List<string> extras = new List<string>();
 		public AndroidJavaObject(string className, params object[] args)
 		{
 			cls = className;
-			if (Array.IndexOf(known, cls) < 0) throw new NotSupportedException("AndroidJavaObject " + className + " exists only on an Android device");
+			if (cls != "java.util.Locale") throw new NotSupportedException("AndroidJavaObject " + className + " exists only on an Android device");
 		}
-		public override string ToString() { return uri ?? cls; }
 		public void Call(string methodName, params object[] args) { Call<object>(methodName, args); }
 		public T Call<T>(string methodName, params object[] args)
 		{
@@ -120,15 +115,6 @@ namespace UnityEngine
 			{
 				case "java.util.Locale.getISO3Country": v = r.ThreeLetterISORegionName; break;
 				case "java.util.Locale.getISO3Language": v = c.ThreeLetterISOLanguageName; break;
-				case "android.content.Intent.setPackage": package = (string)args[0]; break;
-				case "android.content.Intent.setType": type = (string)args[0]; break;
-				case "android.content.Intent.putExtra": extras.Add(args[0] + "=" + args[1]); break;
-				case "android.app.Activity.startActivity":
-					AndroidJavaObject i = (AndroidJavaObject)args[0];
-					string line = "intent " + i.package + " " + i.type + " " + string.Join(" ", i.extras);
-					Debug.Log(line);
-					EngineHost.Opened.Add(line);
-					break;
 				default: throw new NotSupportedException(cls + "." + methodName);
 			}
 			return (T)v;
@@ -138,17 +124,11 @@ namespace UnityEngine
 			switch (cls + "." + methodName)
 			{
 				case "java.util.Locale.getDefault": return (T)(object)new AndroidJavaObject(cls);
-				case "android.content.Intent.createChooser": return (T)args[0];
-				case "android.net.Uri.parse": return (T)(object)new AndroidJavaObject(cls) { uri = (string)args[0] };
 				default: throw new NotSupportedException(cls + "." + methodName);
 			}
 		}
 		public void CallStatic(string methodName, params object[] args) { CallStatic<AndroidJavaObject>(methodName, args); }
-		public T GetStatic<T>(string fieldName)
-		{
-			if (cls + "." + fieldName == "com.unity3d.player.UnityPlayer.currentActivity") return (T)(object)new AndroidJavaObject("android.app.Activity");
-			throw new NotSupportedException(cls + "." + fieldName);
-		}
+		public T GetStatic<T>(string fieldName) { throw new NotSupportedException(cls + "." + fieldName); }
 		public void Dispose() { }
 	}
 	public class AndroidJavaClass : AndroidJavaObject
