@@ -63,9 +63,14 @@ public class FriendsTests
 			Assert.True(Shown("FriendList/User(Clone)/Name: böb"));
 			// The request notice hides itself after 2 s; challenging first would leave the answer in the hidden strip.
 			Assert.True(EngineHost.RunUntil(() => !Commands.Show().Contains("sent you a friend request")));
+			// She picks rapid, then blitz before the server has answered the first challenge's id: bob gets blitz alone.
+			Commands.Run("tap ChallengingButton");
+			Commands.Run("tap Rapid");
 			Commands.Run("tap ChallengingButton");
 			Commands.Run("tap Blitz");
 			Assert.True(EngineHost.RunUntil(() => lines.Last("challenge") != null));
+			EngineHost.RunFor(0.5f);
+			Assert.Single(lines.log, l => l.Contains(" challenge "));
 			var ch = lines.Last("challenge");
 			Assert.Equal(new[] { a, "alice", "1500", "ch_f180:2", "Blitz" }, ch.Skip(3).Take(5));
 			tcpip.Send("c2 reject_challenge " + ch[2] + " " + a + " ch_f180:2 reject");

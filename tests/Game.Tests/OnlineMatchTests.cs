@@ -55,7 +55,7 @@ public class OnlineMatchTests : IDisposable
 		Commands.Run("send SceneManager iOSQuickActions 3");
 		var bob = new GameClient(b, bs, "ch_f180:2");
 		Assert.True(bob.Got(" game_start"));
-		Assert.True(Shown("Front/Name: alice") && Shown("Back/Name: bob") && Shown("Back/Rating: 1500") && Shown("Time: 03:00") && Shown("Number(Clone)/Label: a"));
+		Assert.True(Shown("Front/Name: alice") && Shown("Back/Name: bob") && Shown("Back/Rating: 1500") && Shown("Front/WinRate: .000") && Shown("Time: 03:00") && Shown("Number(Clone)/Label: a"));
 		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<GameUIController>().BackSideUserData.avatar != null));
 
 		// Scholar's mate by whoever is white; bob offers a draw, alice declines; a template chat; alice's line drops once.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -54,41 +53,5 @@ public class OnlineTests
 			Assert.False(tcpip.IsProcessing());
 		}
 		listener.Stop();
-	}
-
-	[Fact]
-	public void ASecondChallengeBeforeTheFirstOnesIdReachesTheFriendAlone()
-	{
-		var server = GameServer.Server.Start();
-		try {
-			NewUser.SignUp("alice");
-			string a = LoginInfo.Instance.id;
-			var www = WebServerEnvironment.API.SignUp(WebServerEnvironment.Host.MakeSecurePath("users/simple_create.json"), "bob", "device-bob", "pw");
-			Assert.True(EngineHost.RunUntil(() => www.isDone));
-			string b = new VelteVia.JSONObject(www.text)["id"].str;
-			server.Accounts[a].Friends.Add(b);
-			server.Accounts[b].Friends.Add(a);
-			var events = new Recorder();
-			var tcpip = new GameObject("bob").AddComponent<NoticeGameTCPIP>();
-			Object.DontDestroyOnLoad(tcpip.gameObject);
-			tcpip.Delegate = events;
-			tcpip.Initialize("127.0.0.1", (int)new VelteVia.JSONObject(((TextAsset)Resources.Load("current_environment")).text)["tcpip_notice_port"].n);
-			tcpip.StartProcess();
-			Assert.True(EngineHost.RunUntil(() => events.log.Contains("connect")));
-			tcpip.Send("c1 set_user_id " + b);
-			Assert.True(EngineHost.RunUntil(() => server.Accounts[b].Notice != null && server.Accounts[a].Notice != null));
-
-			// alice picks blitz, then at once rapid, before the server has answered the first challenge's id.
-			Commands.Run("go friends");
-			Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("ChallengingButton")));
-			Commands.Run("tap ChallengingButton");
-			Commands.Run("tap Blitz");
-			Commands.Run("tap ChallengingButton");
-			Commands.Run("tap Rapid");
-			Assert.True(EngineHost.RunUntil(() => events.log.Any(l => l.Contains(" challenge ") && l.Contains(" ch_t600:0 "))));
-			Assert.DoesNotContain(events.log, l => l.Contains(" challenge ") && l.Contains(" ch_f180:2 "));
-		} finally {
-			server.Stop();
-		}
 	}
 }
