@@ -7,7 +7,7 @@ using Xunit;
 public class SharingTests
 {
 	[Fact]
-	public void MailOfAFinishedGameHoldsItsLinkHeaderAndMoves_TwitterSharesIt()
+	public void MailOfAFinishedGameHoldsItsLinkHeaderAndMoves_TwitterOpensNothingHere_FacebookSharesWithoutALink()
 	{
 		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory().FullName);
 		EngineHost.Reset();
