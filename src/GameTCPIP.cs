@@ -168,7 +168,7 @@ public abstract class GameTCPIP : ConcurrentBehaviour
 
 		// 「相手からの確認した対戦の申し出情報」であること
 		if( reconnect_id > -1 ) {
-			if( (double)ReconnectID( recvText ) > (double)recved_reconnect_id + 0.5f ) {
+			if( ReconnectID( recvText ) > recved_reconnect_id + 0.5f ) {
 				Delegate.DidReceiveLine( recvText );
 				recvs.Add( recvText );
 				recved_reconnect_id = reconnect_id ;
@@ -248,10 +248,10 @@ public abstract class GameTCPIP : ConcurrentBehaviour
 				{
 					stop = true;
 					if(isConnect) {
-						taskFactory.StartNew(close0OnMain());
+						taskFactory.StartNew(DidDisconnectOnMain());
 					}
 					else {
-						taskFactory.StartNew(close1OnMain());
+						taskFactory.StartNew(DidFailFirstConnectOnMain());
 					}
 				}
 				isConnect = sendHellowEnable = false;
@@ -285,13 +285,13 @@ public abstract class GameTCPIP : ConcurrentBehaviour
 		yield return null;
 	}
 	
-	IEnumerator close0OnMain ()
+	IEnumerator DidDisconnectOnMain ()
 	{
 		Delegate.DidDisconnect ();
 		yield return null;
 	}
 
-	IEnumerator close1OnMain ()
+	IEnumerator DidFailFirstConnectOnMain ()
 	{
 		Delegate.DidFailFirstConnect ();
 		yield return null;
@@ -303,8 +303,8 @@ public abstract class GameTCPIP : ConcurrentBehaviour
 		yield return null;
 	}
 
-	void OnApplicationFocus(bool boolean) {
-		sendHellowEnable = boolean ;
+	void OnApplicationFocus(bool focus) {
+		sendHellowEnable = focus ;
 	}
 	
 	protected abstract int ReconnectID( string s ) ;
