@@ -136,10 +136,10 @@ public class NoticeGameTCPIP : GameTCPIP
 			return ;
 		}
 		
-		string[] chunk1 = line.Split ( ' ' ) ;
-		string cmd_id = chunk1[0] ;
-		string cmd = chunk1[1] ;
-		string[] data = ChessJSONObject.SubArray<string>(chunk1, 2, chunk1.Length-2) ;
+		string[] splits = line.Split ( ' ' ) ;
+		string cmd_id = splits[0] ;
+		string cmd = splits[1] ;
+		string[] data = ChessJSONObject.SubArray<string>(splits, 2, splits.Length-2) ;
 		if( cmd == "create_id" ) {
 			d.RecvCreateID(cmd_id, data[0], data[1]) ;
 		}
