@@ -89,11 +89,10 @@ public class LiveCell : JSONCell
 		for (int k = 0; k < users.Length; k++)
 		{
 			JSONObject user = users[k];
-			int index = userIndex;
 			this.UserIDs[userIndex] = user["sid"].str;
-			this.NameLabels[index].text = user["format_name"].str;
-			this.ValueLabels[index].text = user["format_rating"].str;
-			UITexture avatar = this.AvatarTextures[index];
+			this.NameLabels[userIndex].text = user["format_name"].str;
+			this.ValueLabels[userIndex].text = user["format_rating"].str;
+			UITexture avatar = this.AvatarTextures[userIndex];
 			TweenAlpha.Begin(avatar.gameObject, this.animTime, 0f);
 			new HTTPWWW().SemafoTag("cell").Cache(true).GetImage(WebServerEnvironment.API.UserIcon(user["sid"].str), delegate(Texture2D texture)
 			{
