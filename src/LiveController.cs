@@ -49,7 +49,7 @@ public class LiveController : MonoBehaviour
 			if (hasGames)
 			{
 				this.paging.maxPage = (int)response["max_page"].n;
-				this.playersLabel.text = "Players " + Mathf.Ceil((float)response["players"].n);
+				this.playersLabel.text = "Players " + Mathf.Ceil(response["players"].n);
 			}
 		});
 	}
