@@ -307,7 +307,7 @@ public class FriendController : MonoBehaviour
 
     private void SetRequestList(JSONObject json)
     {
-        int num = 0;
+        int request_count = 0;
         requestlist_object.Clear();
         foreach (JSONObject sub in json.list)
         {
@@ -318,14 +318,14 @@ public class FriendController : MonoBehaviour
                 go.transform.localScale = user.transform.localScale;
                 SetUserData(sub, go, LIST_TYPE.REQUEST);
                 requestlist_object.Add(go);
-                num++;
+                request_count++;
             }
         }
 
-        if (num > 0)
+        if (request_count > 0)
         {
             request_notice_num.gameObject.SetActive(true);
-            request_notice_num.GetComponentInChildren<Text>().text = num.ToString();
+            request_notice_num.GetComponentInChildren<Text>().text = request_count.ToString();
         }
         else
         {
@@ -439,8 +439,8 @@ public class FriendController : MonoBehaviour
 
         new HTTPWWW().SimpleGetURL(WebServerEnvironment.API.FriendQuerySent(QUERY_TYPE_VALUE[(int)friend_query], friend_id), (www) =>
         {
-            JSONObject getParams = new JSONObject(www.text);
-            if (getParams["result"].b == true)
+            JSONObject response = new JSONObject(www.text);
+            if (response["result"].b == true)
             {
                 if (friend_query == QUERY_TYPE.ADD)
                 {
@@ -450,7 +450,7 @@ public class FriendController : MonoBehaviour
             }
             else
             {
-                ShowAlert("Error", getParams["errors"].str.ToUpper(), ALERT_BUTTON_TYPE.OK);
+                ShowAlert("Error", response["errors"].str.ToUpper(), ALERT_BUTTON_TYPE.OK);
             }
         });
     }
