@@ -34,10 +34,10 @@ public class AvatarCell : JSONCell {
 			texture.mainTexture = null;
 		}
 		else {
-			var www = new HTTPWWW();
-			www.SemafoTag( "cell" ).Cache( true ).GetURL ( url, (WWW www2) => {
-				if( string.IsNullOrEmpty( www2.error ) ) {
-					texture.mainTexture = www2.texture;
+			var http = new HTTPWWW();
+			http.SemafoTag( "cell" ).Cache( true ).GetURL ( url, (WWW www) => {
+				if( string.IsNullOrEmpty( www.error ) ) {
+					texture.mainTexture = www.texture;
 				}
 			}); 
 		}
