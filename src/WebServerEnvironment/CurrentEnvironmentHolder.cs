@@ -481,7 +481,7 @@ namespace WebServerEnvironment
 		public static string UserInfo(bool onLaunch) {
 			string id		= LoginInfo.Instance.id;
 			string password = LoginInfo.Instance.password;
-			string url = Host.MakeSecurePath("user_info?id={0}&password={1}&app_name={2}&bundle_version={3}&platform={4}&session_id={5}&unity=true&locale={6}&on_launch={7}&can_banner=true", new string[]{
+			return Host.MakeSecurePath("user_info?id={0}&password={1}&app_name={2}&bundle_version={3}&platform={4}&session_id={5}&unity=true&locale={6}&on_launch={7}&can_banner=true", new string[]{
 					id, password,
 					App.Name(),
 					App.BundleVersion(),
@@ -490,7 +490,6 @@ namespace WebServerEnvironment
 					SystemDataPlugin.Instance.CountryCode (),
 					onLaunch ? "true" : "false",
 				});
-			return url;
 		}
 
 		/// <summary>
@@ -654,11 +653,10 @@ namespace WebServerEnvironment
 			JSONObject body = JSONObject.obj;
 			body.AddField("session_id", session_id);
 			body.AddField("sns", sns.ToJson());
-			byte[] postr=System.Text.Encoding.UTF8.GetBytes(body.ToString());
-			Dictionary<string,string> posth=new Dictionary<string,string> ();
-			posth["Content-type"] = "application/json";
-			WWW w = new WWW (url, postr, posth);
-			return w;
+			byte[] post_data=System.Text.Encoding.UTF8.GetBytes(body.ToString());
+			Dictionary<string,string> headers=new Dictionary<string,string> ();
+			headers["Content-type"] = "application/json";
+			return new WWW (url, post_data, headers);
 		}
 
 		// - - sign up version - - -
@@ -674,10 +672,10 @@ namespace WebServerEnvironment
 			body.AddField("app_name", App.Name());
 			body.AddField("unity", true);
 
-			byte[] pose = Encoding.UTF8.GetBytes(body.ToString());
-			Dictionary<string, string> poseh=new Dictionary<string, string>();
-			poseh["Content-type"]="application/json";
-			return new WWW (base_url, pose, poseh);
+			byte[] post_data = Encoding.UTF8.GetBytes(body.ToString());
+			Dictionary<string, string> headers=new Dictionary<string, string>();
+			headers["Content-type"]="application/json";
+			return new WWW (base_url, post_data, headers);
 		}
 
 		public static WWW SignUPWithSNSWWW(string callback, string id, string name, string icon, string password, SNSUnit sns){
@@ -698,18 +696,17 @@ namespace WebServerEnvironment
 
 			body.AddField("uuid", id);
 
-			JSONObject smns = JSONObject.arr;
+			JSONObject sns_array = JSONObject.arr;
 			foreach(SNSUnit sns in snss){
-				smns.Add(sns.ToJson());
+				sns_array.Add(sns.ToJson());
 			}
-			body.AddField("sns",smns);
+			body.AddField("sns",sns_array);
 
-			byte[] pose=Encoding.UTF8.GetBytes(body.ToString());
-			Dictionary<string,string> poseh=new Dictionary<string, string>();
-			poseh["Content-type"]="application/json";
+			byte[] post_data=Encoding.UTF8.GetBytes(body.ToString());
+			Dictionary<string,string> headers=new Dictionary<string, string>();
+			headers["Content-type"]="application/json";
 
-			WWW w=new WWW(base_url,pose,poseh);
-			return w;
+			return new WWW(base_url,post_data,headers);
 		}
 
 		public static string PurchaseCallbackURL() {
