@@ -59,8 +59,8 @@ namespace WebServerEnvironment {
 			if (jsonObject != null) {
 				return jsonObject;
 			}
-			UnityEngine.Object o = Resources.Load("current_environment");
-			string text = (UnityEngine.Object.Instantiate(o) as TextAsset).text;
+			UnityEngine.Object asset = Resources.Load("current_environment");
+			string text = (UnityEngine.Object.Instantiate(asset) as TextAsset).text;
 			text = text.Replace(" ", string.Empty).Replace("\n", string.Empty).Replace("\r", string.Empty).Replace("&nbsp;", " ");
 			return jsonObject = new JSONObject(text);
 		}
