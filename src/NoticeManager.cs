@@ -429,7 +429,7 @@ public class NoticeManager : VelteVia.SingletonMonoBehaviour<NoticeManager>, Gam
 #endregion
 
 
-#region NoticeGameTCPIPDelegate
+#region GameTCPIPDelegate
 
     public void StartConnect()
     {
