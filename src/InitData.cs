@@ -8,7 +8,7 @@ using VelteVia;
 public class InitData : MonoBehaviour {
 	private void Start(){
 		GeneralAlert.urlnavigator = new ChessToUnityURLNavigator();
-		SceneManager.Instance.SetRootSceneID(1);
+		SceneManager.Instance.SetRootSceneID(ChessSceneID.Opening);
 		Application.LoadLevel(LoginInfo.Instance.IsLogin() ? ChessSceneID.Opening : ChessSceneID.SignUp);
 	}
 }

@@ -14,7 +14,7 @@ public class QuickActions : SingletonMonoBehaviour<QuickActions> {
     switch(input) {
     case Options.Profile:
       GameBGM.SoundEffect().PlayOK();
-      SceneManager.Instance.LoadNewScene(4);
+      SceneManager.Instance.LoadNewScene(ChessSceneID.MyPage);
       break;
     case Options.RapidGame:
       GoNetworkGame("t600:0");
@@ -28,6 +28,6 @@ public class QuickActions : SingletonMonoBehaviour<QuickActions> {
   private void GoNetworkGame(string time_mode) {
     GameBGM.SoundEffect().PlayOK();
     PlayerPrefs.SetString("latest_time_mode", time_mode);
-    SceneManager.Instance.LoadNewScene(2, GameModeSwitcher.SceneInfoModeKey, GameModeSwitcher.Mode.Network, "game_mode", "ch_" + time_mode);
+    SceneManager.Instance.LoadNewScene(ChessSceneID.Game, GameModeSwitcher.SceneInfoModeKey, GameModeSwitcher.Mode.Network, "game_mode", "ch_" + time_mode);
   }
 }
