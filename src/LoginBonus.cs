@@ -60,12 +60,12 @@ public class LoginBonus : MonoBehaviour
 		maxProcess = imagePath.Length;
 		downloadSuccess = successAction;
 
-		var bGPanel = Panel1.transform.FindChild ("BGs/Contents/BGPanel");
-		var bGTexture = bGPanel.gameObject.GetComponent<UITexture> ();
+		var bgPanel = Panel1.transform.FindChild ("BGs/Contents/BGPanel");
+		var bgTexture = bgPanel.gameObject.GetComponent<UITexture> ();
 		// Only this request uses process number 100, so successAction fires when the background
 		// arrives and not when the bonus pictures do. An empty path returns before any request, so
 		// successAction is not called from here.
-		UpdateTexture (imagePath [0], 100, bGTexture);
+		UpdateTexture (imagePath [0], 100, bgTexture);
 
 		UITexture nowTexture = null;
 		UITexture nextTexture = null;

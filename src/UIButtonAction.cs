@@ -6,12 +6,12 @@ public class UIButtonAction : MonoBehaviour
 	public Action action;
 	private void Start()
 	{
-		UIButton uIButton = base.gameObject.GetComponent<UIButton>();
-		if (uIButton == null)
+		UIButton button = base.gameObject.GetComponent<UIButton>();
+		if (button == null)
 		{
-			uIButton = base.gameObject.AddComponent<UIButton>();
+			button = base.gameObject.AddComponent<UIButton>();
 		}
-		uIButton.onClick.Add(new EventDelegate(this, "OnClickButtonAction"));
+		button.onClick.Add(new EventDelegate(this, "OnClickButtonAction"));
 	}
 	private void OnClickButtonAction()
 	{
