@@ -41,9 +41,9 @@ public class CellManager {
 		// while 5 cells and 3 records give -2 and make none.
 		var makeCount = limit - cells.Count;
 		for (int i=0; i<makeCount; i++) {
-			var x = makeCell(limit + i);
-			NGUIUtility.NormalizeTransform(x, grid.gameObject);
-			cells.Add(x);
+			var cell = makeCell(limit + i);
+			NGUIUtility.NormalizeTransform(cell, grid.gameObject);
+			cells.Add(cell);
 		}
 		// Extra cells stay in the list but hidden, so a longer list later reuses them.
 		for (int i=limit; i<cells.Count; i++) {
@@ -67,8 +67,7 @@ public class CellManager {
 
 	public void SetCellPrefab(GameObject prefab){
 		this.makeCell = (i) => {
-			var cell = UnityEngine.Object.Instantiate(prefab, new Vector3(1, 1, 1), Quaternion.identity) as GameObject;
-			return cell;
+			return UnityEngine.Object.Instantiate(prefab, new Vector3(1, 1, 1), Quaternion.identity) as GameObject;
 		};
 	}
 	public void SetJSONList(ArrayList jsons, Action<GameObject, JSONObject> setCell = null) {
