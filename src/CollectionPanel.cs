@@ -45,8 +45,8 @@ public class CollectionPanel : MonoBehaviour {
     public void Show(JSONObject json) {
         // Concatenating with an empty string turns the numeric id into the string passed to the
         // sound call.
-        var effectIds = "" + (int)json["effect_id"].n;
-        ChessBGM.PlayEffectVoice(GameBGM.SoundEffect(), effectIds);
+        var effectId = "" + (int)json["effect_id"].n;
+        ChessBGM.PlayEffectVoice(GameBGM.SoundEffect(), effectId);
 
         SetRare((int)json["rarity"].n);
         SetTitle(json["title"].str);
@@ -55,8 +55,8 @@ public class CollectionPanel : MonoBehaviour {
         int counter = 0;
         // user_infos must hold at least one entry per label; entry i fills label i.
         foreach (UILabel label in extraDataLabels) {
-            JSONObject obj = (JSONObject)json["user_infos"].list[counter];
-            label.text = string.Format("{0} {1}", obj["title"].str, obj["value"].str);
+            JSONObject info = json["user_infos"].list[counter];
+            label.text = string.Format("{0} {1}", info["title"].str, info["value"].str);
             counter += 1;
         }
 
