@@ -44,8 +44,7 @@ public class SettingController : MonoBehaviour
 		new HTTPWWW().SimpleGetURL(WebServerEnvironment.API.Config(), delegate(WWW www)
 		{
 			JSONObject json = new JSONObject(www.text);
-			List<string> keys = json.keys;
-			foreach (string key in keys)
+			foreach (string key in json.keys)
 			{
 				if (!(key == "bgm") && !(key == "se") && !(key == "board_type"))
 				{
@@ -173,7 +172,7 @@ public class SettingController : MonoBehaviour
 								SingletonMonoBehaviour<LoginInfo>.Instance.DeleteLoginInfo();
 								SingletonMonoBehaviour<FacebookPlugin>.Instance.Logout();
 								SingletonMonoBehaviour<TwitterPlugin>.Instance.Logout();
-								SingletonMonoBehaviour<SceneManager>.Instance.LoadNewScene(VelteVia.ChessSceneID.SignUpSceneID(SingletonMonoBehaviour<SceneManager>.Instance), new object[0]);
+								SingletonMonoBehaviour<SceneManager>.Instance.LoadNewScene(VelteVia.ChessSceneID.SignUpSceneID(SingletonMonoBehaviour<SceneManager>.Instance));
 							}
 							else
 							{
@@ -322,6 +321,6 @@ public class SettingController : MonoBehaviour
 		BackManager.sharedInstance.BackInUpdate(delegate
 		{
 			this.Back();
-		}, null);
+		});
 	}
 }
