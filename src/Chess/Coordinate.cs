@@ -139,7 +139,7 @@ namespace Chess
                 return false;
             }
             Coordinate coordinate = obj as Coordinate;
-            if ((object)coordinate == null)
+            if (coordinate == null)
             {
                 return false;
             }
@@ -148,7 +148,7 @@ namespace Chess
 
         public bool Equals(Coordinate p)
         {
-            if ((object)p == null)
+            if (p == null)
             {
                 return false;
             }

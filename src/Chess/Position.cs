@@ -20,16 +20,16 @@ namespace Chess{
 
 			board					= board.Replace("/", string.Empty);
 
-			string boardICHandler	= string.Empty;
+			string letters			= string.Empty;
 			for(int i = 0; i < board.Length; ++i){
-				int num				= 0;
-				if( int.TryParse(board[i].ToString(), out num) ){
-					for(int j = 0; j < num; ++j)	boardICHandler += ".";
+				int emptyCount		= 0;
+				if( int.TryParse(board[i].ToString(), out emptyCount) ){
+					for(int j = 0; j < emptyCount; ++j)	letters += ".";
 				}else{
-					boardICHandler	+= board[i].ToString();
+					letters			+= board[i].ToString();
 				}
 			}
-			return new Position(boardICHandler);
+			return new Position(letters);
 		}
 
 		public static Dictionary<Piece.Type, Dictionary<bool, int>> AllPieceCounts(){
