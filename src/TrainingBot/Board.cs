@@ -127,26 +127,24 @@ namespace TrainingBot {
 
 			cmd = cmd.Replace("startpos", STARTPOS);
 			string prm;
-			char c;
 			var tokens = cmd.Trim().Split();
 			IEnumerator e = tokens.GetEnumerator();
 			while (e.MoveNext() && (string)e.Current != "fen") {
 				;
 			}
 			if (e.MoveNext()) {
-				int i, j;
+				int color, type;
 				int sq = 0;
 				prm = (string)e.Current;
-				foreach (var ch in prm) {
-					c = ch;
+				foreach (char c in prm) {
 					if (char.IsDigit(c)) {
 						sq += int.Parse(c.ToString());
 					}
-					else if (Piece.ParseFEN(c.ToString(), out i, out j) && Square.IsLegal(sq)) {
-						int k = Square.ParseFENSquare(sq);
-						types_[k] = j;
-						occupied_[i].Set(k);
-						pieces_[i, j].Set(k);
+					else if (Piece.ParseFEN(c.ToString(), out color, out type) && Square.IsLegal(sq)) {
+						int boardSq = Square.ParseFENSquare(sq);
+						types_[boardSq] = type;
+						occupied_[color].Set(boardSq);
+						pieces_[color, type].Set(boardSq);
 						sq++;
 					}
 				}
@@ -159,9 +157,7 @@ namespace TrainingBot {
 				castlingState_.Clear();
 				prm = (string)e.Current;
 				if (prm != "-") {
-					foreach (var i in prm) {
-						c = i;
-
+					foreach (char c in prm) {
 						switch (c.ToString()) {
 						case "K":
 							castlingState_.wOO_ = true;
@@ -563,7 +559,7 @@ namespace TrainingBot {
 		}
 
 		public int See(Move m) {
-			Bitboard attackers, operations;
+			Bitboard attackers, occupied;
 			int p, s, t, to, from, promotion, opp;
 			int[] record = new int[Square.NB];
 
@@ -575,14 +571,14 @@ namespace TrainingBot {
 			t = from;
 			p = EvaluationFunction.material_[types_[from]];
 			record[n] = EvaluationFunction.material_[types_[to]];
-			operations = occupied_[Color.ALL];
-			operations.Clear(from);
+			occupied = occupied_[Color.ALL];
+			occupied.Clear(from);
 
 			while (true) {
 				n++;
 				opp = Color.Flip(opp);
 				record[n] = p - record[n - 1];
-				attackers = AttacksTo(to, opp, operations) & operations;
+				attackers = AttacksTo(to, opp, occupied) & occupied;
 				p = EvaluationFunction.material_[Piece.KING] + 1;
 
 				int i;
@@ -593,10 +589,10 @@ namespace TrainingBot {
 						t = i;
 					}
 				}
-				if (p > EvaluationFunction.material_[Piece.KING] || (p == EvaluationFunction.material_[Piece.KING] && (AttacksTo(to, Color.Flip(opp), operations) & operations).IsNotZero())) {
+				if (p > EvaluationFunction.material_[Piece.KING] || (p == EvaluationFunction.material_[Piece.KING] && (AttacksTo(to, Color.Flip(opp), occupied) & occupied).IsNotZero())) {
 					break;
 				}
-				operations.Clear(t);
+				occupied.Clear(t);
 			}
 
 			while (--n >= 1) {
@@ -815,9 +811,9 @@ namespace TrainingBot {
 							Move.Add(from, to, ref list);
 						}
 						if (Square.GetRank(from) == (active == Color.WHITE ? Rank.R2 : Rank.R7)) {
-							int sand = from + (active == Color.WHITE ? Square.D_N2 : Square.D_S2);
-							if (!all.IsOne(sand) && dest.IsOne(sand)) {
-								Move.Add(from, sand, ref list);
+							int doubleStep = from + (active == Color.WHITE ? Square.D_N2 : Square.D_S2);
+							if (!all.IsOne(doubleStep) && dest.IsOne(doubleStep)) {
+								Move.Add(from, doubleStep, ref list);
 							}
 						}
 					}
@@ -929,7 +925,7 @@ namespace TrainingBot {
 		void EvadeSlidingPieces(int kingSq, Bitboard checkers, out Bitboard movable, out Bitboard dest) {
 			Bitboard b;
 			int from;
-			bool flag = false;
+			bool sliderChecks = false;
 			int active = turn_;
 			int opp = Color.Flip(active);
 
@@ -944,7 +940,7 @@ namespace TrainingBot {
 			while (b.PopLSB(out from)) {
 				movable = movable & (~Bitboard.pin_[kingSq, from] | Bitboard.Parse(from));
 				dest = dest & Bitboard.interpolation_[kingSq, from];
-				flag = true;
+				sliderChecks = true;
 			}
 
 			b = (Bitboard.diagMask_[kingSq] | Bitboard.antiDiagMask_[kingSq])
@@ -953,10 +949,10 @@ namespace TrainingBot {
 			while (b.PopLSB(out from)) {
 				movable = movable & (~Bitboard.pin_[kingSq, from] | Bitboard.Parse(from));
 				dest = dest & Bitboard.interpolation_[kingSq, from];
-				flag = true;
+				sliderChecks = true;
 			}
 
-			if (!flag) {
+			if (!sliderChecks) {
 				dest = dest & Bitboard.Parse(checkers.LSB());
 			}
 		}
