@@ -144,22 +144,22 @@ namespace TrainingBot
 		/// </summary>
 		public static Bitboard PieceAttacks(int type, int color, int from, Bitboard occ) {
 			Bitboard attacks = new Bitboard();
-			if (type == 0) {
+			if (type == Piece.KING) {
 				attacks = kingAttacks_[from];
 			}
-			else if (type == 1) {
+			else if (type == Piece.QUEEN) {
 				attacks = QueenAttacks(occ, from);
 			}
-			else if (type == 2) {
+			else if (type == Piece.ROOK) {
 				attacks = RookAttacks(occ, from);
 			}
-			else if (type == 3) {
+			else if (type == Piece.BISHOP) {
 				attacks = BishopAttacks(occ, from);
 			}
-			else if (type == 4) {
+			else if (type == Piece.KNIGHT) {
 				attacks = knightAttacks_[from];
 			}
-			else if (type == 5) {
+			else if (type == Piece.PAWN) {
 				attacks = pawnCaptureAttacks_[color, from];
 			}
 			else {
@@ -238,12 +238,12 @@ namespace TrainingBot
 
 		static void InitKingAttacks(int sq) {
 			// Offsets are (file, rank) deltas; IsLegal drops any that land off the board.
-			int[,] val = new int[,] { { 0, 1 }, { 1, 1 }, { 1, 0 }, { 1, -1 }, { 0, -1 }, { -1, -1 }, { -1, 0 }, { -1, 1 } };
+			int[,] offsets = new int[,] { { 0, 1 }, { 1, 1 }, { 1, 0 }, { 1, -1 }, { 0, -1 }, { -1, -1 }, { -1, 0 }, { -1, 1 } };
 
 			kingAttacks_[sq].Clear();
 			for (int i = 0; i < 8; i++) {
-				if (Square.IsLegal(Square.GetFile(sq) + val[i, 0], Square.GetRank(sq) + val[i, 1])) {
-					kingAttacks_[sq].Set(Square.Parse(Square.GetFile(sq) + val[i, 0], Square.GetRank(sq) + val[i, 1]));
+				if (Square.IsLegal(Square.GetFile(sq) + offsets[i, 0], Square.GetRank(sq) + offsets[i, 1])) {
+					kingAttacks_[sq].Set(Square.Parse(Square.GetFile(sq) + offsets[i, 0], Square.GetRank(sq) + offsets[i, 1]));
 				}
 			}
 		}
@@ -256,12 +256,12 @@ namespace TrainingBot
 		}
 
 		static void InitKnightAttacks(int sq) {
-			int[,] val = new int[,] { { 1, 2 }, { 2, 1 }, { 2, -1 }, { 1, -2 }, { -1, -2 }, { -2, -1 }, { -2, 1 }, { -1, 2 } };
+			int[,] offsets = new int[,] { { 1, 2 }, { 2, 1 }, { 2, -1 }, { 1, -2 }, { -1, -2 }, { -2, -1 }, { -2, 1 }, { -1, 2 } };
 
 			knightAttacks_[sq].Clear();
 			for (int i = 0; i < 8; i++) {
-				if (Square.IsLegal(Square.GetFile(sq) + val[i, 0], Square.GetRank(sq) + val[i, 1])) {
-					knightAttacks_[sq].Set(Square.Parse(Square.GetFile(sq) + val[i, 0], Square.GetRank(sq) + val[i, 1]));
+				if (Square.IsLegal(Square.GetFile(sq) + offsets[i, 0], Square.GetRank(sq) + offsets[i, 1])) {
+					knightAttacks_[sq].Set(Square.Parse(Square.GetFile(sq) + offsets[i, 0], Square.GetRank(sq) + offsets[i, 1]));
 				}
 			}
 		}
