@@ -264,7 +264,7 @@ namespace TrainingBot
 				if( !board_.InCheck() ){
 					result += " stalemate";
 				}else{
-					result += board_.turn_ == 1 ? " whitewin" : " blackwin";
+					result += board_.turn_ == Color.BLACK ? " whitewin" : " blackwin";
 				}
 			}
 			if( board_.IsMaterialDraw()	){
