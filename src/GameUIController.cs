@@ -267,7 +267,7 @@ public class GameUIController : MonoBehaviour {
 	// Tactics
 	public void ShowTactics( string text, string category ) {
 		if (!ChessPlayerPrefs.GetShowEffect()) return;
-		GameObject tacticsEffect = (GameObject)Instantiate(tacticsPrefab);
+		GameObject tacticsEffect = Instantiate(tacticsPrefab);
 		tacticsEffect.transform.parent = uiRoot.transform;
 		int index = 1;
 		switch (category) {

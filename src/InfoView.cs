@@ -15,7 +15,7 @@ public class InfoView : MonoBehaviour
 		new HTTPWWW().SimpleJSONGetURL(WebServerEnvironment.API.UserEffectList(), (json) => {
 			cards = json["effects"].list;
 			for (int i = 0; i < cards.Count; i++) {
-				var go = (GameObject)Instantiate(cellPrefab);
+				var go = Instantiate(cellPrefab);
 				NGUIUtility.NormalizeTransform(go, grid.gameObject);
 				var cell = go.GetComponent<CollectionCell>();
 				cell.SetTag(i);

@@ -95,7 +95,7 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 
 		public void TurnOffChat() {
 			opponent_chat_show_flag = !opponent_chat_show_flag;
-			var t = (string)(opponent_chat_show_flag ? "on" : "off");
+			var t = opponent_chat_show_flag ? "on" : "off";
 			SetUsersData((u, ud, w) => {
 				if (isUserWhite && !w) {
 					ud.ShowChat(t);
@@ -195,9 +195,9 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 		case "user_add_time":
 			add_time_game_mode = true;
 			SetUsersData((u, ud, w) => {
-				var add = (float)(w ? wu : bu);
+				var add = w ? wu : bu;
 				if(add > 0) {
-					var u_wb = (bool)(isUserWhite == w);
+					var u_wb = isUserWhite == w;
 					ud.AddTime(add);
 					if(u_wb) {
 						frontTime += add;
@@ -216,9 +216,9 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 			}
 			SetUsersData((u, ud, w) => {
 				var u_wb = isUserWhite == w;
-				var st = (float)(w ? wu : bu);
-				var bt = (float)(u_wb ? frontTime : backTime);
-				var t = (float)(u_wb ? st : ((int)st) + 0.99f);
+				var st = w ? wu : bu;
+				var bt = u_wb ? frontTime : backTime;
+				var t = u_wb ? st : ((int)st) + 0.99f;
 				var inter = (int)st - (int)bt;
 				if (inter > 3f) {
 					ud.ShowTmpConnectionState(GameController.ConnectionState.Delay, 2);
@@ -228,7 +228,7 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 			break;
 		case "user_rating":
 			SetUsersData((u, ud, w) => {
-				u.rating = (float)(w ? wu : bu);
+				u.rating = w ? wu : bu;
 				if(isNetworkGameEnded) {
 					ud.SetNewRating(u.rating);
 				} else {
@@ -238,7 +238,7 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 			break;
 		case "user_record_against_opponent":
 			SetUsersData((u, ud, w) => {
-				ud.SetAgainstWinRate((float)(w ? wu : bu));
+				ud.SetAgainstWinRate(w ? wu : bu);
 			});
 			break;
 		}
@@ -248,7 +248,7 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 		switch (cmd) {
 		case "user_streak":
 			SetUsersData((u, ud, w) => {
-				u.streak = (int)(w ? wu : bu);
+				u.streak = w ? wu : bu;
 				ud.SetWinStreak(u.streak);
 			});
 			break;
@@ -259,14 +259,14 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 		switch (cmd) {
 		case "user_summary":
 			SetUsersData((u, ud, w) => {
-				u.summary = (string)(w ? wu : bu);
+				u.summary = w ? wu : bu;
 			});
 			break;
 		case "user_id":
 			isUserWhite = LoginInfo.Instance.id == wu;
 			UIs.SetFrontWhite(isUserWhite);
 			SetUsersData((u, ud, w) => {
-				u.id = (string)(w ? wu : bu);
+				u.id = w ? wu : bu;
 				(new HTTPWWW()).GetImage(WebServerEnvironment.API.UserIcon(u.id),delegate(Texture2D texture) {
 					u.avatar = texture;
 					ud.SetAvatar(texture);
@@ -282,14 +282,14 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 			break;
 		case "user_name":
 			SetUsersData((u, ud, w) => {
-				u.name = (string)(w ? wu : bu);
+				u.name = w ? wu : bu;
 				ud.SetUserName(u.name);
 			});
 			break;
 		case "connection_state":
 			SetUsersData((u, ud, w) => {
 				if (w != isUserWhite) {
-					switch ((string)(w ? wu : bu)) {
+					switch (w ? wu : bu) {
 					case "reconnect":
 						ud.ShowTmpConnectionState(GameController.ConnectionState.Good, 1);
 						break;
@@ -302,7 +302,7 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 			break;
 		case "user_animation":
 			SetUsersData((u, ud, w) => {
-				u.animation = (string)(w ? wu : bu);
+				u.animation = w ? wu : bu;
 			});
 			break;
 		case "user_chat":

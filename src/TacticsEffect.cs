@@ -27,7 +27,7 @@ public class TacticsEffect : MonoBehaviour {
 		int maxDepth=0;
 		foreach(TacticsEffect tactic in tactics) {
 			int	depth	= tactic.GetComponent<UIPanel>().depth;
-			maxDepth	= Mathf.Max((int)depth, maxDepth);
+			maxDepth	= Mathf.Max(depth, maxDepth);
 		}
 
 		transform.GetComponent<UIPanel>().depth	= Mathf.Min(maxDepth + 1, LIMIT_DEPTH);

@@ -646,8 +646,8 @@ public class WatchGameController : GameController, ChessGameTCPIPDelegate {
     var times = game.GetTimes(page);
     var frontTime = (int)(UIs.IsFrontWhite() ? times[0] : times[1]);
     var backTime = (int)(UIs.IsFrontWhite() ? times[1] : times[0]);
-    UIs.FrontSideUserData.SetTimeSec((int)frontTime);
-    UIs.BackSideUserData.SetTimeSec((int)backTime);
+    UIs.FrontSideUserData.SetTimeSec(frontTime);
+    UIs.BackSideUserData.SetTimeSec(backTime);
   }
 
   //////////////////
