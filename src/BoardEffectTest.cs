@@ -110,15 +110,15 @@ public class BoardEffectTest : MonoBehaviour
         string name = arrName[Random.Range(0, arrName.Length)];
 
         print(name);
-        var obj = GameObject.Find (name).transform;
+        var piece = GameObject.Find (name).transform;
 
         ExtensionsDelayAction.DelayAction.Delay(this, () => 
             {
                 GameBGM.SoundEffect().PlayOneShot("Move");
 
                 float moveSec = 0.3f;
-                var twPos = obj.gameObject.AddComponent<TweenPosition>();
-                twPos.from = obj.localPosition;
+                var twPos = piece.gameObject.AddComponent<TweenPosition>();
+                twPos.from = piece.localPosition;
                 twPos.to = GenerateRandomCoodinatePos();
                 twPos.duration = moveSec;
 

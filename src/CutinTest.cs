@@ -17,10 +17,10 @@ public class CutinTest : MonoBehaviour
                 this.onButton = true;
                 this.cutinEffect.StartCutin(i);
 
-                GameObject obj = GameObject.Find ("Waiting");
-                if (obj) 
+                GameObject waiting = GameObject.Find ("Waiting");
+                if (waiting) 
                 {
-                    obj.GetComponent<WaitingEffect> ().EndWaiting ();
+                    waiting.GetComponent<WaitingEffect> ().EndWaiting ();
                 }
             }
         }

@@ -158,8 +158,8 @@ public abstract class GameController : ConcurrentBehaviour, BoardEventDelegate
         return TimerGet(isFrontTurn());
     }
 
-    private string TimerCountName(bool f) {
-        return "Timer" + (f ? "Front" : "Back") + "Counting";
+    private string TimerCountName(bool front) {
+        return "Timer" + (front ? "Front" : "Back") + "Counting";
     }
 
     protected void TimerStart(bool front) {

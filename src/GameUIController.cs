@@ -343,12 +343,12 @@ public class GameUIController : MonoBehaviour {
 		uiDelegate.ClickWaitingCancel();
 	}
 
-	public void SetFrontWhite( bool f ) {
+	public void SetFrontWhite( bool front ) {
 		
-		board.isFrontWhite = f;
+		board.isFrontWhite = front;
 		
-		cutinEffect.SetFrontWhite( f );
-		resultEffect.SetFrontWhite( f );
+		cutinEffect.SetFrontWhite( front );
+		resultEffect.SetFrontWhite( front );
 		
 	}
 	

@@ -50,10 +50,10 @@ public class Piece : MonoBehaviour
 
 	public void SetSelect( bool _selected )
 	{
-		var distance = 1.5f;
+		var scale = 1.5f;
 		if( _selected )
 		{
-			sprite.transform.localScale = new Vector3(distance, distance, 0f);
+			sprite.transform.localScale = new Vector3(scale, scale, 0f);
 		}
 		else
 		{
@@ -115,11 +115,11 @@ public class Piece : MonoBehaviour
 
 	public void Dismiss( Action action = null )
 	{
-		var deleay = 0.3f;
-		TweenAlpha.Begin (gameObject, deleay, 0f);
+		var delay = 0.3f;
+		TweenAlpha.Begin (gameObject, delay, 0f);
 		if( action != null )
 		{	
-			this.Delay( action, deleay+0.1f );
+			this.Delay( action, delay+0.1f );
 		}
 	}
 

@@ -158,11 +158,11 @@ public class PracticeGameController : PlayerGameController
 		UIs.CaissaButton.gameObject.SetActive(false);
 
 		var www = new HTTPWWW();
-		www.GetURL(WebServerEnvironment.API.Config(), __www => {
-			if(!string.IsNullOrEmpty(__www.error)) {
+		www.GetURL(WebServerEnvironment.API.Config(), response => {
+			if(!string.IsNullOrEmpty(response.error)) {
 				return;
 			}
-			var j = new JSONObject(__www.text);
+			var j = new JSONObject(response.text);
 			UIs.CaissaButton.gameObject.SetActive(j.HasField("practice_caissa") && j["practice_caissa"].b);
 		});
 

@@ -197,9 +197,9 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 			SetUsersData((u, ud, w) => {
 				var add = w ? wu : bu;
 				if(add > 0) {
-					var u_wb = isUserWhite == w;
+					var front = isUserWhite == w;
 					ud.AddTime(add);
-					if(u_wb) {
+					if(front) {
 						frontTime += add;
 					} else {
 						backTime += add;
@@ -215,15 +215,15 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 				game.blackStartTime = bu;
 			}
 			SetUsersData((u, ud, w) => {
-				var u_wb = isUserWhite == w;
+				var front = isUserWhite == w;
 				var st = w ? wu : bu;
-				var bt = u_wb ? frontTime : backTime;
-				var t = u_wb ? st : ((int)st) + 0.99f;
+				var bt = front ? frontTime : backTime;
+				var t = front ? st : ((int)st) + 0.99f;
 				var inter = (int)st - (int)bt;
 				if (inter > 3f) {
 					ud.ShowTmpConnectionState(GameController.ConnectionState.Delay, 2);
 				}
-				TimerSet(t, u_wb);
+				TimerSet(t, front);
 			});
 			break;
 		case "user_rating":
@@ -349,11 +349,11 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 
 	public void RecvAlert (JSONObject json) {
 		if (!isNetworkGameStarted) {
-			string r = json.HasField("reason") ? json["reason"].str : string.Empty;
+			string reason = json.HasField("reason") ? json["reason"].str : string.Empty;
 			if (json.HasField("yen")) {
 				SingletonMonoBehaviour<Adverse>.Instance.SetYen((int)json["yen"].n);
 			}
-			if (r == "game_limit") {
+			if (reason == "game_limit") {
 				UIs.waitingEffect.CancelWaiting();
 				tapjoyShowed = true;
 				GoogleAnalyticsV3.getInstance().LogScreen("gamelimit");

@@ -40,9 +40,9 @@ public class UserData : MonoBehaviour {
 	}
 
 	
-	public void ActiveTurn( bool a )
+	public void ActiveTurn( bool active )
 	{
-		if( a ) {
+		if( active ) {
 			ActiveTurn();
 		}
 		else {
