@@ -71,8 +71,7 @@ public class CaissaEffectTest : MonoBehaviour {
     }
 
     void CaissaOnOff() {
-        bool add = true;
-        this.buttonEnable ^= add;
+        this.buttonEnable ^= true;
         this.cbe.EnableButton (buttonEnable);
     }
 
@@ -91,7 +90,7 @@ public class CaissaEffectTest : MonoBehaviour {
             this.CaissaRemainSprite.color.b,
             0.8f);
 
-        var tweenAl = TweenAlpha.Begin(CaissaRemainSprite.gameObject, 0.2f, 1);
+        TweenAlpha.Begin(CaissaRemainSprite.gameObject, 0.2f, 1);
 
         float sec = 0.5f;
 

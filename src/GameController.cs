@@ -594,7 +594,7 @@ public abstract class GameController : ConcurrentBehaviour, BoardEventDelegate
             return;
         }
 
-        bool did_play = ChessBGM.PlayStateVoice(GameBGM.SoundEffect(), state);
+        ChessBGM.PlayStateVoice(GameBGM.SoundEffect(), state);
     }
 
     public void ShowEffect(Game.State state) {

@@ -469,8 +469,7 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 	public void RecvCaissaBestmove (string move, int remain_ply) {
 		caissaDeposit--;
 		if (isUserTurn && caissa) {
-			ScoreBar bar = UIs.scoreBar;
-			bar.SetCentipawn (score);
+			UIs.scoreBar.SetCentipawn (score);
 			CaissaMove (move, () => {});
 		} else {
 			Move (move);
