@@ -48,7 +48,7 @@ public class PlayerGameController : GameController
     {
 		UIs.CaissaRemainObject.gameObject.SetActive(true);
 		this._caissaCount = count;
-		bool hide = _caissaCount > 0;
+		bool visibleRemain = _caissaCount > 0;
 		if(_caissaCount < 10)
 		{
 			UIs.CaissaRemainSprite.gameObject.SetActive(true);
@@ -80,10 +80,10 @@ public class PlayerGameController : GameController
 			TweenAlpha.Begin (RightNum.gameObject, 0.2f, 1f);
 		}
 		
-		float speed = 0.5f;
-		if(hide)
+		float duration = 0.5f;
+		if(visibleRemain)
 		{
-			ExtensionsDelayAction.DelayAction.Delay(this, ()=>{ TweenAlpha.Begin(UIs.CaissaRemainObject.gameObject,speed,1f); },1f);
+			ExtensionsDelayAction.DelayAction.Delay(this, ()=>{ TweenAlpha.Begin(UIs.CaissaRemainObject.gameObject,duration,1f); },1f);
 		}
 		else
 		{
@@ -93,10 +93,10 @@ public class PlayerGameController : GameController
 		
 		float rotate = UIs.CaissaRemainBG.transform.localRotation.eulerAngles.z - 90f;
 		Quaternion rotation = Quaternion.AngleAxis(rotate, Vector3.forward);
-		NGUIExtension.TweenRotationDirection(UIs.CaissaRemainBG, speed, rotation);
+		NGUIExtension.TweenRotationDirection(UIs.CaissaRemainBG, duration, rotation);
 		
 		UIs.CaissaRemainBG.transform.localScale = Vector3.one * 0.75f;
-		TweenScale.Begin(UIs.CaissaRemainBG,speed,Vector3.one);
+		TweenScale.Begin(UIs.CaissaRemainBG,duration,Vector3.one);
 	}
 	
 	#region Game
