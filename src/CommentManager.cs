@@ -50,8 +50,8 @@ public class CommentManager : MonoBehaviour
 		Vector3 position = new Vector3(this.left + this.width, y, 0f);
 		Vector3 to = new Vector3(this.left, y, 0f);
 		GameObject go = NGUIUtility.InstantiateAndNormalizeTransform(this.CommentPrefab, this.CommentParent);
-		UILabel component = go.GetComponent<UILabel>();
-		component.text = comment;
+		UILabel label = go.GetComponent<UILabel>();
+		label.text = comment;
 		go.transform.localPosition = position;
 		TweenPosition tweenPosition = TweenPosition.Begin(go, this.tweenTime, to);
 		EventDelegate.Add(tweenPosition.onFinished, delegate()

@@ -204,8 +204,8 @@ public abstract class GameController : ConcurrentBehaviour, BoardEventDelegate
     }
 
     protected void TimerAllStop() {
-        foreach(bool b in new[] {true, false}) {
-            TimerStop(b);
+        foreach(bool front in new[] {true, false}) {
+            TimerStop(front);
         }
     }
 

@@ -506,9 +506,9 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 	public void RecvTimes (float wtime, float btime, float[] times) {
 	}
 
-	public void RecvEffect (string id, string n, string c) {
+	public void RecvEffect (string id, string name, string category) {
 		ChessBGM.PlayEffectVoice(GameBGM.SoundEffect(), id);
-		UIs.ShowTactics (n, c);
+		UIs.ShowTactics (name, category);
 	}
 
 	public void RecvDrawOfferRequest () {

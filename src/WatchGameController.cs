@@ -244,14 +244,14 @@ public class WatchGameController : GameController, ChessGameTCPIPDelegate {
     GeneralAlert.Show(json);
   }
 
-  public void RecvEffect(string id, string n, string c)
+  public void RecvEffect(string id, string name, string category)
   {
     if (!IsLatestRunning())
     {
       return;
     }
     ChessBGM.PlayEffectVoice(GameBGM.SoundEffect(), id);
-    this.UIs.ShowTactics(n, c);
+    this.UIs.ShowTactics(name, category);
   }
 
   public void RecvRegisterCancelOK()
