@@ -16,7 +16,7 @@ public class CaissaEffectTest : MonoBehaviour {
     private bool onButton = false;
     private int _caissaCount = 4;
     private bool buttonEnable = true;
-    private float efficacy = 0.3f;
+    private float efficacy = CaissaButtonBGLightEffect.defalutEfficacy;
 
     private void OnGUI() {
         if(GUI.Button(MyMath.GenerateRect(0), "start caissa")) {
