@@ -16,7 +16,7 @@ public class CaissaEffectTest : MonoBehaviour {
     private bool onButton = false;
     private int _caissaCount = 4;
     private bool buttonEnable = true;
-    private float efficacy = 0.3f;
+    private float efficacy = CaissaButtonBGLightEffect.defalutEfficacy;
 
     private void OnGUI() {
         if(GUI.Button(MyMath.GenerateRect(0), "start caissa")) {
@@ -71,8 +71,7 @@ public class CaissaEffectTest : MonoBehaviour {
     }
 
     void CaissaOnOff() {
-        bool add = true;
-        this.buttonEnable ^= add;
+        this.buttonEnable ^= true;
         this.cbe.EnableButton (buttonEnable);
     }
 
@@ -91,7 +90,7 @@ public class CaissaEffectTest : MonoBehaviour {
             this.CaissaRemainSprite.color.b,
             0.8f);
 
-        var tweenAl = TweenAlpha.Begin(CaissaRemainSprite.gameObject, 0.2f, 1);
+        TweenAlpha.Begin(CaissaRemainSprite.gameObject, 0.2f, 1);
 
         float sec = 0.5f;
 

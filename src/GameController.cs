@@ -158,8 +158,8 @@ public abstract class GameController : ConcurrentBehaviour, BoardEventDelegate
         return TimerGet(isFrontTurn());
     }
 
-    private string TimerCountName(bool f) {
-        return "Timer" + (f ? "Front" : "Back") + "Counting";
+    private string TimerCountName(bool front) {
+        return "Timer" + (front ? "Front" : "Back") + "Counting";
     }
 
     protected void TimerStart(bool front) {
@@ -204,8 +204,8 @@ public abstract class GameController : ConcurrentBehaviour, BoardEventDelegate
     }
 
     protected void TimerAllStop() {
-        foreach(bool b in new[] {true, false}) {
-            TimerStop(b);
+        foreach(bool front in new[] {true, false}) {
+            TimerStop(front);
         }
     }
 
@@ -594,7 +594,7 @@ public abstract class GameController : ConcurrentBehaviour, BoardEventDelegate
             return;
         }
 
-        bool did_play = ChessBGM.PlayStateVoice(GameBGM.SoundEffect(), state);
+        ChessBGM.PlayStateVoice(GameBGM.SoundEffect(), state);
     }
 
     public void ShowEffect(Game.State state) {

@@ -267,7 +267,7 @@ public class GameUIController : MonoBehaviour {
 	// Tactics
 	public void ShowTactics( string text, string category ) {
 		if (!ChessPlayerPrefs.GetShowEffect()) return;
-		GameObject tacticsEffect = (GameObject)Instantiate(tacticsPrefab);
+		GameObject tacticsEffect = Instantiate(tacticsPrefab);
 		tacticsEffect.transform.parent = uiRoot.transform;
 		int index = 1;
 		switch (category) {
@@ -343,12 +343,12 @@ public class GameUIController : MonoBehaviour {
 		uiDelegate.ClickWaitingCancel();
 	}
 
-	public void SetFrontWhite( bool f ) {
+	public void SetFrontWhite( bool front ) {
 		
-		board.isFrontWhite = f;
+		board.isFrontWhite = front;
 		
-		cutinEffect.SetFrontWhite( f );
-		resultEffect.SetFrontWhite( f );
+		cutinEffect.SetFrontWhite( front );
+		resultEffect.SetFrontWhite( front );
 		
 	}
 	

@@ -95,7 +95,7 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 
 		public void TurnOffChat() {
 			opponent_chat_show_flag = !opponent_chat_show_flag;
-			var t = (string)(opponent_chat_show_flag ? "on" : "off");
+			var t = opponent_chat_show_flag ? "on" : "off";
 			SetUsersData((u, ud, w) => {
 				if (isUserWhite && !w) {
 					ud.ShowChat(t);
@@ -195,11 +195,11 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 		case "user_add_time":
 			add_time_game_mode = true;
 			SetUsersData((u, ud, w) => {
-				var add = (float)(w ? wu : bu);
+				var add = w ? wu : bu;
 				if(add > 0) {
-					var u_wb = (bool)(isUserWhite == w);
+					var front = isUserWhite == w;
 					ud.AddTime(add);
-					if(u_wb) {
+					if(front) {
 						frontTime += add;
 					} else {
 						backTime += add;
@@ -215,20 +215,20 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 				game.blackStartTime = bu;
 			}
 			SetUsersData((u, ud, w) => {
-				var u_wb = isUserWhite == w;
-				var st = (float)(w ? wu : bu);
-				var bt = (float)(u_wb ? frontTime : backTime);
-				var t = (float)(u_wb ? st : ((int)st) + 0.99f);
+				var front = isUserWhite == w;
+				var st = w ? wu : bu;
+				var bt = front ? frontTime : backTime;
+				var t = front ? st : ((int)st) + 0.99f;
 				var inter = (int)st - (int)bt;
 				if (inter > 3f) {
 					ud.ShowTmpConnectionState(GameController.ConnectionState.Delay, 2);
 				}
-				TimerSet(t, u_wb);
+				TimerSet(t, front);
 			});
 			break;
 		case "user_rating":
 			SetUsersData((u, ud, w) => {
-				u.rating = (float)(w ? wu : bu);
+				u.rating = w ? wu : bu;
 				if(isNetworkGameEnded) {
 					ud.SetNewRating(u.rating);
 				} else {
@@ -238,7 +238,7 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 			break;
 		case "user_record_against_opponent":
 			SetUsersData((u, ud, w) => {
-				ud.SetAgainstWinRate((float)(w ? wu : bu));
+				ud.SetAgainstWinRate(w ? wu : bu);
 			});
 			break;
 		}
@@ -248,7 +248,7 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 		switch (cmd) {
 		case "user_streak":
 			SetUsersData((u, ud, w) => {
-				u.streak = (int)(w ? wu : bu);
+				u.streak = w ? wu : bu;
 				ud.SetWinStreak(u.streak);
 			});
 			break;
@@ -259,14 +259,14 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 		switch (cmd) {
 		case "user_summary":
 			SetUsersData((u, ud, w) => {
-				u.summary = (string)(w ? wu : bu);
+				u.summary = w ? wu : bu;
 			});
 			break;
 		case "user_id":
 			isUserWhite = LoginInfo.Instance.id == wu;
 			UIs.SetFrontWhite(isUserWhite);
 			SetUsersData((u, ud, w) => {
-				u.id = (string)(w ? wu : bu);
+				u.id = w ? wu : bu;
 				(new HTTPWWW()).GetImage(WebServerEnvironment.API.UserIcon(u.id),delegate(Texture2D texture) {
 					u.avatar = texture;
 					ud.SetAvatar(texture);
@@ -282,14 +282,14 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 			break;
 		case "user_name":
 			SetUsersData((u, ud, w) => {
-				u.name = (string)(w ? wu : bu);
+				u.name = w ? wu : bu;
 				ud.SetUserName(u.name);
 			});
 			break;
 		case "connection_state":
 			SetUsersData((u, ud, w) => {
 				if (w != isUserWhite) {
-					switch ((string)(w ? wu : bu)) {
+					switch (w ? wu : bu) {
 					case "reconnect":
 						ud.ShowTmpConnectionState(GameController.ConnectionState.Good, 1);
 						break;
@@ -302,7 +302,7 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 			break;
 		case "user_animation":
 			SetUsersData((u, ud, w) => {
-				u.animation = (string)(w ? wu : bu);
+				u.animation = w ? wu : bu;
 			});
 			break;
 		case "user_chat":
@@ -349,11 +349,11 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 
 	public void RecvAlert (JSONObject json) {
 		if (!isNetworkGameStarted) {
-			string r = json.HasField("reason") ? json["reason"].str : string.Empty;
+			string reason = json.HasField("reason") ? json["reason"].str : string.Empty;
 			if (json.HasField("yen")) {
 				SingletonMonoBehaviour<Adverse>.Instance.SetYen((int)json["yen"].n);
 			}
-			if (r == "game_limit") {
+			if (reason == "game_limit") {
 				UIs.waitingEffect.CancelWaiting();
 				tapjoyShowed = true;
 				GoogleAnalyticsV3.getInstance().LogScreen("gamelimit");
@@ -469,8 +469,7 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 	public void RecvCaissaBestmove (string move, int remain_ply) {
 		caissaDeposit--;
 		if (isUserTurn && caissa) {
-			ScoreBar bar = UIs.scoreBar;
-			bar.SetCentipawn (score);
+			UIs.scoreBar.SetCentipawn (score);
 			CaissaMove (move, () => {});
 		} else {
 			Move (move);
@@ -507,9 +506,9 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 	public void RecvTimes (float wtime, float btime, float[] times) {
 	}
 
-	public void RecvEffect (string id, string n, string c) {
+	public void RecvEffect (string id, string name, string category) {
 		ChessBGM.PlayEffectVoice(GameBGM.SoundEffect(), id);
-		UIs.ShowTactics (n, c);
+		UIs.ShowTactics (name, category);
 	}
 
 	public void RecvDrawOfferRequest () {

@@ -244,14 +244,14 @@ public class WatchGameController : GameController, ChessGameTCPIPDelegate {
     GeneralAlert.Show(json);
   }
 
-  public void RecvEffect(string id, string n, string c)
+  public void RecvEffect(string id, string name, string category)
   {
     if (!IsLatestRunning())
     {
       return;
     }
     ChessBGM.PlayEffectVoice(GameBGM.SoundEffect(), id);
-    this.UIs.ShowTactics(n, c);
+    this.UIs.ShowTactics(name, category);
   }
 
   public void RecvRegisterCancelOK()
@@ -646,8 +646,8 @@ public class WatchGameController : GameController, ChessGameTCPIPDelegate {
     var times = game.GetTimes(page);
     var frontTime = (int)(UIs.IsFrontWhite() ? times[0] : times[1]);
     var backTime = (int)(UIs.IsFrontWhite() ? times[1] : times[0]);
-    UIs.FrontSideUserData.SetTimeSec((int)frontTime);
-    UIs.BackSideUserData.SetTimeSec((int)backTime);
+    UIs.FrontSideUserData.SetTimeSec(frontTime);
+    UIs.BackSideUserData.SetTimeSec(backTime);
   }
 
   //////////////////
