@@ -129,8 +129,8 @@ public class Adverse : VelteVia.SingletonMonoBehaviour<Adverse> {
 			this.videoSuccessCallbacks[FREE_PASSPORT] = (placement) => { 
 				successCallback();
 			};
-			this.videoFailureCallbacks[FREE_PASSPORT] = (placement, y) => { failureCallback(); };
-			this.requestFailureCallbacks[FREE_PASSPORT] = (placement, y) => { failureCallback(); };
+			this.videoFailureCallbacks[FREE_PASSPORT] = (placement, error) => { failureCallback(); };
+			this.requestFailureCallbacks[FREE_PASSPORT] = (placement, error) => { failureCallback(); };
 			
 			var placement = TJPlacement.CreatePlacement(FREE_PASSPORT);
 			placement.RequestContent();
@@ -165,10 +165,10 @@ public class Adverse : VelteVia.SingletonMonoBehaviour<Adverse> {
 			this.videoSuccessCallbacks[key] = (placement) => {
 				successCallback();
 			};
-			this.videoFailureCallbacks[key] = (placement, y) => {
+			this.videoFailureCallbacks[key] = (placement, error) => {
 				failureCallback();
 			};
-			this.requestFailureCallbacks[key] = (placement, y) => { failureCallback(); };
+			this.requestFailureCallbacks[key] = (placement, error) => { failureCallback(); };
 			var placement = TJPlacement.CreatePlacement(key);
 			placement.RequestContent();
 			this.currentPlacement = placement;
@@ -205,8 +205,7 @@ public class Adverse : VelteVia.SingletonMonoBehaviour<Adverse> {
 			Tapjoy.Connect();
 		}
 
-		Boolean val = (WebServerEnvironment.App.IsDebugEnvironment());
-		Tapjoy.SetDebugEnabled(val);
+		Tapjoy.SetDebugEnabled(WebServerEnvironment.App.IsDebugEnvironment());
 
 		Tapjoy.OnConnectSuccess += () => {
 			SetUserid(LoginInfo.Instance.id);
@@ -289,8 +288,8 @@ public class Adverse : VelteVia.SingletonMonoBehaviour<Adverse> {
 
 	public void InitializeAdjust(){
 		if (!adjustInitialized){
-			Boolean val = (WebServerEnvironment.App.IsDebugEnvironment());
-			Adjust.appDidLaunch(AdjustData.AppToken(), val ? AdjustUtil.AdjustEnvironment.Sandbox : AdjustUtil.AdjustEnvironment.Production, val ? AdjustUtil.LogLevel.Debug : AdjustUtil.LogLevel.Assert);
+			Boolean debug = WebServerEnvironment.App.IsDebugEnvironment();
+			Adjust.appDidLaunch(AdjustData.AppToken(), debug ? AdjustUtil.AdjustEnvironment.Sandbox : AdjustUtil.AdjustEnvironment.Production, debug ? AdjustUtil.LogLevel.Debug : AdjustUtil.LogLevel.Assert);
 			adjustInitialized = true;
 		}
 	}
@@ -307,8 +306,8 @@ public class Adverse : VelteVia.SingletonMonoBehaviour<Adverse> {
 				}
 			};
 			
-			AdColony.OnV4VCResult += (bool videoSuccessCallbacks, string name, int amount) => {
-				if (videoSuccessCallbacks) {
+			AdColony.OnV4VCResult += (bool success, string name, int amount) => {
+				if (success) {
 					AdColonyLog ("OnV4VCResult", "V4VC SUCCESS: name = " + name + ", amount = " + amount);
 					returnReward = name;
 					this.CallAdColonySuccessCallback("aaa", v4vcSuccess, v4vcFail);

@@ -1,6 +1,6 @@
 /*
  * Fixed identifiers read by the analytics and ad hub: tracker event tokens, category and event
- * names, app IDs and named ad zones. AdjustData picks each token through A(), and AdColonyData
+ * names, app IDs and named ad zones. AdjustData picks each token through UseTokenA(), and AdColonyData
  * pairs an ordered list of zone keys with a key-to-zone map.
  */
 using UnityEngine;
@@ -13,39 +13,39 @@ public static class AdjustData {
 	/// Chooses the first string of every pair below; as written it always returns true, so each
 	/// AdjustData method returns its first token.
 	/// </summary>
-	public static bool A ()
+	public static bool UseTokenA ()
 	{
 		return true;
 	}
 	public static string AppToken(){
-		return A () ? "ADJUST_APP_TOKEN_A" : "ADJUST_APP_TOKEN_B";
+		return UseTokenA () ? "ADJUST_APP_TOKEN_A" : "ADJUST_APP_TOKEN_B";
 	}
 	public static string GameEnd(){
-		return A () ? "ADJUST_GAME_END_TOKEN_A" : "ADJUST_GAME_END_TOKEN_B";
+		return UseTokenA () ? "ADJUST_GAME_END_TOKEN_A" : "ADJUST_GAME_END_TOKEN_B";
 	}
 	public static string GameNext(){
-		return A () ? "ADJUST_GAME_NEXT_TOKEN_A" : "ADJUST_GAME_NEXT_TOKEN_B";
+		return UseTokenA () ? "ADJUST_GAME_NEXT_TOKEN_A" : "ADJUST_GAME_NEXT_TOKEN_B";
 	}
 	public static string ShopShow(){
-		return A () ? "ADJUST_SHOP_SHOW_TOKEN_A" : "ADJUST_SHOP_SHOW_TOKEN_B";
+		return UseTokenA () ? "ADJUST_SHOP_SHOW_TOKEN_A" : "ADJUST_SHOP_SHOW_TOKEN_B";
 	}
 	public static string LoginComplete(){
-		return A () ? "ADJUST_LOGIN_COMPLETE_TOKEN_A" : "ADJUST_LOGIN_COMPLETE_TOKEN_B";
+		return UseTokenA () ? "ADJUST_LOGIN_COMPLETE_TOKEN_A" : "ADJUST_LOGIN_COMPLETE_TOKEN_B";
 	}
 	public static string SignupComplete(){
-		return A () ? "ADJUST_SIGNUP_COMPLETE_TOKEN_A" : "ADJUST_SIGNUP_COMPLETE_TOKEN_B";
+		return UseTokenA () ? "ADJUST_SIGNUP_COMPLETE_TOKEN_A" : "ADJUST_SIGNUP_COMPLETE_TOKEN_B";
 	}
 	public static string SignupShow(){
-		return A () ? "ADJUST_SIGNUP_SHOW_TOKEN_A" : "ADJUST_SIGNUP_SHOW_TOKEN_B";
+		return UseTokenA () ? "ADJUST_SIGNUP_SHOW_TOKEN_A" : "ADJUST_SIGNUP_SHOW_TOKEN_B";
 	}
 	public static string SignupAlready(){
-		return A () ? "ADJUST_SIGNUP_ALREADY_TOKEN_A" : "ADJUST_SIGNUP_ALREADY_TOKEN_B";
+		return UseTokenA () ? "ADJUST_SIGNUP_ALREADY_TOKEN_A" : "ADJUST_SIGNUP_ALREADY_TOKEN_B";
 	}
 	public static string PlayGame(){
-		return A () ? "ADJUST_PLAY_GAME_TOKEN_A" : "ADJUST_PLAY_GAME_TOKEN_B";
+		return UseTokenA () ? "ADJUST_PLAY_GAME_TOKEN_A" : "ADJUST_PLAY_GAME_TOKEN_B";
 	}
 	public static string Practice(){
-		return A () ? "ADJUST_PRACTICE_TOKEN_A" : "ADJUST_PRACTICE_TOKEN_B";
+		return UseTokenA () ? "ADJUST_PRACTICE_TOKEN_A" : "ADJUST_PRACTICE_TOKEN_B";
 	}
 }
 
