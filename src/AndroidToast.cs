@@ -10,7 +10,7 @@ public class AndroidToast  {
 	public const int LENGTH_LONG = 1;
 	
 	public static void ShowToastNotification (string text) {
-		ShowToastNotification (text, 0);
+		ShowToastNotification (text, LENGTH_SHORT);
 	}
 	
 	public static void ShowToastNotification (string text, int duration) {

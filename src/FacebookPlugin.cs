@@ -69,7 +69,6 @@ public class FacebookPlugin : SNSPluginMonoBehaviour<FacebookPlugin>, SNSPlugin
     {
 
         var text = "";
-        Texture2D tex = null;
         fbRequestSuccess = false;
 
         if (!string.IsNullOrEmpty(result.Error))
@@ -80,7 +79,7 @@ public class FacebookPlugin : SNSPluginMonoBehaviour<FacebookPlugin>, SNSPlugin
                 text = "Success Response:\n" + result.RawResult;
                 responseJSON = new JSONObject(result.RawResult);
 
-                fbRequestSuccess = responseJSON.HasField("request")? true : false;
+                fbRequestSuccess = responseJSON.HasField("request");
 
             }
         }
@@ -141,7 +140,7 @@ public class FacebookPlugin : SNSPluginMonoBehaviour<FacebookPlugin>, SNSPlugin
         // latest one.
         actionCallBack = SuccessCallback;
 
-        var sns = (FacebookPluginImp)Plugin();
+        var sns = Plugin();
         if (IsLogin())
         {
             sendAppRequest(sendMessage,FriendSelectorFilters,obj_id,maxRecipient,title);

@@ -77,7 +77,6 @@ public class GameMoneyManager
         {
             return "" + count;
         }
-        var format = "{0:f1}";
         var suffix = "";
         double m;
         if (count >= Math.Pow(10, 9))
@@ -105,7 +104,6 @@ public class GameMoneyManager
             var i = (int)(m * 10);
             return "" + (i / 10) + "." + (i % 10) + suffix;
         }
-        var j = (int)m;
-        return "" + j + suffix;
+        return "" + (int)m + suffix;
     }
 }

@@ -43,8 +43,7 @@ public class SystemDataPlugin : SingletonMonoBehaviour<SystemDataPlugin> {
         private string GetLocaleValue(string method) {
             using (AndroidJavaClass locale = new AndroidJavaClass("java.util.Locale"))
             using (AndroidJavaObject current_locale = locale.CallStatic<AndroidJavaObject>("getDefault")) {
-                string countoryCode = current_locale.Call<string>(method);
-                return countoryCode;
+                return current_locale.Call<string>(method);
             }
         }
 

@@ -6,7 +6,7 @@ using System.IO;
 
 public class TwitterPlugin : SNSPluginMonoBehaviour<TwitterPlugin>, SNSPlugin {
 
-  public new interface TwitterPluginImp : SNSPluginImp {
+  public interface TwitterPluginImp : SNSPluginImp {
     bool PresentTweetView(string msg, string url, string imgPath);
   }
 
