@@ -58,7 +58,7 @@ public class ImageUploader : MonoBehaviour
     public static void UpdateImage(Action<string> successCallback, Action<string> failureCallback)
     {
         GameObject imageUploader = new GameObject("ImageUploader[0]");
-        ImageUploader cmp = imageUploader.AddComponent<ImageUploader>();
+        ImageUploader uploader = imageUploader.AddComponent<ImageUploader>();
 
         // Each wrapper runs the caller's callback first and then destroys the host object, which
         // also stops its coroutine; every branch of _TakeScreenshot ends in one of them.
@@ -66,17 +66,17 @@ public class ImageUploader : MonoBehaviour
             Destroy(imageUploader);
         };
 
-        cmp.successCallback = (string str) => {
+        uploader.successCallback = (string str) => {
             successCallback.Invoke(str);
             destroyAction.Invoke();
         };
 
-        cmp.failureCallback = (string str) => {
+        uploader.failureCallback = (string str) => {
             failureCallback.Invoke(str);
             destroyAction.Invoke();
         };
 
-        cmp.TakeScreenshot();
+        uploader.TakeScreenshot();
     }
 
     public Action<string> successCallback;
@@ -128,7 +128,7 @@ public class ImageUploader : MonoBehaviour
             {
                 // Backslashes are stripped because the response may escape slashes, so a value
                 // like a\/b.png becomes a/b.png.
-                string imageURL = ChessJSONObject.GetString(json, "file_url").ToString().Replace("\\", string.Empty);
+                string imageURL = ChessJSONObject.GetString(json, "file_url").Replace("\\", string.Empty);
                 successCallback.Invoke(imageURL);
             }
             else

@@ -7,13 +7,13 @@ public class SNSPluginUtility {
 			var json = new VelteVia.JSONObject (authorize);
 			if (json ["granted"].str == "true") {
 				sns.Account ((string account)=>{
-					var j = new VelteVia.JSONObject (account);
-					if (j.HasField ("cancel")) {
+					var accountJson = new VelteVia.JSONObject (account);
+					if (accountJson.HasField ("cancel")) {
 						cancelCallback.Invoke (string.Empty);
-					} else if(j.HasField("error")) {
+					} else if(accountJson.HasField("error")) {
 						failureCallback.Invoke ("sns0:");
 					} else {
-            sns.SetAccountID(j ["id"].str);
+            sns.SetAccountID(accountJson ["id"].str);
 						successCallback.Invoke (string.Empty);
 					}
 				});
