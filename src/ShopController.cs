@@ -56,12 +56,12 @@ public class ShopController : MonoBehaviour
 	public UIScrollView scrollView;
 	public GameObject cellPrefab;
 	private VelteVia.JSONObject tapjoyJson;
-	private ShopController.ShopToUnityURLNavigator navigator;
-	private ShopController.ShopToUnityURLNavigator Navigator()
+	private ShopToUnityURLNavigator navigator;
+	private ShopToUnityURLNavigator Navigator()
 	{
 		if (this.navigator == null)
 		{
-			this.navigator = new ShopController.ShopToUnityURLNavigator(this);
+			this.navigator = new ShopToUnityURLNavigator(this);
 		}
 		return this.navigator;
 	}
@@ -190,7 +190,7 @@ public class ShopController : MonoBehaviour
 	public void Back()
 	{
 		GameBGM.SoundEffect().PlayCancel();
-		SingletonMonoBehaviour<SceneManager>.Instance.LoadNewScene(VelteVia.ChessSceneID.OpeningSceneID(SingletonMonoBehaviour<SceneManager>.Instance), new object[0]);
+		SingletonMonoBehaviour<SceneManager>.Instance.LoadNewScene(VelteVia.ChessSceneID.OpeningSceneID(SingletonMonoBehaviour<SceneManager>.Instance));
 	}
 	public void AgeAbove20()
 	{
