@@ -230,8 +230,8 @@ namespace TrainingBot
 		}
 
 		static void InitKingAttacks() {
-			kingAttacks_ = new Bitboard[64];
-			for (int sq = 0; sq < 64; sq++) {
+			kingAttacks_ = new Bitboard[Square.NB];
+			for (int sq = 0; sq < Square.NB; sq++) {
 				InitKingAttacks(sq);
 			}
 		}
@@ -249,8 +249,8 @@ namespace TrainingBot
 		}
 
 		static void InitKnightAttacks() {
-			knightAttacks_ = new Bitboard[64];
-			for (int sq = 0; sq < 64; sq++) {
+			knightAttacks_ = new Bitboard[Square.NB];
+			for (int sq = 0; sq < Square.NB; sq++) {
 				InitKnightAttacks(sq);
 			}
 		}
@@ -267,8 +267,8 @@ namespace TrainingBot
 		}
 
 		static void InitPawnCaptureAttacks() {
-			pawnCaptureAttacks_ = new Bitboard[2, 64];
-			for (int sq = 0; sq < 64; sq++) {
+			pawnCaptureAttacks_ = new Bitboard[2, Square.NB];
+			for (int sq = 0; sq < Square.NB; sq++) {
 				InitPawnCaptureAttacks(sq);
 			}
 		}
@@ -308,14 +308,14 @@ namespace TrainingBot
 		}
 
 		static void InitLineMask() {
-			fileMask_ = new Bitboard[64];
-			rankMask_ = new Bitboard[64];
-			diagMask_ = new Bitboard[64];
-			antiDiagMask_ = new Bitboard[64];
+			fileMask_ = new Bitboard[Square.NB];
+			rankMask_ = new Bitboard[Square.NB];
+			diagMask_ = new Bitboard[Square.NB];
+			antiDiagMask_ = new Bitboard[Square.NB];
 
-			for (int sq = 0; sq < 64; sq++) {
+			for (int sq = 0; sq < Square.NB; sq++) {
 				fileMask_[sq].ClearAndSet(sq);
-				for (int target = sq + 8; target < 64; target += 8) {
+				for (int target = sq + 8; target < Square.NB; target += 8) {
 					fileMask_[sq].Set(target);
 				}
 				for (int target = sq - 8; target >= 0; target -= 8) {
@@ -325,7 +325,7 @@ namespace TrainingBot
 				rankMask_[sq].ClearAndSet(sq);
 				// Each rank loop stops once the file no longer moves in the walking direction,
 				// which catches the wrap onto the next row.
-				for (int target = sq + 1; target < 64 && Square.GetFile(sq) < Square.GetFile(target); target++) {
+				for (int target = sq + 1; target < Square.NB && Square.GetFile(sq) < Square.GetFile(target); target++) {
 					rankMask_[sq].Set(target);
 				}
 				for (int target = sq - 1; target >= 0 && Square.GetFile(sq) > Square.GetFile(target); target--) {
@@ -335,7 +335,7 @@ namespace TrainingBot
 				diagMask_[sq].ClearAndSet(sq);
 				// Moving +9 must raise the file and moving +7 must lower it; otherwise the walk
 				// has wrapped across an edge.
-				for (int target = sq + 9; target < 64 && Square.GetFile(sq) < Square.GetFile(target); target += 9) {
+				for (int target = sq + 9; target < Square.NB && Square.GetFile(sq) < Square.GetFile(target); target += 9) {
 					diagMask_[sq].Set(target);
 				}
 				for (int target = sq - 9; target >= 0 && Square.GetFile(sq) > Square.GetFile(target); target -= 9) {
@@ -343,7 +343,7 @@ namespace TrainingBot
 				}
 
 				antiDiagMask_[sq].ClearAndSet(sq);
-				for (int target = sq + 7; target < 64 && Square.GetFile(sq) > Square.GetFile(target); target += 7) {
+				for (int target = sq + 7; target < Square.NB && Square.GetFile(sq) > Square.GetFile(target); target += 7) {
 					antiDiagMask_[sq].Set(target);
 				}
 				for (int target = sq - 7; target >= 0 && Square.GetFile(sq) < Square.GetFile(target); target -= 7) {
@@ -386,7 +386,7 @@ namespace TrainingBot
 				for (int occ = 0; occ < 64; occ++) {
 					int occ2 = occ << 1;
 					aFileAttacks_[sq, occ].Clear();
-					for (int target = Square.Parse(0, sq) + 8; target < 64; target += 8) {
+					for (int target = Square.Parse(0, sq) + 8; target < Square.NB; target += 8) {
 						aFileAttacks_[sq, occ].Set(target);
 
 						if ((occ2 & (1 << (7 - Square.GetRank(target)))) != 0) {
@@ -404,12 +404,12 @@ namespace TrainingBot
 		}
 
 		static void InitPin() {
-			pin_ = new Bitboard[64, 64];
-			for (int j = 0; j < 64; j++) {
+			pin_ = new Bitboard[Square.NB, Square.NB];
+			for (int j = 0; j < Square.NB; j++) {
 				int file_j = Square.GetFile(j);
 				int rank_j = Square.GetRank(j);
 
-				for (int k = 0; k < 64; k++) {
+				for (int k = 0; k < Square.NB; k++) {
 					int file_k = Square.GetFile(k);
 					int rank_k = Square.GetRank(k);
 
@@ -444,12 +444,12 @@ namespace TrainingBot
 		}
 
 		static void InitInterpolation() {
-			interpolation_ = new Bitboard[64, 64];
-			for (int j = 0; j < 64; j++) {
+			interpolation_ = new Bitboard[Square.NB, Square.NB];
+			for (int j = 0; j < Square.NB; j++) {
 				int file_j = Square.GetFile(j);
 				int rank_j = Square.GetRank(j);
 
-				for (int k = 0; k < 64; k++) {
+				for (int k = 0; k < Square.NB; k++) {
 					int file_k = Square.GetFile(k);
 					int rank_k = Square.GetRank(k);
 
