@@ -222,7 +222,7 @@ namespace Chess{
 		}
 
 		public bool IsEnd(){
-			return !(whiteResult == null);
+			return whiteResult != null;
 		}
 
 		public class State{
@@ -278,7 +278,7 @@ namespace Chess{
 			}
 
 			public bool IsEnd(){
-				return !(whiteResult == null);
+				return whiteResult != null;
 			}
 
 			public Coordinate[] CaslingRookCoordinates(){

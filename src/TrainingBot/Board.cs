@@ -506,7 +506,7 @@ namespace TrainingBot {
 		public bool IsCapture(Move m) {
 			int from, to, promotion;
 			m.Get(out from, out to, out promotion);
-			return !(types_[to] == Piece.NULL);
+			return types_[to] != Piece.NULL;
 		}
 
 		public bool IsDraw() {
