@@ -84,7 +84,7 @@ public class GameBGM: SingletonMonoBehaviour<GameBGM>
 	{
 		if (PlayerPrefs.HasKey(SoundPlayerPrefsKey))
 		{
-			SoundOn = PlayerPrefs.GetInt(SoundPlayerPrefsKey) == 0 ? false : true;
+			SoundOn = PlayerPrefs.GetInt(SoundPlayerPrefsKey) != 0;
 		} else {
 			SoundOn = true;
 		}

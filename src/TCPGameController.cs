@@ -732,7 +732,6 @@ public class TCPGameController : PlayerGameController, ChessGameTCPIPDelegate {
 		base.WillStartTurn ();
 		lastByoyomiSec = -1;
 		
-		bool canReceiveMove = game.Ply() > 0 && isUserTurn;
 		int index = game.stateRecords.Count - (game.IsEnd() ? 2 : 1);
 		
 		if(index >= 0 && !isUserTurn) {
