@@ -66,7 +66,7 @@ public abstract class GameTCPIP : ConcurrentBehaviour
 
 	public bool IsProcessing()
 	{
-		return stop ? false : true;
+		return !stop;
 	}
 	
 	void OnDestroy()
