@@ -46,7 +46,7 @@ public class SettingController : MonoBehaviour
 			JSONObject json = new JSONObject(www.text);
 			foreach (string key in json.keys)
 			{
-				if (!(key == "bgm") && !(key == "se") && !(key == "board_type"))
+				if (key != "bgm" && key != "se" && key != "board_type")
 				{
 					this.SetConfigValue(json, key);
 				}
@@ -87,7 +87,7 @@ public class SettingController : MonoBehaviour
 		{
 			return input.text;
 		}
-		return (!(k == "board_type")) ? string.Empty : ("" + this.BaordSpriteTabs.GetIndex());
+		return (k != "board_type") ? string.Empty : ("" + this.BaordSpriteTabs.GetIndex());
 	}
 	private void SetConfigValue(JSONObject j, string k)
 	{
