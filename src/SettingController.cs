@@ -26,10 +26,8 @@ public class SettingController : MonoBehaviour
 	private SpriteTab BaordSpriteTabs;
 	private void Awake()
 	{
-		SwitchButton[] switchButtons = this.SwitchButtons;
-		for (int i = 0; i < switchButtons.Length; i++)
+		foreach (SwitchButton switchButton in this.SwitchButtons)
 		{
-			SwitchButton switchButton = switchButtons[i];
 			switchButton.canFirstEvent = false;
 			switchButton.Dehighlight();
 		}
@@ -201,16 +199,12 @@ public class SettingController : MonoBehaviour
 	private string[] GetAllTags()
 	{
 		List<string> list = new List<string>();
-		SwitchButton[] switchButtons = this.SwitchButtons;
-		for (int i = 0; i < switchButtons.Length; i++)
+		foreach (SwitchButton switchButton in this.SwitchButtons)
 		{
-			SwitchButton switchButton = switchButtons[i];
 			list.Add(switchButton.tag);
 		}
-		string[] tags = this.inputTags;
-		for (int j = 0; j < tags.Length; j++)
+		foreach (string item in this.inputTags)
 		{
-			string item = tags[j];
 			list.Add(item);
 		}
 		list.Add("board_type");
@@ -219,10 +213,8 @@ public class SettingController : MonoBehaviour
 	public void UpdateConfig()
 	{
 		Dictionary<string, string> config = new Dictionary<string, string>();
-		string[] allTags = this.GetAllTags();
-		for (int i = 0; i < allTags.Length; i++)
+		foreach (string tag in this.GetAllTags())
 		{
-			string tag = allTags[i];
 			config[tag] = this.GetConfigStringValue(tag);
 		}
 		new HTTPWWW().SimpleJSONGetURL(WebServerEnvironment.API.UpdateConfig(config), delegate(JSONObject j)
