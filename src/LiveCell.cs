@@ -59,19 +59,15 @@ public class LiveCell : JSONCell
 		this.DateLabel.text = json["format_time"].str;
 		bool running = json["running"].b;
 		this.ReplayButton.normalSprite = ((!running) ? LiveCell.replayButtonName : LiveCell.liveButtonName);
-		UISprite[] ribbonSprites = this.RibbonSprites;
-		for (int i = 0; i < ribbonSprites.Length; i++)
+		foreach (UISprite ribbon in this.RibbonSprites)
 		{
-			UISprite ribbon = ribbonSprites[i];
 			ribbon.gameObject.SetActive(!running);
 		}
 		bool isDraw = json["white_win"].b == json["black_win"].b;
 		if (isDraw)
 		{
-			UISprite[] drawRibbons = this.RibbonSprites;
-			for (int j = 0; j < drawRibbons.Length; j++)
+			foreach (UISprite drawRibbon in this.RibbonSprites)
 			{
-				UISprite drawRibbon = drawRibbons[j];
 				drawRibbon.spriteName = "draw";
 			}
 		}
