@@ -112,7 +112,7 @@ public abstract class GameController : ConcurrentBehaviour, BoardEventDelegate
     protected float lastCountRealTimeSinceStartup;
 
     protected bool isFrontCounting = false;
-    protected bool canInteractionBoard = true;
+    protected bool canInteractionBoard = false;
 
     protected bool IsInitializeBoard = false;
 

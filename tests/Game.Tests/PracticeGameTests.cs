@@ -47,6 +47,33 @@ public class PracticeGameTests
 	}
 
 	[Fact]
+	public void AMoveDuringTheOpeningCutIn_IsRefused_AfterItTheSameMoveIsTakenAndTheBotReplies()
+	{
+		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory().FullName);
+		EngineHost.Reset();
+		Scenes.Start();
+		EngineHost.RunFor(0.5f);
+		Board board = null, previous;
+		do { // the colour is random: open the game again until the user plays white
+			previous = board;
+			Commands.Run("go game Mode=1 Level=2");
+			Assert.True(EngineHost.RunUntil(() => (board = UnityEngine.Object.FindObjectOfType<Board>()) != null && board != previous
+				&& Commands.Show().Contains("Front/Name: Human"))); // the colours are set
+		} while (!board.isFrontWhite);
+		Func<string, Chess.Piece.Type> at = square => board.piece(new Chess.Coordinate(square)).type;
+
+		Commands.Run("move e2e4");
+		EngineHost.RunFor(0.2f);
+		Assert.Equal(Chess.Piece.Type.Pawn, at("e2"));
+		EngineHost.RunFor(3.5f);
+		Commands.Run("move e2e4");
+		EngineHost.RunFor(0.2f);
+		Assert.Equal(Chess.Piece.Type.Pawn, at("e4"));
+		Func<string> last = () => Regex.Match(Commands.Show(), @"effect LastHand (\w\d)").Groups[1].Value;
+		Assert.True(EngineHost.RunUntil(() => last() != "e4" && last() != ""));
+	}
+
+	[Fact]
 	public void WithThePracticeCaissaSwitchOn_CaissaExplainsItself_ThenPlaysTheUsersMoves() {
 		var server = GameServer.Server.Start();
 		try {
