@@ -1,4 +1,4 @@
-// Stand-in for Unity's static services: Application, Time, Screen, SystemInfo, Input, GUI, Debug, and the Android Java bridge (java.util.Locale only).
+// Stand-in for Unity on an Android phone (Application.platform is Android): Application, Time, Screen, SystemInfo, Input, GUI, Debug, and the Android Java bridge (java.util.Locale and the share intent only).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -6,11 +6,11 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
 	public static class Application
 	{
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string temporaryCachePath { get { return Directory.CreateDirectory(Path.Combine(PlayerPrefs.Folder, "cache")).FullName; } }
 		public static int loadedLevel { get { return Engine.sceneId; } }
 		public static void LoadLevel(int index) { Engine.LoadLevel(index, false); }
@@ -96,15 +96,20 @@ namespace UnityEngine
 		public static void LogException(Exception exception) { Write("Exception: ", exception); }
 	}
 
-	// Android's Java bridge, answering only what the code asks: java.util.Locale from .NET's culture and region. Other classes exist only on a device.
+	// Android's Java bridge, answering only what the code asks: java.util.Locale from .NET's culture and region, and the share intent
+	// (UnityPlayer.currentActivity, android.content.Intent, android.net.Uri) whose startActivity goes to EngineHost.Opened. Other classes exist only on a device.
 	public class AndroidJavaObject : IDisposable
 	{
+		static readonly string[] known = { "java.util.Locale", "android.content.Intent", "com.unity3d.player.UnityPlayer", "android.net.Uri", "android.app.Activity" };
 		readonly string cls;
+		string package, type, uri;
+		readonly List<string> extras = new List<string>();
 		public AndroidJavaObject(string className, params object[] args)
 		{
 			cls = className;
-			if (cls != "java.util.Locale") throw new NotSupportedException("AndroidJavaObject " + className + " exists only on an Android device");
+			if (Array.IndexOf(known, cls) < 0) throw new NotSupportedException("AndroidJavaObject " + className + " exists only on an Android device");
 		}
+		public override string ToString() { return uri ?? cls; }
 		public void Call(string methodName, params object[] args) { Call<object>(methodName, args); }
 		public T Call<T>(string methodName, params object[] args)
 		{
@@ -115,6 +120,15 @@ namespace UnityEngine
 			{
 				case "java.util.Locale.getISO3Country": v = r.ThreeLetterISORegionName; break;
 				case "java.util.Locale.getISO3Language": v = c.ThreeLetterISOLanguageName; break;
+				case "android.content.Intent.setPackage": package = (string)args[0]; break;
+				case "android.content.Intent.setType": type = (string)args[0]; break;
+				case "android.content.Intent.putExtra": extras.Add(args[0] + "=" + args[1]); break;
+				case "android.app.Activity.startActivity":
+					AndroidJavaObject i = (AndroidJavaObject)args[0];
+					string line = "intent " + i.package + " " + i.type + " " + string.Join(" ", i.extras);
+					Debug.Log(line);
+					EngineHost.Opened.Add(line);
+					break;
 				default: throw new NotSupportedException(cls + "." + methodName);
 			}
 			return (T)v;
@@ -124,11 +138,17 @@ namespace UnityEngine
 			switch (cls + "." + methodName)
 			{
 				case "java.util.Locale.getDefault": return (T)(object)new AndroidJavaObject(cls);
+				case "android.content.Intent.createChooser": return (T)args[0];
+				case "android.net.Uri.parse": return (T)(object)new AndroidJavaObject(cls) { uri = (string)args[0] };
 				default: throw new NotSupportedException(cls + "." + methodName);
 			}
 		}
 		public void CallStatic(string methodName, params object[] args) { CallStatic<AndroidJavaObject>(methodName, args); }
-		public T GetStatic<T>(string fieldName) { throw new NotSupportedException(cls + "." + fieldName); }
+		public T GetStatic<T>(string fieldName)
+		{
+			if (cls + "." + fieldName == "com.unity3d.player.UnityPlayer.currentActivity") return (T)(object)new AndroidJavaObject("android.app.Activity");
+			throw new NotSupportedException(cls + "." + fieldName);
+		}
 		public void Dispose() { }
 	}
 	public class AndroidJavaClass : AndroidJavaObject

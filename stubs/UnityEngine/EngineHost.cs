@@ -56,7 +56,7 @@ namespace UnityEngine
 		public static void PressGUI(string label) { GUI.Press(label); }
 		public static IReadOnlyList<string> GUIButtons { get { return GUI.lastButtons; } }
 		public static void RunOnMainThread(Action action) { Engine.mainQueue.Enqueue(action); }
-		// Every URL given to Application.OpenURL, in order (the host reads and clears it).
+		// Every URL given to Application.OpenURL and every Android share intent started, in order (the host reads and clears it).
 		public static readonly List<string> Opened = new List<string>();
 	}
 }

@@ -84,7 +84,7 @@ public class PracticeGameTests
 			EngineHost.RunUntil(() => false, 0.5f); // the config reaches the server
 			Commands.Run("go game Mode=1 Level=2");
 			EngineHost.RunFor(4);
-			Assert.Contains("Caissa [button]", Commands.Show());
+			Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("Caissa [button]"))); // the config comes from the server in real time
 			var board = UnityEngine.Object.FindObjectOfType<Board>();
 			if (!board.isFrontWhite) Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("effect LastHand")));
 

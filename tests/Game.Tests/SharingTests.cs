@@ -7,7 +7,7 @@ using Xunit;
 public class SharingTests
 {
 	[Fact]
-	public void MailOfAFinishedGameHoldsItsLinkHeaderAndMoves_TwitterOpensNothingHere_FacebookSharesWithoutALink()
+	public void MailOfAFinishedGameHoldsItsLinkHeaderAndMoves_TwitterOpensTheShareIntentWithTheGamesMessage_FacebookSharesWithoutALink()
 	{
 		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory().FullName);
 		EngineHost.Reset();
@@ -24,9 +24,11 @@ public class SharingTests
 		UnityEngine.Object.FindObjectOfType<TestGameController>().ClickMail();
 		Assert.Equal("mailto:?subject=CHESS%20IXVORIO&body=" + Uri.EscapeDataString("; " + WebServerEnvironment.Host.MakeSecurePath("m") + "?game_id=\n\n[Site \"CHESS IXVORIO\"]\n"
 			+ "[Date \"\"]\n[White \"\"]\n[Black \"\"]\n[Result \"0-1\"]\n\n 1. f3 e5  2. g4 Qh4# 0-1 \n\n"), EngineHost.Opened.Single());
-		// Neither Android nor iPhone: Twitter is the plug-in's stand-in, which opens nothing.
+		// Android: Twitter opens the share intent with the game's message and link (an online game sets them as it ends).
+		WebServerEnvironment.TwitterFacebook.SetMessage("7", new GameUser { name = "fay" }, new GameUser { name = "gus" });
 		UnityEngine.Object.FindObjectOfType<GameUIController>().ClickResultTwitter();
-		Assert.Single(EngineHost.Opened);
+		Assert.Equal("intent com.twitter.android text/plain android.intent.extra.TEXT=fay vs gus\n" + WebServerEnvironment.Host.MakeSecurePath("m") + "?game_id=7\n",
+			EngineHost.Opened.Last());
 		// Watching: a Facebook message without a link is shared without one.
 		Commands.Run("go game Mode=2");
 		Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("SNS [button]")));

@@ -36,9 +36,6 @@ public class ShopTests
 		try {
 			NewUser.SignUp("dave");
 
-			// A desktop has no locale plug-in: the country is only what the device sends.
-			Assert.Equal("", SingletonMonoBehaviour<SystemDataPlugin>.Instance.CountryCode());
-
 			// Japan: the age question first; under 16 without the guardian's consent goes back.
 			Commands.Run("send SystemDataPlugin SetCountryCode JP");
 			Commands.Run("go shop");
