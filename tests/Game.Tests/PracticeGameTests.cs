@@ -7,13 +7,25 @@ using Xunit;
 
 public class PracticeGameTests
 {
-	[Fact]
-	public void TheUserMovesByTaps_TheBotReplies_AndResigningShowsTheResult()
+	// A first start, with no server: PlayerPrefs in a new folder, the launch scene.
+	static void StartWithoutAnAccount()
 	{
 		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory().FullName);
 		EngineHost.Reset();
 		Scenes.Start();
 		EngineHost.RunFor(0.5f);
+	}
+
+	// The square of the board's last move, or "" before the first.
+	static string LastHand()
+	{
+		return Regex.Match(Commands.Show(), @"effect LastHand (\w\d)").Groups[1].Value;
+	}
+
+	[Fact]
+	public void TheUserMovesByTaps_TheBotReplies_AndResigningShowsTheResult()
+	{
+		StartWithoutAnAccount();
 		Commands.Run("go game Mode=1 Level=2");
 		EngineHost.RunFor(4);
 		var show = Commands.Show();
@@ -23,8 +35,7 @@ public class PracticeGameTests
 		var board = UnityEngine.Object.FindObjectOfType<Board>();
 		bool white = board.isFrontWhite;
 		Func<string, Chess.Piece.Type> at = square => board.piece(new Chess.Coordinate(square)).type;
-		Func<string> last = () => Regex.Match(Commands.Show(), @"effect LastHand (\w\d)").Groups[1].Value;
-		if (!white) Assert.True(EngineHost.RunUntil(() => last() != ""));
+		if (!white) Assert.True(EngineHost.RunUntil(() => LastHand() != ""));
 		string from = white ? "e2" : "e7", to = white ? "e4" : "e5";
 
 		Commands.Run("move " + from + (white ? "e5" : "e4"));
@@ -35,7 +46,7 @@ public class PracticeGameTests
 		Assert.Equal(Chess.Piece.Type.Blank, at(from));
 		Assert.Equal(Chess.Piece.Type.Pawn, at(to));
 		// The bot's reply: another last move, or a capture on the user's square.
-		Assert.True(EngineHost.RunUntil(() => last() != to || board.piece(new Chess.Coordinate(to)).white != white));
+		Assert.True(EngineHost.RunUntil(() => LastHand() != to || board.piece(new Chess.Coordinate(to)).white != white));
 
 		Commands.Run("tap Resign");
 		Commands.Run("alert 0");
@@ -49,10 +60,7 @@ public class PracticeGameTests
 	[Fact]
 	public void AMoveDuringTheOpeningCutIn_IsRefused_AfterItTheSameMoveIsTakenAndTheBotReplies()
 	{
-		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory().FullName);
-		EngineHost.Reset();
-		Scenes.Start();
-		EngineHost.RunFor(0.5f);
+		StartWithoutAnAccount();
 		Board board = null, previous;
 		do { // the colour is random: open the game again until the user plays white
 			previous = board;
@@ -69,8 +77,7 @@ public class PracticeGameTests
 		Commands.Run("move e2e4");
 		EngineHost.RunFor(0.2f);
 		Assert.Equal(Chess.Piece.Type.Pawn, at("e4"));
-		Func<string> last = () => Regex.Match(Commands.Show(), @"effect LastHand (\w\d)").Groups[1].Value;
-		Assert.True(EngineHost.RunUntil(() => last() != "e4" && last() != ""));
+		Assert.True(EngineHost.RunUntil(() => LastHand() != "e4" && LastHand() != ""));
 	}
 
 	[Fact]
